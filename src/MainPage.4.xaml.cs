@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using wellarex.Resources;
 using Microsoft.Phone.Controls;
 
 namespace Сменщик

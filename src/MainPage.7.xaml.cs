@@ -174,7 +174,7 @@ namespace Сменщик
                                    // A working day takes the shift's own RGB colour at full
                                    // opacity. A day off instead takes the same fill as the header,
                                    // so it matches the empty background.
-                                   rect.Fill = new SolidColorBrush(Color.FromArgb(255, SmenaSvetRed, SmenaSvetGreen, SmenaSvetBlue));
+                                   rect.Fill = new SolidColorBrush(Color.FromArgb(255, (byte)SmenaSvetRed, (byte)SmenaSvetGreen, (byte)SmenaSvetBlue));
                                        napis.Text = SmenaKratkoe;
                                 }
                                 else

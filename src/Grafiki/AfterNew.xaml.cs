@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using Сменщик.Resources;
 using System.IO.IsolatedStorage;
 
 

@@ -14,10 +14,8 @@ using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Xml;
 using System.Xml.Linq;
-using Grafiki;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using Сменщик.Resources;
 
 
 namespace Сменщик

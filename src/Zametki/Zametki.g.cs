@@ -1,0 +1,63 @@
+#pragma warning disable 1591
+
+namespace Сменщик {
+    
+    
+    /// <summary>
+    /// Zametki
+    /// </summary>
+    public partial class Zametki : Microsoft.Phone.Controls.PhoneApplicationPage {
+        
+        internal System.Windows.Controls.Grid LayoutRoot;
+        
+        internal System.Windows.Controls.StackPanel TitlePanel;
+        
+        internal System.Windows.Controls.TextBlock ApplicationTitle;
+        
+        internal System.Windows.Controls.TextBlock PageTitle;
+        
+        internal System.Windows.Controls.StackPanel ContentPanel;
+        
+        internal Microsoft.Phone.Controls.DatePicker datePicker1;
+        
+        internal Microsoft.Phone.Controls.TimePicker timePicker1;
+        
+        internal System.Windows.Controls.TextBlock textBlock1;
+        
+        internal System.Windows.Controls.TextBox textBox1;
+        
+        internal System.Windows.Controls.TextBlock textBlock2;
+        
+        internal System.Windows.Controls.TextBox textBox2;
+        
+        internal System.Windows.Controls.ListBox ReminderListBox;
+        
+        private bool _contentLoaded;
+        
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Windows.Application.LoadComponent(this, new System.Uri("/%D0%A1%D0%BC%D0%B5%D0%BD%D1%89%D0%B8%D0%BA;component/Zametki/Zametki.xaml", System.UriKind.Relative));
+            this.LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
+            this.TitlePanel = ((System.Windows.Controls.StackPanel)(this.FindName("TitlePanel")));
+            this.ApplicationTitle = ((System.Windows.Controls.TextBlock)(this.FindName("ApplicationTitle")));
+            this.PageTitle = ((System.Windows.Controls.TextBlock)(this.FindName("PageTitle")));
+            this.ContentPanel = ((System.Windows.Controls.StackPanel)(this.FindName("ContentPanel")));
+            this.datePicker1 = ((Microsoft.Phone.Controls.DatePicker)(this.FindName("datePicker1")));
+            this.timePicker1 = ((Microsoft.Phone.Controls.TimePicker)(this.FindName("timePicker1")));
+            this.textBlock1 = ((System.Windows.Controls.TextBlock)(this.FindName("textBlock1")));
+            this.textBox1 = ((System.Windows.Controls.TextBox)(this.FindName("textBox1")));
+            this.textBlock2 = ((System.Windows.Controls.TextBlock)(this.FindName("textBlock2")));
+            this.textBox2 = ((System.Windows.Controls.TextBox)(this.FindName("textBox2")));
+            this.ReminderListBox = ((System.Windows.Controls.ListBox)(this.FindName("ReminderListBox")));
+        }
+    }
+}
+
+#pragma warning restore 1591

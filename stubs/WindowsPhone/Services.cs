@@ -1,0 +1,263 @@
+// Stand-in for the phone's OS services: tasks and choosers (Microsoft.Phone.Tasks), the scheduler
+// of alarms, reminders and background tasks (Microsoft.Phone.Scheduler), the store's licence
+// (Microsoft.Phone.Marketplace), device facts (Microsoft.Phone.Info) and the app's settings kept
+// in its isolated store (System.IO.IsolatedStorage.IsolatedStorageSettings). Tasks print what the
+// phone would show; the scheduler keeps its actions in memory.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using WindowsPhone;
+
+namespace Microsoft.Phone.Tasks
+{
+    public enum TaskResult { None, OK, Cancel }
+
+    public class TaskEventArgs : EventArgs
+    {
+        public TaskResult TaskResult { get; internal set; }
+        public Exception Error { get; internal set; }
+    }
+
+    public class EmailResult : TaskEventArgs
+    {
+        public string Email { get; internal set; }
+        public string DisplayName { get; internal set; }
+    }
+
+    public class ChooserBase<TTaskEventArgs> where TTaskEventArgs : TaskEventArgs
+    {
+        public event EventHandler<TTaskEventArgs> Completed;
+        internal void Complete(TTaskEventArgs e)
+        {
+            System.Windows.Threading.Dispatcher.Ui.BeginInvoke(() => { if (Completed != null) Completed(this, e); });
+        }
+    }
+
+    /// <summary>Asks the phone's user for an address; the answer comes back on the UI loop.</summary>
+    public class EmailAddressChooserTask : ChooserBase<EmailResult>
+    {
+        public void Show()
+        {
+            Device.Say("[choose e-mail address] (type an address, or cancel)");
+            string answer = Device.Ask("e-mail address");
+            bool cancel = string.IsNullOrEmpty(answer) || answer == "cancel";
+            Complete(new EmailResult { TaskResult = cancel ? TaskResult.Cancel : TaskResult.OK, Email = cancel ? null : answer });
+        }
+    }
+
+    public class EmailComposeTask
+    {
+        public string To { get; set; }
+        public string Cc { get; set; }
+        public string Subject { get; set; }
+        public string Body { get; set; }
+        public void Show() { Device.Say("[email] To " + To + " Subject " + Subject + " Body " + Body); }
+    }
+
+    public class SmsComposeTask
+    {
+        public string To { get; set; }
+        public string Body { get; set; }
+        public void Show() { Device.Say("[sms] To " + To + " Body " + Body); }
+    }
+
+    public enum MarketplaceContentType { Applications, Music }
+
+    public class MarketplaceDetailTask
+    {
+        public string ContentIdentifier { get; set; }
+        public MarketplaceContentType ContentType { get; set; }
+        public void Show() { Device.Say("[store] " + (ContentIdentifier ?? "this app")); }
+    }
+
+    public class WebBrowserTask
+    {
+        public Uri Uri { get; set; }
+        public string URL { get { return Uri == null ? null : Uri.ToString(); } set { Uri = new Uri(value); } }
+        public void Show() { Device.Say("[browser] " + Uri); }
+    }
+}
+
+namespace Microsoft.Phone.Scheduler
+{
+    public enum RecurrenceInterval { None, Daily, Weekly, Monthly, EndOfMonth, Yearly }
+
+    public abstract class ScheduledAction
+    {
+        protected ScheduledAction(string name) { Name = name; IsEnabled = true; ExpirationTime = DateTime.MaxValue; }
+        public string Name { get; private set; }
+        public DateTime BeginTime { get; set; }
+        public DateTime ExpirationTime { get; set; }
+        public bool IsEnabled { get; internal set; }
+        public bool IsScheduled { get { return ScheduledActionService.Find(Name) == this; } }
+    }
+
+    public abstract class ScheduledNotification : ScheduledAction
+    {
+        protected ScheduledNotification(string name) : base(name) { }
+        public string Content { get; set; }
+        public virtual string Title { get; set; }
+        public RecurrenceInterval RecurrenceType { get; set; }
+    }
+
+    public sealed class Alarm : ScheduledNotification
+    {
+        public Alarm(string name) : base(name) { }
+        public Uri Sound { get; set; }
+        public override string Title { get { return null; } set { throw new NotSupportedException("An alarm has no title."); } }
+    }
+
+    public sealed class Reminder : ScheduledNotification
+    {
+        public Reminder(string name) : base(name) { }
+        public Uri NavigationUri { get; set; }
+    }
+
+    public abstract class ScheduledTask : ScheduledAction
+    {
+        protected ScheduledTask(string name) : base(name) { }
+        public string Description { get; set; }
+        public DateTime LastScheduledTime { get; internal set; }
+    }
+
+    public sealed class PeriodicTask : ScheduledTask
+    {
+        public PeriodicTask(string name) : base(name) { }
+    }
+
+    /// <summary>The phone's scheduler: actions are kept in the order they were added.</summary>
+    public static class ScheduledActionService
+    {
+        static readonly List<ScheduledAction> actions = new List<ScheduledAction>();
+
+        public static void Add(ScheduledAction action)
+        {
+            if (Find(action.Name) != null) throw new InvalidOperationException("BNS Error: The action name already exists");
+            var notification = action as ScheduledNotification;
+            actions.Add(action);
+            Device.Say("[scheduled] " + action.GetType().Name + " " + action.Name + " " + action.BeginTime.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture)
+                + (notification != null && notification.Content != null ? " " + notification.Content : ""));
+        }
+
+        public static ScheduledAction Find(string name) { return actions.FirstOrDefault(a => a.Name == name); }
+
+        public static void Remove(string name)
+        {
+            var a = Find(name);
+            if (a == null) throw new InvalidOperationException("BNS Error: The action does not exist");
+            actions.Remove(a);
+        }
+
+        public static void Replace(ScheduledAction action) { Remove(action.Name); actions.Add(action); }
+
+        public static IEnumerable<T> GetActions<T>() where T : ScheduledAction { return actions.OfType<T>().ToList(); }
+
+        public static void LaunchForTest(string name, TimeSpan delay) { }
+
+        internal static void Reset() { actions.Clear(); }
+    }
+}
+
+namespace Microsoft.Phone.Marketplace
+{
+    /// <summary>The store's answer for this app: a trial until a test of its own says otherwise.</summary>
+    public sealed class LicenseInformation
+    {
+        public bool IsTrial() { return Device.Trial; }
+    }
+}
+
+namespace Microsoft.Phone.Info
+{
+    public static class DeviceExtendedProperties
+    {
+        public static object GetValue(string propertyName)
+        {
+            object v;
+            if (!TryGetValue(propertyName, out v)) throw new ArgumentOutOfRangeException("propertyName");
+            return v;
+        }
+
+        public static bool TryGetValue(string propertyName, out object propertyValue)
+        {
+            propertyValue = null;
+            if (propertyName == "ApplicationWorkingSetLimit") propertyValue = 314572800L;
+            else if (propertyName == "DeviceTotalMemory") propertyValue = 1073741824L;
+            return propertyValue != null;
+        }
+    }
+}
+
+namespace System.IO.IsolatedStorage
+{
+    /// <summary>The app's settings, kept as XML in its isolated store (__ApplicationSettings).</summary>
+    public sealed class IsolatedStorageSettings : IEnumerable<KeyValuePair<string, object>>
+    {
+        const string FileName = "__ApplicationSettings";
+        static IsolatedStorageSettings application;
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static IsolatedStorageSettings ApplicationSettings
+        {
+            get { if (application == null) application = Load(); return application; }
+        }
+
+        /// <summary>Forgets the settings read so far, as a new start of the app does.</summary>
+        internal static void Forget() { application = null; }
+
+        public object this[string key] { get { return values[key]; } set { values[key] = value; } }
+        public int Count { get { return values.Count; } }
+        public ICollection Keys { get { return values.Keys; } }
+        public void Add(string key, object value) { values.Add(key, value); }
+        public bool Contains(string key) { return values.ContainsKey(key); }
+        public bool Remove(string key) { return values.Remove(key); }
+        public void Clear() { values.Clear(); }
+
+        public bool TryGetValue<T>(string key, out T value)
+        {
+            object v;
+            if (values.TryGetValue(key, out v)) { value = (T)v; return true; }
+            value = default(T);
+            return false;
+        }
+
+        public void Save()
+        {
+            var root = new XElement("Settings", values.Select(p => new XElement("Setting",
+                new XAttribute("Key", p.Key),
+                new XAttribute("Type", p.Value == null ? "null" : p.Value.GetType().FullName),
+                p.Value is IFormattable ? ((IFormattable)p.Value).ToString(p.Value is DateTime ? "o" : null, CultureInfo.InvariantCulture) : (p.Value ?? "").ToString())));
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var stream = store.OpenFile(FileName, FileMode.Create))
+                root.Save(stream);
+        }
+
+        static IsolatedStorageSettings Load()
+        {
+            var s = new IsolatedStorageSettings();
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                if (!store.FileExists(FileName)) return s;
+                XElement root;
+                using (var stream = store.OpenFile(FileName, FileMode.Open)) root = XElement.Load(stream);
+                foreach (var e in root.Elements("Setting"))
+                {
+                    string type = (string)e.Attribute("Type");
+                    object v = type == "null" ? null
+                        : type == typeof(string).FullName ? e.Value
+                        : type == typeof(DateTime).FullName ? DateTime.Parse(e.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                        : Convert.ChangeType(e.Value, Type.GetType(type), CultureInfo.InvariantCulture);
+                    s.values[(string)e.Attribute("Key")] = v;
+                }
+            }
+            return s;
+        }
+
+        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() { return values.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return values.GetEnumerator(); }
+    }
+}
