@@ -513,7 +513,7 @@ namespace Сменщик
                         SmenschikOsnovnoiObnovlenie = null; SmenschikiObnovlenieUdalenie = "да";
 
 
-                        listPicker3.Items.Clear();
+                        listPicker3.Items.Clear(); listPicker3.Items.Add("");
 
                        IsolatedStorageFileStream isfsa1 = store.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
                         SmenschikiFail = XDocument.Load(isfsa1);
@@ -540,8 +540,8 @@ namespace Сменщик
                         }
                         else if (listPicker3.Items.Count != 0)
                         {
-                        // With no main colleague the picker is left with no selection.
-                        listPicker3.SelectedIndex = -1;
+                        // With no main colleague the empty first entry is selected.
+                        listPicker3.SelectedIndex = 0;
                         }
                         MessageBox.Show(AppResources.Демонстрационный_пример_удалён);
                     }
@@ -824,7 +824,7 @@ namespace Сменщик
 
                     
 
-                   listPicker3.Items.Clear();
+                   listPicker3.Items.Clear(); listPicker3.Items.Add("");
 
                           IsolatedStorageFileStream isfsa1 = store.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
                         SmenschikiFail = XDocument.Load(isfsa1);
@@ -853,7 +853,7 @@ namespace Сменщик
                     }
                     else if (listPicker3.Items.Count != 0)
                     {
-                        listPicker3.SelectedIndex = -1;
+                        listPicker3.SelectedIndex = 0;
                     }
 
                     MessageBox.Show(AppResources.Демонстрационный_пример_установлен);
