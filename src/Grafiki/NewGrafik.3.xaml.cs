@@ -308,6 +308,8 @@ namespace Сменщик
                 }
                 // All the option check boxes and both Galochka flags are reset, so a new schedule
                 // never inherits choices made for the previous template.
+                ProkrutkaSmenGalochka = false;
+                ProkrutkaBrigadGalochka = false;
                 checkBox3.IsChecked = false;
                 checkBox4.IsChecked = false;
                 checkBox5.IsChecked = false;
@@ -315,8 +317,6 @@ namespace Сменщик
                 checkBox7.IsChecked = false;
                 checkBox8.IsChecked = false;
                 checkBox9.IsChecked = false;
-                ProkrutkaSmenGalochka = false;
-                ProkrutkaBrigadGalochka = false;
             }
         }
     }

@@ -71,14 +71,6 @@ namespace Сменщик
                             Nach++;
                         }
                     }
-                    BrigadaObhodNazvanie = new string[KolBrigad];
-                    SmenaObhodNazvanie = new string[KolSmen];
-                    SmenaObhodKratkoe = new string[KolSmen];
-                    SmenaObhodSvet = new string[KolSmen];
-                    SmenaObhodNachalo = new string[KolSmen];
-                    SmenaObhodKonets = new string[KolSmen];
-                    SmenaObhodNachaloGalochka = new bool[KolSmen];
-                    SmenaObhodKonetsGalochka = new bool[KolSmen];
                     isolatedStorageFileStream.Dispose();
                 }
                 canvas2.Height = (KolBrigad + 1) * VisotaStrok;

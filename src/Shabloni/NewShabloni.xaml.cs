@@ -456,7 +456,10 @@ namespace Сменщик
         private void listPicker3_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The shift choices run from 0 to the shift count. 0 means no shift, so three shifts
-            // give the items 0,1,2,3.
+            // give the items 0,1,2,3. Cells above a lowered count go back to 0.
+            for (int i = 0; ShablonMassiv != null && i < ShablonMassiv.GetLength(0); i++)
+                for (int j = 0; j < ShablonMassiv.GetLength(1); j++)
+                    if (ShablonMassiv[i, j] > (int)listPicker3.SelectedItem) ShablonMassiv[i, j] = 0;
             listPicker4.Items.Clear();
             for (int i = 0; i <= (int)listPicker3.SelectedItem; i++)
             {
