@@ -1033,6 +1033,7 @@ namespace Сменщик
                         Otschet = "";
                         VichodnoiSegodnia = false;
                         OsobiiDen = false;
+                        ZaprosNePustoi = false;
 
         }
 

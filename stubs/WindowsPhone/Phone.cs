@@ -161,6 +161,13 @@ namespace Microsoft.Phone.Controls
     public class Pivot : Selector
     {
         public object Title { get; set; }
+
+        /// <summary>As the phone's pivot: it shows its first item once it has one.</summary>
+        protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            if (SelectedIndex == -1 && Items.Count > 0) SelectedIndex = 0;
+        }
     }
 
     /// <summary>The toolkit's list picker: it always has a selection while it has items.</summary>
