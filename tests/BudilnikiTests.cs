@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.IO.IsolatedStorage;
@@ -103,7 +102,7 @@ namespace Tests
                 .Where(d => d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday);
             Assert.Equal(weekdays, made.Select(a => a.BeginTime.Date).Where(d => d > DateTime.Today));
 
-            var settings = System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings;
+            var settings = IsolatedStorageSettings.ApplicationSettings;
             Assert.Equal(true, settings["BudilnikVklucheni"]);
             Assert.Equal(DateTime.Today.AddDays(15), settings["BudilnikDataEnd"]);
             Assert.Equal("01:30:00", settings["BudilnikVremia"]);
@@ -144,7 +143,7 @@ namespace Tests
                 Assert.Equal("[message] Ошибка: " + c[2], Device.Said.Last());
             }
             Assert.NotEmpty(MakeShiftAlarms("5", "59"));
-            Assert.Equal("05:59:00", System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings["BudilnikVremia"]);
+            Assert.Equal("05:59:00", IsolatedStorageSettings.ApplicationSettings["BudilnikVremia"]);
         }
 
         [Fact]
@@ -197,7 +196,7 @@ namespace Tests
             Device.Answer("ok");
             Device.Tap("Удалить сменные");
             Assert.Equal(new[] { 20, 21 }, Listed().Select(a => (a.BeginTime.Date - DateTime.Today).Days));
-            Assert.Equal(false, System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings["BudilnikVklucheni"]);
+            Assert.Equal(false, IsolatedStorageSettings.ApplicationSettings["BudilnikVklucheni"]);
 
             Device.Answer("cancel");
             Device.Tap("Удалить все");
