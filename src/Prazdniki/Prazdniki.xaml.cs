@@ -766,7 +766,7 @@ namespace Сменщик
                         where (string)c.Parent.Parent.Element("GrafikTip") != "O"
                         where (string)c.Parent.Parent.Element("GrafikSvoi") == "Y"
                         where (string)c.Parent.Parent.Element("GrafikNazvanie") == listPicker1.SelectedItem.ToString()
-                        where ((DateTime)c.Element("DayData")).Year == datePicker1.Value.Value.Year
+                        where ((DateTime)c.Element("DayData")).Year == (int)listPicker3.SelectedItem
                         select c;
                     // The existing days in the chosen schedule are removed and saved before the
                     // download starts. If the download fails, these days are not restored.
