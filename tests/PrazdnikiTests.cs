@@ -1,0 +1,236 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Shapes;
+using System.Xml.Linq;
+using WindowsPhone;
+using Xunit;
+
+namespace Tests
+{
+    public class PrazdnikiTests
+    {
+        public PrazdnikiTests() { Closed(); }
+
+        // Read-only, as the page itself reads: a refused mark leaves the page's read stream open.
+        static XElement Grafik(string name)
+        {
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var stream = store.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read))
+                return XDocument.Load(stream).Descendants("Grafik").Single(g => (string)g.Element("GrafikNazvanie") == name);
+        }
+        static string[] Days(string name, string kind) { return Grafik(name).Element(kind).Elements("Day").Select(d => ((DateTime)d.Element("DayData")).ToString("MM-dd")).ToArray(); }
+        static string[] Listed() { return Device.Visible(Device.Page.FindName("listBox1")).Select(Device.Text).Where(t => t != null && !t.StartsWith("Создан")).ToArray(); }
+        static int RedFlags() { return Device.Visible(Device.Page.FindName("Kalendar")).OfType<Rectangle>().Count(r => r.Width == 15 && r.Fill.ToString().EndsWith("FF0000")); }
+
+        // A refusal or a cancelled replacement returns without closing the page's read stream;
+        // the phone's collector closes it later, as this does before each test empties the store.
+        static void Closed() { GC.Collect(); GC.WaitForPendingFinalizers(); }
+
+        static void Mark(string name, DateTime date, string button, params string[] answers)
+        {
+            Device.Pick("listPicker1", name);
+            Device.Date("datePicker1", date);
+            Device.Answer(answers);
+            Device.Tap(button);
+        }
+
+        /// <summary>Puts one schedule's start and weekly days off as the test needs them.</summary>
+        static void Change(string name, string start, params int[] weekend)
+        {
+            var doc = Phone.File("Grafiki.Xml");
+            var g = doc.Descendants("Grafik").Single(x => (string)x.Element("GrafikNazvanie") == name);
+            g.Element("GrafikOtschet").Value = start;
+            g.Element("NedelnieVichodnie").ReplaceNodes(weekend.Select(d => new XElement("NedelnieVichodnoi", d)));
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var stream = store.OpenFile("Grafiki.Xml", FileMode.Create)) doc.Save(stream);
+        }
+
+        /// <summary>Serves stubs/site on a free 127.0.0.1 port and points the app at it; loads YEAR for the picked schedule.</summary>
+        static void Load(string name, string year, params string[] answers)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var site = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/site"));
+            using (var server = Process.Start(new ProcessStartInfo("python3", "-m http.server " + port + " --bind 127.0.0.1 --directory " + site) { RedirectStandardError = true, RedirectStandardOutput = true }))
+            {
+                try
+                {
+                    for (int i = 0; i < 100; i++)
+                    {
+                        try { using (new TcpClient("127.0.0.1", port)) break; } catch (SocketException) { System.Threading.Thread.Sleep(50); }
+                    }
+                    Device.Setting("Sait", "http://127.0.0.1:" + port + "/");
+                    Device.Pick("listPicker1", name);
+                    Device.Tap("загрузить производ календарь");
+                    Device.Pick("listPicker3", year);
+                    Device.Answer(answers);
+                    Device.Tap("Button1");
+                }
+                finally { server.Kill(); server.WaitForExit(); }
+            }
+        }
+
+        [Fact]
+        public void PickingAScheduleListsItsDaysNewestFirst()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Mark("Воспитатели", new DateTime(2026, 12, 16), "нерабочий", "ok");
+            Mark("Воспитатели", new DateTime(2026, 12, 19), "рабочий", "ok");
+            Device.Pick("listPicker1", "Дневной");
+            Assert.Empty(Listed());
+            Device.Pick("listPicker1", "Воспитатели");
+            Assert.Equal(new[] { "рабочий день", "19 December 2026", "нерабочий день", "16 December 2026" }, Listed());
+        }
+
+        [Fact]
+        public void AHolidayIsSavedAndMarkedInMainPagesCalendar()
+        {
+            Phone.StartWithDemo();
+            Assert.Equal(0, RedFlags());
+            Device.Tap("праздники");
+            Mark("Воспитатели", new DateTime(2026, 12, 9), "праздник", "ok", "ok");
+
+            Assert.True(Phone.Said("Является ли праздничный день выходными днём"));
+            Assert.Equal(new[] { "12-09" }, Days("Воспитатели", "DaysPrazdnichnii"));
+            Assert.Equal(new[] { "12-09" }, Days("Воспитатели", "DaysVichodnoi"));
+            Assert.Equal(new[] { "праздничный выходной день", "09 December 2026" }, Listed());
+            Device.Back();
+            Phone.Page<Сменщик.MainPage>();
+            Assert.True(RedFlags() > 0);
+        }
+
+        [Fact]
+        public void MarksAreRefusedBeforeTheStartAndOnTheWrongWeekday()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Mark("Воспитатели", new DateTime(2026, 12, 18), "рабочий", "ok");
+            Assert.True(Phone.Said("18 December 2026 является рабочим днём недели"));
+            Mark("Воспитатели", new DateTime(2026, 12, 19), "нерабочий", "ok");
+            Assert.True(Phone.Said("19 December 2026 является нерабочим днём недели"));
+            Mark("Воспитатели", new DateTime(2026, 11, 30), "праздник");
+            Assert.True(Phone.Said("Дата начала отслеживания графика"));
+            Assert.Empty(Grafik("Воспитатели").Descendants("Day"));
+            Phone.Page<Сменщик.Prazdniki>();
+        }
+
+        [Fact]
+        public void MarkingAMarkedDateAsksBeforeReplacingIt()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Mark("Воспитатели", new DateTime(2026, 12, 16), "нерабочий", "ok");
+            Mark("Воспитатели", new DateTime(2026, 12, 16), "праздник", "ok", "ok", "cancel");
+            Assert.True(Phone.Said("Удалить ранее созданный нерабочий день 16 December 2026"));
+            Assert.Empty(Days("Воспитатели", "DaysVichodnoi"));
+            Assert.Equal(new[] { "12-16" }, Days("Воспитатели", "DaysPrazdnichnii"));
+            Mark("Воспитатели", new DateTime(2026, 12, 16), "нерабочий", "ok", "cancel");
+            Assert.True(Phone.Said("Удалить ранее созданный праздничный день 16 December 2026"));
+            Assert.Empty(Days("Воспитатели", "DaysVichodnoi"));
+            Assert.Equal(new[] { "12-16" }, Days("Воспитатели", "DaysPrazdnichnii"));
+        }
+
+        [Fact]
+        public void AHolidayOnATypePScheduleIsNotAskedAboutAsADayOff()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Mark("Железнодорожный", new DateTime(2026, 12, 17), "праздник", "ok");
+            Assert.False(Phone.Said("Является ли праздничный день выходными днём"));
+            Assert.Equal(new[] { "12-17" }, Days("Железнодорожный", "DaysPrazdnichnii"));
+            Assert.Empty(Days("Железнодорожный", "DaysVichodnoi"));
+        }
+
+        [Fact]
+        public void DeletingAMarkedDay()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Mark("Воспитатели", new DateTime(2026, 12, 17), "праздник", "ok", "ok");
+            Device.Tap("удалить");
+            Assert.True(Phone.Said("Выбирите день!"));
+            Device.Tap("17 December 2026");
+            Device.Answer("ok");
+            Device.Tap("удалить");
+            Assert.Empty(Grafik("Воспитатели").Descendants("Day"));
+            Assert.Empty(Listed());
+        }
+
+        [Fact]
+        public void LoadingTheProductionCalendar()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Load("Воспитатели", "2026", "ok");
+            Assert.Equal(new[] { "12-31" }, Days("Воспитатели", "DaysVichodnoi"));
+            Assert.Equal(new[] { "нерабочий день", "31 December 2026" }, Listed());
+            Device.Back();
+            Assert.True(RedFlags() > 0);
+        }
+
+        [Fact]
+        public void AYearTheSiteHasNoFileForFails()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Load("Дневной", "2025", "ok");
+            Assert.True(Phone.Said("Не удалось загрузить с сервера прозводственный календарь на 2025 год"));
+            Phone.Page<Сменщик.Prazdniki>();
+        }
+
+        [Fact]
+        public void LoadingAgainReplacesTheYearLoadedNotTheDatePickersYear()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Mark("Дневной", new DateTime(2027, 1, 15), "нерабочий", "ok");
+            Load("Дневной", "2026", "ok");
+            Load("Дневной", "2026", "ok");
+            Assert.Equal(new[] { "01-15", "12-31" }, Days("Дневной", "DaysVichodnoi"));
+        }
+
+        [Fact]
+        public void TheMergeSkipsDaysBeforeTheStartAndMovedDaysOffASatSunWeek()
+        {
+            Phone.StartWithDemo();
+            Change("Воспитатели", "6/1/2026 12:00:00 AM", 6, 0);
+            Change("Дневной", "1/1/2026 12:00:00 AM", 0);
+            Device.Tap("праздники");
+            Load("Воспитатели", "2026", "ok");
+            Assert.Equal(new[] { "06-12", "11-04" }, Days("Воспитатели", "DaysPrazdnichnii"));
+            Assert.Equal(new[] { "12-31" }, Days("Воспитатели", "DaysVichodnoi"));
+
+            Load("Дневной", "2026", "ok", "ok");
+            Assert.True(Phone.Said("Будут установлены только праздничные дни"));
+            Assert.Equal(14, Days("Дневной", "DaysPrazdnichnii").Length);
+            Assert.Equal(Days("Дневной", "DaysPrazdnichnii"), Days("Дневной", "DaysVichodnoi"));
+        }
+
+        [Fact]
+        public void TheMergeTakesMovedDaysForTypeP()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Load("Железнодорожный", "2026", "ok");
+            Assert.Equal(new[] { "12-31" }, Days("Железнодорожный", "DaysVichodnoi"));
+        }
+
+        [Fact]
+        public void HelpOpensTheHolidaysPage()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("праздники");
+            Device.Tap("справка");
+            Phone.Page<Сменщик.Spravka1>();
+            Assert.EndsWith("Prazdniki.html", ((Microsoft.Phone.Controls.WebBrowser)Device.Page.FindName("webBrowser1")).Source.ToString());
+        }
+    }
+}
