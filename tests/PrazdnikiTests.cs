@@ -14,7 +14,6 @@ namespace Tests
 {
     public class PrazdnikiTests
     {
-        public PrazdnikiTests() { Closed(); }
 
         // Read-only, as the page itself reads: a refused mark leaves the page's read stream open.
         static XElement Grafik(string name)
@@ -26,10 +25,6 @@ namespace Tests
         static string[] Days(string name, string kind) { return Grafik(name).Element(kind).Elements("Day").Select(d => ((DateTime)d.Element("DayData")).ToString("MM-dd")).ToArray(); }
         static string[] Listed() { return Device.Visible(Device.Page.FindName("listBox1")).Select(Device.Text).Where(t => t != null && !t.StartsWith("Создан")).ToArray(); }
         static int RedFlags() { return Device.Visible(Device.Page.FindName("Kalendar")).OfType<Rectangle>().Count(r => r.Width == 15 && r.Fill.ToString().EndsWith("FF0000")); }
-
-        // A refusal or a cancelled replacement returns without closing the page's read stream;
-        // the phone's collector closes it later, as this does before each test empties the store.
-        static void Closed() { GC.Collect(); GC.WaitForPendingFinalizers(); }
 
         static void Mark(string name, DateTime date, string button, params string[] answers)
         {
@@ -119,6 +114,8 @@ namespace Tests
             Mark("Воспитатели", new DateTime(2026, 11, 30), "праздник");
             Assert.True(Phone.Said("Дата начала отслеживания графика"));
             Assert.Empty(Grafik("Воспитатели").Descendants("Day"));
+            Mark("Воспитатели", new DateTime(2026, 12, 17), "нерабочий", "ok");
+            Assert.Equal(new[] { "12-17" }, Days("Воспитатели", "DaysVichodnoi"));
             Phone.Page<Сменщик.Prazdniki>();
         }
 

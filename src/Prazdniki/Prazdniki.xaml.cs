@@ -134,7 +134,7 @@ namespace Сменщик
                     if ((DateTime)Zapros.ZaprosOtschet > datePicker1.Value.Value.Date)
                     {
                         MessageBox.Show(AppResources.Дата_начала_отслеживания_графика_ + "\n" + ((DateTime)Zapros.ZaprosOtschet).ToString("dd MMMM yyyy", myDTFI) + "\n" + AppResources.больше_даты_рабочего_дня + "\n" + datePicker1.Value.Value.Date.ToString("dd MMMM yyyy", myDTFI));
-                        return;
+                        GrafikiFailIs.Dispose(); return;
                     }
                 }
                 GrafikiFailIs.Dispose();
@@ -191,7 +191,7 @@ namespace Сменщик
                         {
                             // Cancelling the replacement aborts the whole operation, so the date
                             // is never marked twice.
-                            return;
+                            GrafikiFailIs1.Dispose(); return;
                         }
                     }
                     GrafikiFailIs1.Dispose();
@@ -318,7 +318,7 @@ namespace Сменщик
                     if ((DateTime)Zapros.ZaprosOtschet > datePicker1.Value.Value.Date)
                     {
                         MessageBox.Show(AppResources.Дата_начала_отслеживания_графика_ + "\n" + ((DateTime)Zapros.ZaprosOtschet).ToString("dd MMMM yyyy", myDTFI) + "\n" + AppResources.больше_даты_нерабочего_дня + "\n" + datePicker1.Value.Value.Date.ToString("dd MMMM yyyy", myDTFI));
-                        return;
+                        GrafikiFailIs.Dispose(); return;
                     }
                 }
                 GrafikiFailIs.Dispose();
@@ -369,7 +369,7 @@ namespace Сменщик
                         }
                         else if (result1 == MessageBoxResult.Cancel)
                         {
-                            return;
+                            GrafikiFailIs1.Dispose(); return;
                         }
                     }
                     GrafikiFailIs1.Dispose();
@@ -492,7 +492,7 @@ namespace Сменщик
                     if ((DateTime)Zapros.ZaprosOtschet > datePicker1.Value.Value.Date)
                     {
                         MessageBox.Show(AppResources.Дата_начала_отслеживания_графика_ + "\n" + ((DateTime)Zapros.ZaprosOtschet).ToString("dd MMMM yyyy", myDTFI) + "\n" + AppResources.больше_даты_праздничного_дня + "\n" + datePicker1.Value.Value.Date.ToString("dd MMMM yyyy", myDTFI));
-                        return;
+                        GrafikiFailIs.Dispose(); return;
                     }
                     // GrafikTip stays "" if no schedule matched. That counts as not "P" below.
                     GrafikTip = (string)Zapros.ZaprosGrafikTip;
@@ -546,7 +546,7 @@ namespace Сменщик
                         }
                         else if (result1 == MessageBoxResult.Cancel)
                         {
-                            return;
+                            GrafikiFailIs1.Dispose(); return;
                         }
                     }
                     GrafikiFailIs1.Dispose();
