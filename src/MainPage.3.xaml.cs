@@ -212,8 +212,7 @@ namespace Сменщик
     
         /// <summary>
         /// The flags set by other pages are checked in a fixed order, and each is cleared after it
-        /// is handled so the action runs only once per navigation back. ResetBaza is never cleared
-        /// here, so the reset repeats on every return while it stays non-null.
+        /// is handled so the action runs only once per navigation back.
         /// </summary>
         protected override void OnNavigatedTo(NavigationEventArgs args)
         {
@@ -225,6 +224,7 @@ namespace Сменщик
 
                 // PassSetting is incremented on each reset.
                 settings.PassSetting=settings.PassSetting+1;
+                ResetBaza = null;
             }
 
             if (NastroikiFonObnovlenie != null)

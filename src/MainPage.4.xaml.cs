@@ -53,10 +53,9 @@ namespace Сменщик
                         d = 6;
                         break;
                 }
-                // Going back to day 0 and forward one month lands on the last day of the month, so
-                // its Day is the month length. Adding the offset and one gives the cell count used
-                // to size the grid. For a 31-day month starting on Wednesday (d = 2), p = 34.
-                var p = Vremia.AddDays(-Vremia.Day).AddMonths(1).Day + d+1;
+                // The month length plus the offset and one gives the cell count used to size the
+                // grid. For a 31-day month starting on Wednesday (d = 2), p = 34.
+                var p = DateTime.DaysInMonth(Vremia.Year, Vremia.Month) + d+1;
                 // Number of week rows. For example, 34 / 7 rounds up to 5, and a 30-day month
                 // starting on Sunday gives 37 / 7, which rounds up to 6.
                 int Strok = (int) (Math.Ceiling(p/7.0));
