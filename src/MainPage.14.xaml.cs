@@ -183,14 +183,14 @@ namespace Сменщик
                                 }
                                 else
                                 {
-                                    // Days off and type "O" advance the scan. If the query comes
-                                    // back empty, nothing advances, so the remaining iterations
-                                    // repeat the same date.
+                                    // Days off and type "O" advance the scan; so does a day the
+                                    // query comes back empty for.
                                     PerviiDenObshii = PerviiDenObshii.AddDays(1);
                                     NombudObshiiBudilnika++;                                    
                                     Obnulenie();
                                 }
                             }
+                            else { PerviiDenObshii = PerviiDenObshii.AddDays(1); NombudObshiiBudilnika++; }
                         }
                         if (ObshiiBudilniki == true)
                         {
@@ -360,6 +360,7 @@ namespace Сменщик
                                     Obnulenie();
                                 }
                             }
+                            else { PerviiDenObshii = PerviiDenObshii.AddDays(1); NombudObshiiBudilnika++; }
                         }
                         if (ObshiiBudilniki == true)
                         {

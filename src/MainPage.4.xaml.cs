@@ -134,10 +134,9 @@ namespace Сменщик
                                 }
 
                                 Kalendar.Children.Add(FonStrok);
-                                // Called after every day that had data, before the next day is
-                                // loaded.
-                                Obnulenie();
                             }
+                            // Called after every day, before the next day is loaded.
+                            Obnulenie();
                             // The date advances for every slot, including days without data, so
                             // columns stay aligned with weekdays.
                             VremiaPop = VremiaPop.AddDays(1);
@@ -358,8 +357,8 @@ namespace Сменщик
                                         Kalendar.Children.Add(img1);
                                     }
                                 }
-                                Obnulenie();
                             }
+                            Obnulenie();
                             VremiaPop = VremiaPop.AddDays(1);
                         }
                     }
@@ -941,6 +940,7 @@ namespace Сменщик
                                 PrixodSm++;
                                 Obnulenie();
                             }
+                            else { VremiaPop = VremiaPop.AddDays(1); PrixodSm++; }
                         }
                         if (SledRab == true)
                         {
