@@ -295,6 +295,7 @@ namespace WindowsPhone
             object v = value;
             if (settings.Contains(key) && settings[key] != null && !(settings[key] is string))
                 v = Convert.ChangeType(value, settings[key].GetType(), CultureInfo.InvariantCulture);
+            else if (value == "True" || value == "False") v = value == "True";
             settings[key] = v;
             settings.Save();
         }
