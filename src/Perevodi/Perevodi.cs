@@ -125,9 +125,9 @@ namespace Сменщик
                         IsolatedStorageFileStream fileStream = isoStore.OpenFile("Smenschiki.Xml", System.IO.FileMode.Open, FileAccess.Read);
                         SmenschikiFail = XDocument.Load(fileStream);
                         // A transfer is matched by its creation time written in en-US form. This
-                        // must be the same text the file stores, or nothing is removed. Every
-                        // Perevod under any colleague with that value is deleted.
-                        var zapros = from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodVremiaSozdania") where c.Value == PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US) select c.Parent;
+                        // must be the same text the file stores, or nothing is removed. Only the
+                        // selected colleague's Perevod with that value is deleted.
+                        var zapros = from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodVremiaSozdania") where c.Value == PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US) where c.Parent.Parent.Parent.Element("SmenschikNazvanie").Value == listPicker1.SelectedItem.ToString() select c.Parent;
                         zapros.Remove();
                         fileStream.Dispose();
                     }

@@ -138,9 +138,8 @@ namespace Сменщик
         }
 
         /// <summary>
-        /// Deletes every Perevod element whose creation time matches the selected entry's creation
-        /// time, then rewrites the whole file. Two entries with the same creation time text would
-        /// both be removed.
+        /// Deletes the selected co-worker's Perevod elements whose creation time matches the
+        /// selected entry's creation time, then rewrites the whole file.
         /// </summary>
         private void Udalit(object sender, EventArgs e)
         {
@@ -162,10 +161,9 @@ namespace Сменщик
                         using (IsolatedStorageFileStream file = fileStorage.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read))
                         {
                             SmenschikiFail = XDocument.Load(file);
-                            // The match runs against all Perevod elements in the file, not only
-                            // those of the selected co-worker.
                             var MoeDelete = from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodVremiaSozdania")
                                             where c.Value == PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(my_en_US)
+                                            where c.Parent.Parent.Parent.Element("SmenschikNazvanie").Value == listPicker1.SelectedItem.ToString()
                                             select c.Parent;
                             MoeDelete.Remove();
                             file.Dispose();
