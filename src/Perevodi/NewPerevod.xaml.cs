@@ -112,10 +112,10 @@ namespace Сменщик
                     if (GrafikiAll.Count() == 0)
                     {
                         MessageBox.Show(Сменщик.AppResources.У_вас_нет_графиков, Сменщик.AppResources.Ошибка, MessageBoxButton.OK);
-                        // GoBack is called from the constructor, before the page is shown. A list
-                        // with no schedules otherwise leaves listPicker2 empty, and Dobabit needs
-                        // a selected schedule.
-                        NavigationService.GoBack();
+                        // GoBack is queued until the page is shown, since the constructor has no
+                        // NavigationService yet. A list with no schedules otherwise leaves
+                        // listPicker2 empty, and Dobabit needs a selected schedule.
+                        Dispatcher.BeginInvoke(() => NavigationService.GoBack());
                     }
                     else
                     {
