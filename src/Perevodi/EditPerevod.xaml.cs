@@ -140,9 +140,11 @@ namespace Сменщик
           }
 
           b = 1;
-          // This assignment raises SelectionChanged, which fills listPicker3 for the stored
-          // schedule. b must already be 1 here for the crew to be preselected.
+          // The first Add already selected the first schedule, so this assignment raises no
+          // SelectionChanged when the stored schedule is that one; listPicker3 is therefore
+          // filled again here. b must already be 1 for the crew to be preselected.
           listPicker2.SelectedItem = GrafikNazvanie;
+          ZagruzkalistPicker3();
           isoFileStream.Dispose();
         }
       }
