@@ -278,7 +278,6 @@ namespace Microsoft.Phone.Controls
     {
         public event EventHandler<GestureEventArgs> Tap;
         public event EventHandler<GestureEventArgs> Hold;
-        public event EventHandler<GestureEventArgs> DoubleTap;
 
         internal bool RaiseTap(object sender, object source)
         { if (Tap == null) return false; Tap(sender, new GestureEventArgs { OriginalSource = source }); return true; }

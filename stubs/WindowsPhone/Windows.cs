@@ -108,7 +108,6 @@ namespace System.Windows
         public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
         public event EventHandler<GestureEventArgs> Tap;
         public event EventHandler<GestureEventArgs> Hold;
-        public event EventHandler<GestureEventArgs> DoubleTap;
 
         internal bool RaiseManipulationStarted(object sender, ManipulationStartedEventArgs e)
         { if (ManipulationStarted == null) return false; ManipulationStarted(sender, e); return true; }
