@@ -13,7 +13,6 @@ using WindowsPhone;
 namespace System.Windows.Controls
 {
     public enum Orientation { Vertical, Horizontal }
-    public enum ScrollBarVisibility { Disabled, Auto, Hidden, Visible }
 
     /// <summary>Children of a panel; adding one makes the panel its parent.</summary>
     public class UIElementCollection : Collection<UIElement>
@@ -39,17 +38,10 @@ namespace System.Windows.Controls
     {
         public static readonly DependencyProperty RowProperty = new DependencyProperty("Row");
         public static readonly DependencyProperty ColumnProperty = new DependencyProperty("Column");
-        public static readonly DependencyProperty RowSpanProperty = new DependencyProperty("RowSpan");
-        public static readonly DependencyProperty ColumnSpanProperty = new DependencyProperty("ColumnSpan");
         public List<RowDefinition> RowDefinitions { get; } = new List<RowDefinition>();
         public List<ColumnDefinition> ColumnDefinitions { get; } = new List<ColumnDefinition>();
-        public bool ShowGridLines { get; set; }
         public static void SetRow(FrameworkElement element, int value) { element.SetValue(RowProperty, value); }
         public static void SetColumn(FrameworkElement element, int value) { element.SetValue(ColumnProperty, value); }
-        public static void SetRowSpan(FrameworkElement element, int value) { element.SetValue(RowSpanProperty, value); }
-        public static void SetColumnSpan(FrameworkElement element, int value) { element.SetValue(ColumnSpanProperty, value); }
-        public static int GetRow(FrameworkElement element) { return (int)(element.GetValue(RowProperty) ?? 0); }
-        public static int GetColumn(FrameworkElement element) { return (int)(element.GetValue(ColumnProperty) ?? 0); }
     }
 
     public class StackPanel : Panel
@@ -63,8 +55,6 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty TopProperty = new DependencyProperty("Top");
         public static void SetLeft(UIElement element, double length) { element.SetValue(LeftProperty, length); }
         public static void SetTop(UIElement element, double length) { element.SetValue(TopProperty, length); }
-        public static double GetLeft(UIElement element) { return (double)(element.GetValue(LeftProperty) ?? 0.0); }
-        public static double GetTop(UIElement element) { return (double)(element.GetValue(TopProperty) ?? 0.0); }
     }
 
     public class Control : FrameworkElement
@@ -78,9 +68,6 @@ namespace System.Windows.Controls
         public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
         public bool IsEnabled { get; set; } = true;
-        public HorizontalAlignment HorizontalContentAlignment { get; set; }
-        public VerticalAlignment VerticalContentAlignment { get; set; }
-        public bool Focus() { return true; }
     }
 
     [ContentProperty("Content")]
@@ -96,10 +83,7 @@ namespace System.Windows.Controls
 
     public class Button : ButtonBase { }
 
-    public class HyperlinkButton : ButtonBase { public Uri NavigateUri { get; set; } }
-
     public class CheckBox : ToggleButton { }
-    public class RadioButton : ToggleButton { public string GroupName { get; set; } }
 
     [ContentProperty("Text")]
     public class TextBlock : FrameworkElement
@@ -109,7 +93,6 @@ namespace System.Windows.Controls
         public double FontSize { get; set; }
         public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
-        public FontStyle FontStyle { get; set; }
         public TextWrapping TextWrapping { get; set; }
         public TextAlignment TextAlignment { get; set; }
         public Thickness Padding { get; set; }
@@ -124,9 +107,6 @@ namespace System.Windows.Controls
         public event TextChangedEventHandler TextChanged;
         public TextWrapping TextWrapping { get; set; }
         public TextAlignment TextAlignment { get; set; }
-        public int MaxLength { get; set; }
-        public bool IsReadOnly { get; set; }
-        public bool AcceptsReturn { get; set; }
 
         public string Text
         {
@@ -148,7 +128,6 @@ namespace System.Windows.Controls
         public Brush Background { get; set; }
         public Brush BorderBrush { get; set; }
         public Thickness BorderThickness { get; set; }
-        public CornerRadius CornerRadius { get; set; }
         public Thickness Padding { get; set; }
         public UIElement Child
         {
@@ -159,10 +138,7 @@ namespace System.Windows.Controls
 
     public class ScrollViewer : ContentControl
     {
-        public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
-        public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
         public void ScrollToVerticalOffset(double offset) { }
-        public void ScrollToHorizontalOffset(double offset) { }
     }
 
     public class Image : FrameworkElement
@@ -174,9 +150,6 @@ namespace System.Windows.Controls
     public class ProgressBar : Control
     {
         public bool IsIndeterminate { get; set; }
-        public double Value { get; set; }
-        public double Minimum { get; set; }
-        public double Maximum { get; set; } = 100;
     }
 
     /// <summary>An item template: its XAML is kept and built anew for each item.</summary>
@@ -201,7 +174,6 @@ namespace System.Windows.Controls
 
         public ItemCollection Items { get; private set; }
         public DataTemplate ItemTemplate { get; set; }
-        public string DisplayMemberPath { get; set; }
 
         /// <summary>The element each item is shown by: the item itself, or its template built with the item as DataContext.</summary>
         public List<FrameworkElement> Containers { get; } = new List<FrameworkElement>();
@@ -255,7 +227,6 @@ namespace System.Windows.Controls
 
     public class ListBoxItem : ContentControl
     {
-        public bool IsSelected { get; set; }
     }
 }
 

@@ -27,18 +27,6 @@ namespace System.Windows.Media
     {
         public static Color Black { get { return Color.FromArgb(255, 0, 0, 0); } }
         public static Color White { get { return Color.FromArgb(255, 255, 255, 255); } }
-        public static Color Red { get { return Color.FromArgb(255, 255, 0, 0); } }
-        public static Color Green { get { return Color.FromArgb(255, 0, 128, 0); } }
-        public static Color Blue { get { return Color.FromArgb(255, 0, 0, 255); } }
-        public static Color Gray { get { return Color.FromArgb(255, 128, 128, 128); } }
-        public static Color LightGray { get { return Color.FromArgb(255, 211, 211, 211); } }
-        public static Color DarkGray { get { return Color.FromArgb(255, 169, 169, 169); } }
-        public static Color Yellow { get { return Color.FromArgb(255, 255, 255, 0); } }
-        public static Color Orange { get { return Color.FromArgb(255, 255, 165, 0); } }
-        public static Color Brown { get { return Color.FromArgb(255, 165, 42, 42); } }
-        public static Color Purple { get { return Color.FromArgb(255, 128, 0, 128); } }
-        public static Color Magenta { get { return Color.FromArgb(255, 255, 0, 255); } }
-        public static Color Cyan { get { return Color.FromArgb(255, 0, 255, 255); } }
         public static Color Transparent { get { return Color.FromArgb(0, 255, 255, 255); } }
 
         /// <summary>A colour by its name or in #AARRGGBB / #RRGGBB form, as XAML writes it.</summary>
@@ -84,7 +72,6 @@ namespace System.Windows.Media
         public string Source { get; private set; }
     }
 
-    public class Transform : DependencyObject { }
 }
 
 namespace System.Windows.Media.Imaging
@@ -114,7 +101,6 @@ namespace System.Windows.Threading
         internal int Outstanding;
 
         public void BeginInvoke(Action a) { lock (Queue) Queue.Enqueue(a); }
-        public bool CheckAccess() { return true; }
     }
 
     public class DispatcherTimer
@@ -173,20 +159,12 @@ namespace System.Windows.Navigation
         public IDictionary<string, string> QueryString { get; internal set; } = new Dictionary<string, string>();
     }
 
-    public class JournalEntry
-    {
-        public Uri Source { get; internal set; }
-    }
-
     public sealed class NavigationService
     {
         readonly Microsoft.Phone.Controls.PhoneApplicationFrame frame;
         internal NavigationService(Microsoft.Phone.Controls.PhoneApplicationFrame frame) { this.frame = frame; }
         public bool Navigate(Uri source) { return frame.Navigate(source); }
         public void GoBack() { frame.GoBack(); }
-        public bool CanGoBack { get { return frame.CanGoBack; } }
-        public IEnumerable<JournalEntry> BackStack { get { return frame.BackStack; } }
-        public JournalEntry RemoveBackEntry() { return frame.RemoveBackEntry(); }
         public Uri Source { get { return frame.Source; } }
     }
 }

@@ -23,12 +23,11 @@ namespace Microsoft.Phone.Controls
         public NavigationContext NavigationContext { get; } = new NavigationContext();
         public IApplicationBar ApplicationBar { get; set; }
         public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
-        public event EventHandler<CancelEventArgs> BackKeyPress;
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
         protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
-        protected virtual void OnBackKeyPress(CancelEventArgs e) { if (BackKeyPress != null) BackKeyPress(this, e); }
+        protected virtual void OnBackKeyPress(CancelEventArgs e) { }
 
         internal void NavigatedTo(NavigationEventArgs e) { OnNavigatedTo(e); }
         internal void NavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
@@ -53,18 +52,6 @@ namespace Microsoft.Phone.Controls
 
         public Uri Source { get { return source; } set { Navigate(value); } }
         public bool CanGoBack { get { return stack.Count > 0; } }
-        public IEnumerable<JournalEntry> BackStack
-        {
-            get { return Enumerable.Reverse(stack).Select(p => new JournalEntry { Source = p.Value }).ToList(); }
-        }
-
-        public JournalEntry RemoveBackEntry()
-        {
-            if (stack.Count == 0) return null;
-            var last = stack[stack.Count - 1];
-            stack.RemoveAt(stack.Count - 1);
-            return new JournalEntry { Source = last.Value };
-        }
 
         public bool Navigate(Uri uri)
         {
@@ -153,7 +140,6 @@ namespace Microsoft.Phone.Controls
     {
         public object Title { get; set; }
         public int SelectedIndex { get; set; }
-        public object DefaultItem { get; set; }
     }
 
     public class PivotItem : ContentControl { public object Header { get; set; } }
@@ -174,8 +160,6 @@ namespace Microsoft.Phone.Controls
     public class ListPicker : Selector
     {
         public object Header { get; set; }
-        public string FullModeHeader { get; set; }
-        public DataTemplate FullModeItemTemplate { get; set; }
 
         public new int SelectedIndex
         {
@@ -264,8 +248,6 @@ namespace Microsoft.Phone.Controls
     public class WrapPanel : Panel
     {
         public Orientation Orientation { get; set; } = Orientation.Horizontal;
-        public double ItemWidth { get; set; } = double.NaN;
-        public double ItemHeight { get; set; } = double.NaN;
     }
 
     public class GestureEventArgs : EventArgs
@@ -288,12 +270,6 @@ namespace Microsoft.Phone.Controls
     public static class GestureService
     {
         static readonly DependencyProperty GestureListenerProperty = new DependencyProperty("GestureListener");
-        public static GestureListener GetGestureListener(DependencyObject obj)
-        {
-            var l = obj.GetValue(GestureListenerProperty) as GestureListener;
-            if (l == null) { l = new GestureListener(); obj.SetValue(GestureListenerProperty, l); }
-            return l;
-        }
         public static void SetGestureListener(DependencyObject obj, GestureListener value) { obj.SetValue(GestureListenerProperty, value); }
         internal static GestureListener Listener(DependencyObject obj) { return obj.GetValue(GestureListenerProperty) as GestureListener; }
     }
@@ -309,8 +285,6 @@ namespace Microsoft.Phone.Controls
         Uri source;
         public event EventHandler<NavigatingEventArgs> Navigating;
         public event EventHandler<NavigationEventArgs> Navigated;
-        public event EventHandler<NavigationEventArgs> LoadCompleted;
-        public bool IsScriptEnabled { get; set; }
         public Uri Source { get { return source; } set { Navigate(value); } }
 
         public void Navigate(Uri uri)
@@ -323,7 +297,6 @@ namespace Microsoft.Phone.Controls
             Dispatcher.BeginInvoke(() =>
             {
                 if (Navigated != null) Navigated(this, new NavigationEventArgs(null, uri));
-                if (LoadCompleted != null) LoadCompleted(this, new NavigationEventArgs(null, uri));
             });
         }
     }

@@ -25,7 +25,6 @@ namespace Microsoft.Phone.Tasks
     public class EmailResult : TaskEventArgs
     {
         public string Email { get; internal set; }
-        public string DisplayName { get; internal set; }
     }
 
     public class ChooserBase<TTaskEventArgs> where TTaskEventArgs : TaskEventArgs
@@ -77,7 +76,6 @@ namespace Microsoft.Phone.Tasks
     public class WebBrowserTask
     {
         public Uri Uri { get; set; }
-        public string URL { get { return Uri == null ? null : Uri.ToString(); } set { Uri = new Uri(value); } }
         public void Show() { Device.Say("[browser] " + Uri); }
     }
 }
@@ -121,7 +119,6 @@ namespace Microsoft.Phone.Scheduler
     {
         protected ScheduledTask(string name) : base(name) { }
         public string Description { get; set; }
-        public DateTime LastScheduledTime { get; internal set; }
     }
 
     public sealed class PeriodicTask : ScheduledTask
@@ -152,11 +149,7 @@ namespace Microsoft.Phone.Scheduler
             actions.Remove(a);
         }
 
-        public static void Replace(ScheduledAction action) { Remove(action.Name); actions.Add(action); }
-
         public static IEnumerable<T> GetActions<T>() where T : ScheduledAction { return actions.OfType<T>().ToList(); }
-
-        public static void LaunchForTest(string name, TimeSpan delay) { }
 
         internal static void Reset() { actions.Clear(); }
     }
@@ -211,19 +204,10 @@ namespace System.IO.IsolatedStorage
 
         public object this[string key] { get { return values[key]; } set { values[key] = value; } }
         public int Count { get { return values.Count; } }
-        public ICollection Keys { get { return values.Keys; } }
         public void Add(string key, object value) { values.Add(key, value); }
         public bool Contains(string key) { return values.ContainsKey(key); }
         public bool Remove(string key) { return values.Remove(key); }
         public void Clear() { values.Clear(); }
-
-        public bool TryGetValue<T>(string key, out T value)
-        {
-            object v;
-            if (values.TryGetValue(key, out v)) { value = (T)v; return true; }
-            value = default(T);
-            return false;
-        }
 
         public void Save()
         {

@@ -11,8 +11,6 @@ using WindowsPhone;
 
 namespace Microsoft.Phone.Shell
 {
-    public enum ApplicationBarMode { Default, Minimized }
-
     public interface IApplicationBarMenuItem
     {
         string Text { get; set; }
@@ -30,9 +28,6 @@ namespace Microsoft.Phone.Shell
         bool IsVisible { get; set; }
         bool IsMenuEnabled { get; set; }
         double Opacity { get; set; }
-        ApplicationBarMode Mode { get; set; }
-        Color BackgroundColor { get; set; }
-        Color ForegroundColor { get; set; }
         IList Buttons { get; }
         IList MenuItems { get; }
     }
@@ -60,9 +55,6 @@ namespace Microsoft.Phone.Shell
         public bool IsVisible { get; set; }
         public bool IsMenuEnabled { get; set; }
         public double Opacity { get; set; }
-        public ApplicationBarMode Mode { get; set; }
-        public Color BackgroundColor { get; set; }
-        public Color ForegroundColor { get; set; }
         public IList Buttons { get; } = new List<object>();
         public IList MenuItems { get; } = new List<object>();
     }
@@ -75,9 +67,7 @@ namespace Microsoft.Phone.Shell
     public class LaunchingEventArgs : EventArgs { }
     public class ClosingEventArgs : EventArgs { }
     public class DeactivatedEventArgs : EventArgs { }
-    public class ActivatedEventArgs : EventArgs { public bool IsApplicationInstancePreserved { get; internal set; } }
-
-    public enum IdleDetectionMode { Enabled, Disabled }
+    public class ActivatedEventArgs : EventArgs { }
 
     /// <summary>The app's lifetime: the phone raises these as it starts, leaves and closes the app.</summary>
     public class PhoneApplicationService
@@ -85,17 +75,15 @@ namespace Microsoft.Phone.Shell
         public PhoneApplicationService() { Current = this; }
         public static PhoneApplicationService Current { get; private set; }
         public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
-        public IdleDetectionMode UserIdleDetectionMode { get; set; }
-        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ClosingEventArgs> Closing;
+#pragma warning disable CS0067 // App.xaml joins them; the stand-in never sends the app to the background.
         public event EventHandler<ActivatedEventArgs> Activated;
         public event EventHandler<DeactivatedEventArgs> Deactivated;
+#pragma warning restore CS0067
 
         internal void RaiseLaunching() { if (Launching != null) Launching(this, new LaunchingEventArgs()); }
         internal void RaiseClosing() { if (Closing != null) Closing(this, new ClosingEventArgs()); }
-        internal void RaiseActivated() { if (Activated != null) Activated(this, new ActivatedEventArgs { IsApplicationInstancePreserved = true }); }
-        internal void RaiseDeactivated() { if (Deactivated != null) Deactivated(this, new DeactivatedEventArgs()); }
     }
 
     public abstract class ShellTileData
@@ -109,7 +97,6 @@ namespace Microsoft.Phone.Shell
         public Uri BackgroundImage { get; set; }
         public string BackTitle { get; set; }
         public string BackContent { get; set; }
-        public Uri BackBackgroundImage { get; set; }
     }
 
     /// <summary>A tile on the Start screen; the first is the app's own.</summary>
@@ -151,16 +138,12 @@ namespace Microsoft.Phone.Shell
     }
 
     public enum UpdateInterval { EveryHour, EveryDay, EveryWeek, EveryMonth }
-    public enum UpdateRecurrence { Onetime, Interval }
 
     public class ShellTileSchedule
     {
         public ShellTileSchedule() { }
         public ShellTileSchedule(ShellTile tileId) { }
         public UpdateInterval Interval { get; set; }
-        public UpdateRecurrence Recurrence { get; set; }
-        public int MaxUpdateCount { get; set; }
-        public Uri RemoteImageUri { get; set; }
         public DateTime StartTime { get; set; }
         public void Start() { Device.Say("[tile schedule] started"); }
         public void Stop() { Device.Say("[tile schedule] stopped"); }

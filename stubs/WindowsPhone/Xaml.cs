@@ -286,7 +286,6 @@ namespace WindowsPhone
                 var n = Numbers(s);
                 return n.Length == 1 ? new Thickness(n[0]) : n.Length == 2 ? new Thickness(n[0], n[1], n[0], n[1]) : new Thickness(n[0], n[1], n[2], n[3]);
             }
-            if (u == typeof(CornerRadius)) return new CornerRadius(Numbers(s)[0]);
             if (u == typeof(GridLength))
             {
                 if (s == "Auto") return GridLength.Auto;
