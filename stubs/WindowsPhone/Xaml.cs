@@ -179,9 +179,8 @@ namespace WindowsPhone
                 if (content != null) Fill(o, content, new List<object> { built }, new List<XElement> { child });
             }
 
-            if (!el.HasElements && !string.IsNullOrWhiteSpace(el.Value) && content != null && content.PropertyType == typeof(string))
-                content.SetValue(o, el.Value.Trim());
-            else if (!el.HasElements && !string.IsNullOrWhiteSpace(el.Value) && content != null && content.PropertyType == typeof(object))
+            if (!el.HasElements && !string.IsNullOrWhiteSpace(el.Value) && content != null
+                && (content.PropertyType == typeof(string) || content.PropertyType == typeof(object)))
                 content.SetValue(o, el.Value.Trim());
         }
 
@@ -210,7 +209,6 @@ namespace WindowsPhone
             }
             if (p.CanWrite && items.Count > 0) p.SetValue(o, items[0]);
             else if (list != null) foreach (var item in items) list.Add(item);
-            else if (current is UIElementCollection) foreach (var item in items) ((UIElementCollection)current).Add((UIElement)item);
         }
 
         static void Name(object o, string name, Context ctx)
