@@ -278,17 +278,19 @@ namespace System.Windows.Controls.Primitives
         public int SelectedIndex
         {
             get { return selectedIndex; }
-            set
-            {
-                if (value < -1 || value >= Items.Count) throw new ArgumentOutOfRangeException("SelectedIndex");
-                Select(value);
-            }
+            set { CheckSelection(value, "SelectedIndex"); Select(value); }
         }
 
         public object SelectedItem
         {
             get { return selectedIndex < 0 || selectedIndex >= Items.Count ? null : Items[selectedIndex]; }
-            set { Select(value == null ? -1 : Items.IndexOf(value)); }
+            set { int i = value == null ? -1 : Items.IndexOf(value); CheckSelection(i, "SelectedItem"); Select(i); }
+        }
+
+        /// <summary>Refuses a selection the control cannot take: an index past its items.</summary>
+        protected virtual void CheckSelection(int index, string property)
+        {
+            if (property == "SelectedIndex" && (index < -1 || index >= Items.Count)) throw new ArgumentOutOfRangeException(property);
         }
 
         protected void Select(int index)

@@ -257,7 +257,7 @@ namespace WindowsPhone
             var list = Named<Selector>(name);
             int i = list.Items.Cast<object>().ToList().FindIndex(x => Convert.ToString(x, CultureInfo.InvariantCulture) == indexOrText);
             if (i < 0 && !int.TryParse(indexOrText, out i)) throw new InvalidOperationException(name + " has no item \"" + indexOrText + "\".");
-            if (list is ListPicker) Run(() => ((ListPicker)list).SelectedIndex = i); else Run(() => list.SelectedIndex = i);
+            Run(() => list.SelectedIndex = i);
         }
 
         public static void Date(string name, DateTime date)

@@ -161,31 +161,15 @@ namespace Microsoft.Phone.Controls
     {
         public object Header { get; set; }
 
-        public new int SelectedIndex
+        protected override void CheckSelection(int index, string property)
         {
-            get { return base.SelectedIndex; }
-            set
-            {
-                if (value < -1 || value >= Items.Count || (value == -1 && Items.Count > 0))
-                    throw new InvalidOperationException("SelectedIndex must always be set to a valid value.");
-                Select(value);
-            }
-        }
-
-        public new object SelectedItem
-        {
-            get { return base.SelectedItem; }
-            set
-            {
-                int i = value == null ? -1 : Items.IndexOf(value);
-                if (i == -1 && Items.Count > 0) throw new InvalidOperationException("SelectedItem must always be set to a valid value.");
-                Select(i);
-            }
+            if (index < -1 || index >= Items.Count || (index == -1 && Items.Count > 0))
+                throw new InvalidOperationException(property + " must always be set to a valid value.");
         }
 
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
-            object selected = base.SelectedItem;
+            object selected = SelectedItem;
             Containers.Clear();
             if (Items.Count == 0) { Select(-1); return; }
             int i = selected == null ? -1 : Items.IndexOf(selected);
