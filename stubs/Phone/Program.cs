@@ -17,21 +17,33 @@ static class Program
 
     static int Main()
     {
-        Device.Asker = prompt => Console.ReadLine()?.Trim() ?? "cancel";
+        Device.Asker = prompt => Next() ?? "cancel";
         Device.Start(() => new Сменщик.App());
         Print();
         string line;
-        while (!Device.Closed && (line = Console.ReadLine()) != null)
+        while (!Device.Closed && (line = Next()) != null)
         {
-            line = line.Trim();
-            if (line == "" || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
             if (line == "quit") break;
             try { Do(line); }
             catch (Exception ex) { Console.WriteLine("[phone] " + ex.Message); }
             if (!Device.Closed) Print();
         }
+        // quit, or the end of the input: the user leaves the app as the Start key does.
+        if (!Device.Closed) Device.Leave();
         return 0;
+    }
+
+    /// <summary>The user's next line; blank lines and # comments are skipped.</summary>
+    static string Next()
+    {
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line != "" && !line.StartsWith("#")) return line;
+        }
+        return null;
     }
 
     static void Do(string line)

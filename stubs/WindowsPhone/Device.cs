@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Threading;
@@ -13,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
+using System.Xml.Linq;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Scheduler;
 using Microsoft.Phone.Shell;
@@ -96,6 +98,7 @@ namespace WindowsPhone
         {
             SynchronizationContext.SetSynchronizationContext(new UiSynchronizationContext());
             Closed = false;
+            Forget();
             createApp();
             if (PhoneApplicationService.Current != null) PhoneApplicationService.Current.RaiseLaunching();
             Frame.Navigate(new Uri(uri, UriKind.Relative));
@@ -106,16 +109,41 @@ namespace WindowsPhone
         public static void Reset()
         {
             using (var store = IsolatedStorageFile.GetUserStoreForApplication()) store.Remove();
-            IsolatedStorageSettings.Forget();
-            ScheduledActionService.Reset();
-            ShellTile.Reset();
-            lock (Dispatcher.Ui.Queue) Dispatcher.Ui.Queue.Clear();
-            Dispatcher.Ui.Timers.Clear();
+            Forget();
             Said.Clear();
             answers.Clear();
             Frame = null;
             Trial = true;
         }
+
+        /// <summary>Drops what the last run held in memory (settings, scheduled actions, tiles, the UI loop); they are read again from the store.</summary>
+        static void Forget()
+        {
+            IsolatedStorageSettings.Forget();
+            ScheduledActionService.Forget();
+            ShellTile.Forget();
+            lock (Dispatcher.Ui.Queue) Dispatcher.Ui.Queue.Clear();
+            Dispatcher.Ui.Timers.Clear();
+        }
+
+        /// <summary>A file the phone keeps for itself in the store beside the app's files, or null.</summary>
+        internal static XElement Kept(string file)
+        {
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                if (!store.FileExists(file)) return null;
+                using (var stream = store.OpenFile(file, FileMode.Open)) return XElement.Load(stream);
+            }
+        }
+
+        internal static void Keep(string file, XElement root)
+        {
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var stream = store.OpenFile(file, FileMode.Create)) root.Save(stream);
+        }
+
+        /// <summary>An attribute for a value that is set; none for null.</summary>
+        internal static XAttribute Attribute(string name, object value) { return value == null ? null : new XAttribute(name, value); }
 
         /// <summary>Runs what the user did, then the UI loop until it is idle, as the phone does after a touch.</summary>
         public static void Run(Action action)
@@ -256,7 +284,7 @@ namespace WindowsPhone
         {
             var list = Named<Selector>(name);
             int i = list.Items.Cast<object>().ToList().FindIndex(x => Convert.ToString(x, CultureInfo.InvariantCulture) == indexOrText);
-            if (i < 0 && !int.TryParse(indexOrText, out i)) throw new InvalidOperationException(name + " has no item \"" + indexOrText + "\".");
+            if ((i < 0 && !int.TryParse(indexOrText, out i)) || i < 0 || i >= list.Items.Count) throw new InvalidOperationException(name + " has no item \"" + indexOrText + "\".");
             Run(() => list.SelectedIndex = i);
         }
 
@@ -285,6 +313,16 @@ namespace WindowsPhone
                 if (PhoneApplicationService.Current != null) PhoneApplicationService.Current.RaiseClosing();
                 IsolatedStorageSettings.ApplicationSettings.Save();
                 Closed = true;
+            });
+        }
+
+        /// <summary>The Start key: the phone leaves the app, raising Deactivated, and saves its settings.</summary>
+        public static void Leave()
+        {
+            Run(() =>
+            {
+                if (PhoneApplicationService.Current != null) PhoneApplicationService.Current.RaiseDeactivated();
+                IsolatedStorageSettings.ApplicationSettings.Save();
             });
         }
 

@@ -22,7 +22,6 @@ namespace Microsoft.Phone.Controls
         public NavigationService NavigationService { get; internal set; }
         public NavigationContext NavigationContext { get; } = new NavigationContext();
         public IApplicationBar ApplicationBar { get; set; }
-        public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
@@ -139,7 +138,6 @@ namespace Microsoft.Phone.Controls
     public class Panorama : ItemsControl
     {
         public object Title { get; set; }
-        public int SelectedIndex { get; set; }
     }
 
     public class PivotItem : ContentControl { public object Header { get; set; } }

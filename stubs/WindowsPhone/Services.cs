@@ -2,7 +2,7 @@
 // of alarms, reminders and background tasks (Microsoft.Phone.Scheduler), the store's licence
 // (Microsoft.Phone.Marketplace), device facts (Microsoft.Phone.Info) and the app's settings kept
 // in its isolated store (System.IO.IsolatedStorage.IsolatedStorageSettings). Tasks print what the
-// phone would show; the scheduler keeps its actions in memory.
+// phone would show; the scheduler keeps its actions in the store, as the phone keeps them across starts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,7 +51,6 @@ namespace Microsoft.Phone.Tasks
     public class EmailComposeTask
     {
         public string To { get; set; }
-        public string Cc { get; set; }
         public string Subject { get; set; }
         public string Body { get; set; }
         public void Show() { Device.Say("[email] To " + To + " Subject " + Subject + " Body " + Body); }
@@ -98,7 +97,7 @@ namespace Microsoft.Phone.Scheduler
     {
         protected ScheduledNotification(string name) : base(name) { }
         public string Content { get; set; }
-        public virtual string Title { get; set; }
+        public string Title { get; set; }
         public RecurrenceInterval RecurrenceType { get; set; }
     }
 
@@ -106,13 +105,11 @@ namespace Microsoft.Phone.Scheduler
     {
         public Alarm(string name) : base(name) { }
         public Uri Sound { get; set; }
-        public override string Title { get { return null; } set { throw new NotSupportedException("An alarm has no title."); } }
     }
 
     public sealed class Reminder : ScheduledNotification
     {
         public Reminder(string name) : base(name) { }
-        public Uri NavigationUri { get; set; }
     }
 
     public abstract class ScheduledTask : ScheduledAction
@@ -126,32 +123,73 @@ namespace Microsoft.Phone.Scheduler
         public PeriodicTask(string name) : base(name) { }
     }
 
-    /// <summary>The phone's scheduler: actions are kept in the order they were added.</summary>
+    /// <summary>The phone's scheduler: actions are kept in the order they were added, and in the store's
+    /// __ScheduledActions file until the app removes them.</summary>
     public static class ScheduledActionService
     {
-        static readonly List<ScheduledAction> actions = new List<ScheduledAction>();
+        const string FileName = "__ScheduledActions";
+        static List<ScheduledAction> actions;
+        static List<ScheduledAction> Actions { get { if (actions == null) actions = Load(); return actions; } }
 
         public static void Add(ScheduledAction action)
         {
-            if (Find(action.Name) != null) throw new InvalidOperationException("BNS Error: The action name already exists");
+            if (Find(action.Name) != null) throw new InvalidOperationException("The scheduler already has an action named " + action.Name + ".");
             var notification = action as ScheduledNotification;
-            actions.Add(action);
+            Actions.Add(action);
+            Save();
             Device.Say("[scheduled] " + action.GetType().Name + " " + action.Name + " " + action.BeginTime.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture)
                 + (notification != null && notification.Content != null ? " " + notification.Content : ""));
         }
 
-        public static ScheduledAction Find(string name) { return actions.FirstOrDefault(a => a.Name == name); }
+        public static ScheduledAction Find(string name) { return Actions.FirstOrDefault(a => a.Name == name); }
 
         public static void Remove(string name)
         {
             var a = Find(name);
-            if (a == null) throw new InvalidOperationException("BNS Error: The action does not exist");
-            actions.Remove(a);
+            if (a == null) throw new InvalidOperationException("The scheduler has no action named " + name + ".");
+            Actions.Remove(a);
+            Save();
         }
 
-        public static IEnumerable<T> GetActions<T>() where T : ScheduledAction { return actions.OfType<T>().ToList(); }
+        public static IEnumerable<T> GetActions<T>() where T : ScheduledAction { return Actions.OfType<T>().ToList(); }
 
-        internal static void Reset() { actions.Clear(); }
+        /// <summary>Forgets the actions read so far, as a new start of the app does.</summary>
+        internal static void Forget() { actions = null; }
+
+        /// <summary>Keeps what the app sets on each action.</summary>
+        static void Save()
+        {
+            Device.Keep(FileName, new XElement("Actions", actions.Select(a => new XElement(a.GetType().Name,
+                new XAttribute("Name", a.Name), new XAttribute("BeginTime", a.BeginTime), new XAttribute("ExpirationTime", a.ExpirationTime),
+                Device.Attribute("RecurrenceType", (a as ScheduledNotification)?.RecurrenceType),
+                Device.Attribute("Content", (a as ScheduledNotification)?.Content), Device.Attribute("Title", (a as ScheduledNotification)?.Title),
+                Device.Attribute("Sound", (a as Alarm)?.Sound?.OriginalString), Device.Attribute("Description", (a as ScheduledTask)?.Description)))));
+        }
+
+        static List<ScheduledAction> Load()
+        {
+            var list = new List<ScheduledAction>();
+            var root = Device.Kept(FileName);
+            if (root == null) return list;
+            foreach (var e in root.Elements())
+            {
+                string name = (string)e.Attribute("Name");
+                ScheduledAction a = e.Name == "Alarm" ? new Alarm(name) : e.Name == "Reminder" ? new Reminder(name) : (ScheduledAction)new PeriodicTask(name);
+                a.BeginTime = (DateTime)e.Attribute("BeginTime");
+                a.ExpirationTime = (DateTime)e.Attribute("ExpirationTime");
+                var n = a as ScheduledNotification;
+                if (n != null)
+                {
+                    n.RecurrenceType = (RecurrenceInterval)Enum.Parse(typeof(RecurrenceInterval), (string)e.Attribute("RecurrenceType"));
+                    n.Content = (string)e.Attribute("Content");
+                    n.Title = (string)e.Attribute("Title");
+                }
+                if (e.Attribute("Sound") != null) ((Alarm)a).Sound = new Uri((string)e.Attribute("Sound"), UriKind.RelativeOrAbsolute);
+                if (a is ScheduledTask) ((ScheduledTask)a).Description = (string)e.Attribute("Description");
+                list.Add(a);
+            }
+            return list;
+        }
     }
 }
 

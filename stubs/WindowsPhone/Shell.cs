@@ -1,12 +1,13 @@
 // Stand-in for the phone's shell (Microsoft.Phone.Shell): the application bar, the app's lifetime
-// events and the Start screen's tiles. Tiles are kept in memory and what the Start screen would
-// show is printed.
+// events and the Start screen's tiles. Tiles are kept in the store, as the phone keeps them across
+// starts, and what the Start screen would show is printed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using System.Xml.Linq;
 using WindowsPhone;
 
 namespace Microsoft.Phone.Shell
@@ -74,16 +75,16 @@ namespace Microsoft.Phone.Shell
     {
         public PhoneApplicationService() { Current = this; }
         public static PhoneApplicationService Current { get; private set; }
-        public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ClosingEventArgs> Closing;
-#pragma warning disable CS0067 // App.xaml joins them; the stand-in never sends the app to the background.
-        public event EventHandler<ActivatedEventArgs> Activated;
         public event EventHandler<DeactivatedEventArgs> Deactivated;
+#pragma warning disable CS0067 // App.xaml joins it; the stand-in never brings a left app back.
+        public event EventHandler<ActivatedEventArgs> Activated;
 #pragma warning restore CS0067
 
         internal void RaiseLaunching() { if (Launching != null) Launching(this, new LaunchingEventArgs()); }
         internal void RaiseClosing() { if (Closing != null) Closing(this, new ClosingEventArgs()); }
+        internal void RaiseDeactivated() { if (Deactivated != null) Deactivated(this, new DeactivatedEventArgs()); }
     }
 
     public abstract class ShellTileData
@@ -99,21 +100,24 @@ namespace Microsoft.Phone.Shell
         public string BackContent { get; set; }
     }
 
-    /// <summary>A tile on the Start screen; the first is the app's own.</summary>
+    /// <summary>A tile on the Start screen; the first is the app's own. The others are kept in the
+    /// store's __ShellTiles file until they are unpinned.</summary>
     public sealed class ShellTile
     {
-        static readonly List<ShellTile> tiles = new List<ShellTile> { new ShellTile { NavigationUri = new Uri("/", UriKind.Relative) } };
+        const string FileName = "__ShellTiles";
+        static List<ShellTile> tiles;
+        static List<ShellTile> Tiles { get { if (tiles == null) tiles = Load(); return tiles; } }
         public Uri NavigationUri { get; private set; }
         public string Title { get; private set; }
         public string BackContent { get; private set; }
-        public static IEnumerable<ShellTile> ActiveTiles { get { return tiles.ToList(); } }
+        public static IEnumerable<ShellTile> ActiveTiles { get { return Tiles.ToList(); } }
 
         public static void Create(Uri navigationUri, ShellTileData initialData)
         {
-            if (tiles.Any(t => t.NavigationUri.OriginalString == navigationUri.OriginalString))
-                throw new InvalidOperationException("Tiles can only be created when the application is in the foreground");
+            if (Tiles.Any(t => t.NavigationUri.OriginalString == navigationUri.OriginalString))
+                throw new InvalidOperationException("A tile for " + navigationUri + " is already pinned.");
             var tile = new ShellTile { NavigationUri = navigationUri };
-            tiles.Add(tile);
+            Tiles.Add(tile);
             tile.Apply(initialData, "pinned");
         }
 
@@ -121,8 +125,9 @@ namespace Microsoft.Phone.Shell
 
         public void Delete()
         {
-            if (this == tiles[0]) throw new InvalidOperationException("The application tile cannot be deleted");
-            tiles.Remove(this);
+            if (this == Tiles[0]) throw new InvalidOperationException("The application tile cannot be deleted");
+            Tiles.Remove(this);
+            Save();
             Device.Say("[tile] unpinned " + NavigationUri);
         }
 
@@ -131,10 +136,28 @@ namespace Microsoft.Phone.Shell
             if (data.Title != null) Title = data.Title;
             var standard = data as StandardTileData;
             if (standard != null && standard.BackContent != null) BackContent = standard.BackContent;
+            Save();
             Device.Say("[tile] " + what + " " + NavigationUri + " Title " + Title + " Back " + BackContent);
         }
 
-        internal static void Reset() { tiles.RemoveRange(1, tiles.Count - 1); }
+        /// <summary>Forgets the tiles read so far, as a new start of the app does.</summary>
+        internal static void Forget() { tiles = null; }
+
+        static void Save()
+        {
+            Device.Keep(FileName, new XElement("Tiles", tiles.Skip(1).Select(t => new XElement("Tile",
+                new XAttribute("NavigationUri", t.NavigationUri.OriginalString), Device.Attribute("Title", t.Title), Device.Attribute("BackContent", t.BackContent)))));
+        }
+
+        static List<ShellTile> Load()
+        {
+            var list = new List<ShellTile> { new ShellTile { NavigationUri = new Uri("/", UriKind.Relative) } };
+            var root = Device.Kept(FileName);
+            if (root != null)
+                list.AddRange(root.Elements("Tile").Select(e => new ShellTile { NavigationUri = new Uri((string)e.Attribute("NavigationUri"), UriKind.RelativeOrAbsolute),
+                    Title = (string)e.Attribute("Title"), BackContent = (string)e.Attribute("BackContent") }));
+            return list;
+        }
     }
 
     public enum UpdateInterval { EveryHour, EveryDay, EveryWeek, EveryMonth }
@@ -146,6 +169,5 @@ namespace Microsoft.Phone.Shell
         public UpdateInterval Interval { get; set; }
         public DateTime StartTime { get; set; }
         public void Start() { Device.Say("[tile schedule] started"); }
-        public void Stop() { Device.Say("[tile schedule] stopped"); }
     }
 }

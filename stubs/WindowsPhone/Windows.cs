@@ -76,8 +76,6 @@ namespace System.Windows
         }
     }
 
-    public class Style { }
-
     public class UIElement : DependencyObject
     {
         public Visibility Visibility { get; set; }
@@ -111,7 +109,6 @@ namespace System.Windows
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
         public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
         public object Tag { get; set; }
-        public Style Style { get; set; }
         public ResourceDictionary Resources { get; } = new ResourceDictionary();
         public DependencyObject Parent { get; internal set; }
         public event RoutedEventHandler Loaded;
@@ -168,7 +165,6 @@ namespace System.Windows
         {
             current = this;
             Resources["PhoneDarkThemeVisibility"] = Visibility.Visible;
-            Resources["PhoneLightThemeVisibility"] = Visibility.Collapsed;
         }
 
         public static Application Current { get { return current; } }
