@@ -13,7 +13,7 @@ using WindowsPhone;
 
 static class Program
 {
-    const string Help = "commands: tap NAME|TEXT, hold NAME|TEXT, type NAME TEXT, pick NAME INDEX|TEXT, date NAME yyyy-MM-dd, time NAME HH:mm, back, setting KEY VALUE, ok, cancel, quit";
+    const string Help = "commands: tap NAME|TEXT, hold NAME|TEXT, type NAME TEXT, pick NAME INDEX|TEXT, date NAME yyyy-MM-dd, time NAME HH:mm, back, setting Sait URL, ok, cancel, quit";
 
     static int Main()
     {
@@ -61,7 +61,10 @@ static class Program
             case "date": Device.Date(two[0], DateTime.ParseExact(arg, "yyyy-MM-dd", CultureInfo.InvariantCulture)); break;
             case "time": Device.Time(two[0], TimeSpan.ParseExact(arg, "hh\\:mm", CultureInfo.InvariantCulture)); break;
             case "back": Device.Back(); break;
-            case "setting": Device.Setting(two[0], arg); break;
+            case "setting":
+                // Only the site's address: the app's other settings are made on its pages, behind its trial checks.
+                if (two[0] == "Sait") Device.Setting(two[0], arg); else Console.WriteLine("[phone] only the site's address can be set: setting Sait URL");
+                break;
             case "ok": case "cancel": Console.WriteLine("[phone] no question is open"); break;
             default: Console.WriteLine(Help); break;
         }
