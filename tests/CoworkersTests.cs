@@ -238,5 +238,13 @@ namespace Tests
             Phone.Page<Сменщик.Spravka1>();
             Assert.EndsWith("?name=NewPerevod", Device.Frame.Source.OriginalString);
         }
+
+        [Fact]
+        public void AnOpenEndedTransferShowsNoEndDate()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("переводы");
+            Assert.Contains(Device.Visible(Device.Page.FindName("listBox1")).Select(Device.Text), t => t != null && t.EndsWith(" - Неограничено"));
+        }
     }
 }

@@ -205,5 +205,45 @@ namespace Tests
                 Device.Back();
             }
         }
+
+        [Fact]
+        public void TheWizardStopsAtTheTrialsFourCoworkersAndHandsBackEveryNameItsStepsMade()
+        {
+            Phone.StartWithDemo();
+            Device.Tap("мастер");
+            Device.Tap("button1");
+            Device.Type("textBox1", "Новый");
+            Shifts();
+            Brigades();
+            Device.Tap("добавить");
+            foreach (var name in new[] { "Пётр", "Иван" })
+            {
+                Device.Tap("button2");
+                Device.Type("textBox1", name);
+                Device.Tap("добавить");
+            }
+            Device.Answer("ok");
+            Device.Tap("button2");
+            Assert.True(Phone.Said("[store]"));
+            Phone.Page<Сменщик.Master>();
+            Assert.Equal(4, Phone.File("Smenschiki.Xml").Descendants("Smenschik").Count());
+
+            Device.Tap("button3");
+            Device.Back();
+            Device.Back();
+
+            Assert.Equal("Новый", ((Microsoft.Phone.Controls.ListPicker)Device.Page.FindName("listPicker2")).SelectedItem);
+            Assert.Equal("Иван", ((Microsoft.Phone.Controls.ListPicker)Device.Page.FindName("listPicker1")).SelectedItem);
+        }
+
+        [Fact]
+        public void TheWizardShowsTheUsersBackground()
+        {
+            Phone.StartWithDemo();
+            Device.Setting("FonOsnovnoi", "/Images/Rose_800.jpg");
+            Device.Tap("мастер");
+            var fon = (System.Windows.Media.ImageBrush)((Grid)Device.Page.FindName("LayoutRoot")).Background;
+            Assert.Equal("/Images/Rose_800.jpg", ((System.Windows.Media.Imaging.BitmapImage)fon.ImageSource).UriSource.OriginalString);
+        }
     }
 }

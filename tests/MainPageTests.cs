@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using System.Xml.Linq;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Scheduler;
 using WindowsPhone;
@@ -242,6 +243,34 @@ namespace Tests
             NewCoworker("Пётр", DateTime.Now.Date.AddDays(20), "Дневной", true);
 
             Assert.Contains(Device.Said, s => s.StartsWith("[tile] updated") && s.Contains("Back начало смены"));
+        }
+
+        /// <summary>Makes Дневной one shift from midnight to midnight on every day of the week.</summary>
+        static void RoundTheClock()
+        {
+            var doc = Phone.File("Grafiki.Xml");
+            var g = doc.Descendants("Grafik").Single(x => (string)x.Element("GrafikNazvanie") == "Дневной");
+            var smena = g.Element("Smeni").Element("Smena");
+            smena.Elements("OsobieDen").Remove();
+            smena.Element("SmenaNachalo").Value = smena.Element("SmenaKonets").Value = "12:00 AM";
+            smena.Element("SmenaKonetsGalochka").Value = "True";
+            g.Element("NedelnieVichodnie").RemoveNodes();
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var stream = store.OpenFile("Grafiki.Xml", System.IO.FileMode.Create)) doc.Save(stream);
+        }
+
+        [Fact]
+        public void TheCountdownHasASpaceBeforeItsNumber()
+        {
+            Phone.StartWithDemo();
+            RoundTheClock();
+            NewCoworker("Пётр", DateTime.Today, "Дневной", false);
+            NewCoworker("Иван", DateTime.Today.AddDays(1), "Дневной", false);
+
+            Device.Tap("Kalendar");
+            Assert.Contains(Texts("Kalendar"), t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^до начала смены \d"));
+            Device.Pick("listPicker1", "Пётр");
+            Assert.Contains(Texts("Kalendar"), t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^до конца смены \d"));
         }
     }
 }

@@ -208,7 +208,7 @@ namespace Tests
             Load("Дневной", "2026", "ok", "ok");
             Assert.True(Phone.Said("Будут установлены только праздничные дни"));
             Assert.Equal(14, Days("Дневной", "DaysPrazdnichnii").Length);
-            Assert.Equal(Days("Дневной", "DaysPrazdnichnii"), Days("Дневной", "DaysVichodnoi"));
+            Assert.Equal(Days("Дневной", "DaysPrazdnichnii").Except(new[] { "01-04", "03-08" }), Days("Дневной", "DaysVichodnoi"));
         }
 
         [Fact]
@@ -228,6 +228,22 @@ namespace Tests
             Device.Tap("справка");
             Phone.Page<Сменщик.Spravka1>();
             Assert.EndsWith("Prazdniki.html", ((Microsoft.Phone.Controls.WebBrowser)Device.Page.FindName("webBrowser1")).Source.ToString());
+        }
+
+        [Fact]
+        public void LoadedHolidaysOnAWeeklyDayOffAreNotCountedTwice()
+        {
+            Phone.StartWithDemo();
+            // Sunday off only: 4 Jan and 8 Mar 2026 are holidays on a Sunday.
+            Change("Воспитатели", "1/1/2026 12:00:00 AM", 0);
+            Device.Tap("праздники");
+            Load("Воспитатели", "2026", "ok", "ok");
+            Assert.Equal(Days("Воспитатели", "DaysPrazdnichnii").Except(new[] { "01-04", "03-08" }), Days("Воспитатели", "DaysVichodnoi"));
+
+            Device.Back();
+            Device.Pick("listPicker2", "Воспитатели");
+            Device.Date("datePicker2", new DateTime(2026, 1, 5));
+            Phone.Page<Сменщик.MainPage>();
         }
     }
 }

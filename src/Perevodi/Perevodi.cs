@@ -298,11 +298,11 @@ namespace Сменщик
                                 sp.Children.Add(grafiknazvaniietext);
 
                                 TextBlock data = new TextBlock();
-                                DateTime XElPerevodVremiaKonets = (DateTime)w.ZaprosVremiaKonets;
                                 // An end time of DateTime.MaxValue marks a transfer with no end.
-                                // It is written in en-US form, e.g. "12/31/9999 11:59:59 PM", and
-                                // shown as the unlimited text rather than a date.
-                                if (XElPerevodVremiaKonets.ToString(My_en_US) != "12/31/9999 11:59:59 PM")
+                                // It is stored as the text "12/31/9999 11:59:59 PM", which is
+                                // compared as stored, and shown as the unlimited text rather than
+                                // a date.
+                                if (w.ZaprosVremiaKonets.Value != "12/31/9999 11:59:59 PM")
                                 {
                                     data.Text = ((DateTime)w.ZaprosVremiaNachalo).ToString("dd MMMM yyyy",myDTFI) + " - " + ((DateTime)w.ZaprosVremiaKonets).ToString("dd MMMM yyyy",myDTFI);
                                 }

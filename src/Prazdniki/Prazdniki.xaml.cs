@@ -1023,8 +1023,9 @@ namespace Сменщик
                         where (string)c.Parent.Element("GrafikNazvanie") == listPicker1.SelectedItem.ToString()
                         select c.Parent;
                     // Holidays are always copied. When the user said holidays are days off for
-                    // this schedule, a "V" copy with the same date is added too. The list then
-                    // shows that date once, as a holiday day off.
+                    // this schedule, a "V" copy with the same date is added too, except on the
+                    // schedule's weekly days off, where a hand mark also stores only "PV". The
+                    // list then shows that date once, as a holiday day off.
                     foreach (var ObischiiZapros1 in PraznikiCloud1)
                     {
                         newDay = new XElement("Day",
@@ -1032,7 +1033,7 @@ namespace Сменщик
                             new XElement("DayData", ObischiiZapros1.ZaprosDayData),
                             new XElement("DayTip", ObischiiZapros1.ZaprosDayTip));
                         Grafiki.Single().Element("DaysPrazdnichnii").Add(newDay);
-                        if (zamenitViborPrazdnik)
+                        if (zamenitViborPrazdnik && (VichodnieDniNedelnie == null || !VichodnieDniNedelnie.Contains((int)DateTime.Parse(ObischiiZapros1.ZaprosDayData, my_en_US).DayOfWeek)))
                         {
                             newDay = new XElement("Day",
                                 new XElement("DayVremiaSozdania", ObischiiZapros1.ZaprosDayVremiaSozdania),
