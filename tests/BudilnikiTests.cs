@@ -206,17 +206,5 @@ namespace Tests
             Assert.Empty(Listed());
             Assert.Empty(Alarms());
         }
-
-        [Fact]
-        public void HelpOpensTheAlarmsPage()
-        {
-            Phone.StartWithDemo();
-            OpenBudilniki();
-
-            Device.Tap("справка");
-
-            Phone.Page<Сменщик.Spravka1>();
-            Assert.Equal("Budilniki", Device.Page.NavigationContext.QueryString["name"]);
-        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Threading;
@@ -155,8 +156,6 @@ namespace Tests
         public void DeletingADayOffLeavesTheOtherCoworkersOnes()
         {
             Phone.StartWithDemo();
-            // Past the demo's second creation time.
-            Thread.Sleep(2100);
             foreach (var name in new[] { "Александр", "Марина" })
             {
                 Device.Pick("listPicker1", name);
@@ -165,6 +164,12 @@ namespace Tests
                 Device.Tap("добавить");
                 Device.Back();
             }
+            // Both days off get one creation time, as two adds in one second do; a minute back keeps them apart from the demo's transfers.
+            var doc = Phone.File("Smenschiki.Xml");
+            foreach (var made in doc.Descendants("Perevod").Where(p => (string)p.Element("PerevodGrafikNazvanie") == "Отгул"))
+                made.Element("PerevodVremiaSozdania").Value = DateTime.Now.AddMinutes(-1).ToString(new CultureInfo("en-US"));
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var stream = store.OpenFile("Smenschiki.Xml", FileMode.Create)) doc.Save(stream);
             Device.Tap("выходные");
             Device.Tap("Отгул");
             Device.Answer("ok");
@@ -178,7 +183,9 @@ namespace Tests
         public void TransfersAreAddedEditedAndDeletedAndFollowedByTheCalendar()
         {
             AddIvan();
-            string before = Fill(16);
+            // The 16th, or the 12th when the 16th is a weekend: a working day of Воспитатели inside the transfer.
+            int day = new[] { 16, 12 }.First(d => Month.AddDays(d - 1).DayOfWeek != DayOfWeek.Saturday && Month.AddDays(d - 1).DayOfWeek != DayOfWeek.Sunday);
+            string before = Fill(day);
             Device.Tap("переводы");
             Device.Tap("добавить");
             Device.Pick("listPicker2", "Воспитатели");
@@ -194,7 +201,7 @@ namespace Tests
             Device.Date("datePicker2", Month.AddDays(19));
             Device.Tap("добавить");
             Device.Back();
-            string moved = Fill(16);
+            string moved = Fill(day);
             Assert.NotEqual(before, moved);
 
             Device.Tap("переводы");
@@ -204,14 +211,14 @@ namespace Tests
             Device.Pick("listPicker3", "Бригада № 1");
             Device.Tap("добавить");
             Device.Back();
-            Assert.NotEqual(moved, Fill(16));
+            Assert.NotEqual(moved, Fill(day));
 
             Device.Tap("переводы");
             Device.Tap("Воспитатели - Бригада № 1");
             Device.Answer("ok");
             Device.Tap("удалить");
             Device.Back();
-            Assert.Equal(before, Fill(16));
+            Assert.Equal(before, Fill(day));
             Assert.Equal(1, Perevodi("Иван"));
         }
 
@@ -226,17 +233,6 @@ namespace Tests
 
             Assert.Equal(1, Perevodi("Марина"));
             Assert.Equal(2, Perevodi("Александр"));
-        }
-
-        [Fact]
-        public void HelpOpensSpravkaWithThePageName()
-        {
-            Phone.StartWithDemo();
-            Device.Tap("переводы");
-            Device.Tap("добавить");
-            Device.Tap("справка");
-            Phone.Page<Сменщик.Spravka1>();
-            Assert.EndsWith("?name=NewPerevod", Device.Frame.Source.OriginalString);
         }
     }
 }

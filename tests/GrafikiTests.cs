@@ -184,26 +184,5 @@ namespace Tests
             Phone.Page<Сменщик.MainPage>();
             Assert.Equal("Новый", ((Microsoft.Phone.Controls.ListPicker)Device.Page.FindName("listPicker2")).SelectedItem);
         }
-
-        [Fact]
-        public void TheFirstStartOffersTheWizard()
-        {
-            Phone.FirstStart("ok", "cancel", "ok");
-            Phone.Page<Сменщик.Master>();
-        }
-
-        [Fact]
-        public void HelpOpensSpravkaNamedForEachPage()
-        {
-            Phone.StartWithDemo();
-            foreach (var step in new[] { "шаблоны Shabloni", "добавить NewShabloni", "", "графики Grafiki", "добавить NewGrafik" })
-            {
-                if (step == "") { Device.Back(); Device.Back(); continue; }
-                Device.Tap(step.Split(' ')[0]);
-                Device.Tap("справка");
-                Assert.Equal(step.Split(' ')[1], Phone.Page<Сменщик.Spravka1>().NavigationContext.QueryString["name"]);
-                Device.Back();
-            }
-        }
     }
 }

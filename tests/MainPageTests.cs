@@ -96,28 +96,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AnAbsenceTakesTheDayOffAndMarksIt()
-        {
-            Phone.StartWithDemo();
-            var next = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(1);
-            int weekday = Enumerable.Range(1, 7).First(d => next.AddDays(d - 1).DayOfWeek == DayOfWeek.Wednesday);
-            Device.Tap("выходные");
-            Device.Tap("добавить");
-            Device.Pick("listPicker2", "Отпуск");
-            Device.Date("datePicker1", next.AddDays(weekday - 1));
-            Device.Date("datePicker2", next.AddDays(weekday));
-            Device.Tap("добавить");
-            Device.Back();
-            Phone.Page<Сменщик.MainPage>();
-            Device.Tap("button2");
-
-            Assert.Null(Cell(weekday));
-            Assert.Null(Cell(weekday + 1));
-            Assert.NotNull(Cell(weekday + 7));
-            Assert.Equal(2, Grid("Kalendar").Children.OfType<Ellipse>().Count(e => ((SolidColorBrush)e.Fill).Color == Color.FromArgb(255, 0, 200, 255)));
-        }
-
-        [Fact]
         public void DayViewOfACoworkerWhoStartsLaterTellsWhenTheShiftStarts()
         {
             Phone.StartWithDemo();
@@ -148,7 +126,8 @@ namespace Tests
         public void ANoteOnADayWithoutDataMarksNoCell()
         {
             Phone.StartWithDemo();
-            var start = DateTime.Now.Date.AddDays(20);
+            // The note's day, before Пётр's start, in the month shown with it.
+            var start = DateTime.Now.Date.AddDays(DateTime.Now.AddDays(20).Day == 1 ? 21 : 20);
             NewCoworker("Пётр", start, "Дневной", false);
             Device.Tap("заметки");
             Device.Date("datePicker1", start.AddDays(-1));

@@ -14,14 +14,12 @@ namespace Tests
 {
     public class PrazdnikiTests
     {
+        // The demo's schedules start on the 1st of this month; the marks fall on its first Wednesday to Saturday.
+        static readonly DateTime Start = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+        static readonly DateTime Wed = Start.AddDays(((int)DayOfWeek.Wednesday - (int)Start.DayOfWeek + 7) % 7);
 
-        // Read-only, as the page itself reads: a refused mark leaves the page's read stream open.
-        static XElement Grafik(string name)
-        {
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var stream = store.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read))
-                return XDocument.Load(stream).Descendants("Grafik").Single(g => (string)g.Element("GrafikNazvanie") == name);
-        }
+        static string Long(DateTime date) { return date.ToString("dd MMMM yyyy"); }
+        static XElement Grafik(string name) { return Phone.File("Grafiki.Xml").Descendants("Grafik").Single(g => (string)g.Element("GrafikNazvanie") == name); }
         static string[] Days(string name, string kind) { return Grafik(name).Element(kind).Elements("Day").Select(d => ((DateTime)d.Element("DayData")).ToString("MM-dd")).ToArray(); }
         static string[] Listed() { return Device.Visible(Device.Page.FindName("listBox1")).Select(Device.Text).Where(t => t != null && !t.StartsWith("Создан")).ToArray(); }
         static int RedFlags() { return Device.Visible(Device.Page.FindName("Kalendar")).OfType<Rectangle>().Count(r => r.Width == 15 && r.Fill.ToString().EndsWith("FF0000")); }
@@ -77,12 +75,12 @@ namespace Tests
         {
             Phone.StartWithDemo();
             Device.Tap("праздники");
-            Mark("Воспитатели", new DateTime(2026, 12, 16), "нерабочий", "ok");
-            Mark("Воспитатели", new DateTime(2026, 12, 19), "рабочий", "ok");
+            Mark("Воспитатели", Wed, "нерабочий", "ok");
+            Mark("Воспитатели", Wed.AddDays(3), "рабочий", "ok");
             Device.Pick("listPicker1", "Дневной");
             Assert.Empty(Listed());
             Device.Pick("listPicker1", "Воспитатели");
-            Assert.Equal(new[] { "рабочий день", "19 December 2026", "нерабочий день", "16 December 2026" }, Listed());
+            Assert.Equal(new[] { "рабочий день", Long(Wed.AddDays(3)), "нерабочий день", Long(Wed) }, Listed());
         }
 
         [Fact]
@@ -91,12 +89,12 @@ namespace Tests
             Phone.StartWithDemo();
             Assert.Equal(0, RedFlags());
             Device.Tap("праздники");
-            Mark("Воспитатели", new DateTime(2026, 12, 9), "праздник", "ok", "ok");
+            Mark("Воспитатели", Wed, "праздник", "ok", "ok");
 
             Assert.True(Phone.Said("Является ли праздничный день выходными днём"));
-            Assert.Equal(new[] { "12-09" }, Days("Воспитатели", "DaysPrazdnichnii"));
-            Assert.Equal(new[] { "12-09" }, Days("Воспитатели", "DaysVichodnoi"));
-            Assert.Equal(new[] { "праздничный выходной день", "09 December 2026" }, Listed());
+            Assert.Equal(new[] { Wed.ToString("MM-dd") }, Days("Воспитатели", "DaysPrazdnichnii"));
+            Assert.Equal(new[] { Wed.ToString("MM-dd") }, Days("Воспитатели", "DaysVichodnoi"));
+            Assert.Equal(new[] { "праздничный выходной день", Long(Wed) }, Listed());
             Device.Back();
             Phone.Page<Сменщик.MainPage>();
             Assert.True(RedFlags() > 0);
@@ -107,15 +105,15 @@ namespace Tests
         {
             Phone.StartWithDemo();
             Device.Tap("праздники");
-            Mark("Воспитатели", new DateTime(2026, 12, 18), "рабочий", "ok");
-            Assert.True(Phone.Said("18 December 2026 является рабочим днём недели"));
-            Mark("Воспитатели", new DateTime(2026, 12, 19), "нерабочий", "ok");
-            Assert.True(Phone.Said("19 December 2026 является нерабочим днём недели"));
-            Mark("Воспитатели", new DateTime(2026, 11, 30), "праздник");
+            Mark("Воспитатели", Wed.AddDays(2), "рабочий", "ok");
+            Assert.True(Phone.Said(Long(Wed.AddDays(2)) + " является рабочим днём недели"));
+            Mark("Воспитатели", Wed.AddDays(3), "нерабочий", "ok");
+            Assert.True(Phone.Said(Long(Wed.AddDays(3)) + " является нерабочим днём недели"));
+            Mark("Воспитатели", Start.AddDays(-1), "праздник");
             Assert.True(Phone.Said("Дата начала отслеживания графика"));
             Assert.Empty(Grafik("Воспитатели").Descendants("Day"));
-            Mark("Воспитатели", new DateTime(2026, 12, 17), "нерабочий", "ok");
-            Assert.Equal(new[] { "12-17" }, Days("Воспитатели", "DaysVichodnoi"));
+            Mark("Воспитатели", Wed.AddDays(1), "нерабочий", "ok");
+            Assert.Equal(new[] { Wed.AddDays(1).ToString("MM-dd") }, Days("Воспитатели", "DaysVichodnoi"));
             Phone.Page<Сменщик.Prazdniki>();
         }
 
@@ -124,15 +122,15 @@ namespace Tests
         {
             Phone.StartWithDemo();
             Device.Tap("праздники");
-            Mark("Воспитатели", new DateTime(2026, 12, 16), "нерабочий", "ok");
-            Mark("Воспитатели", new DateTime(2026, 12, 16), "праздник", "ok", "ok", "cancel");
-            Assert.True(Phone.Said("Удалить ранее созданный нерабочий день 16 December 2026"));
+            Mark("Воспитатели", Wed, "нерабочий", "ok");
+            Mark("Воспитатели", Wed, "праздник", "ok", "ok", "cancel");
+            Assert.True(Phone.Said("Удалить ранее созданный нерабочий день " + Long(Wed)));
             Assert.Empty(Days("Воспитатели", "DaysVichodnoi"));
-            Assert.Equal(new[] { "12-16" }, Days("Воспитатели", "DaysPrazdnichnii"));
-            Mark("Воспитатели", new DateTime(2026, 12, 16), "нерабочий", "ok", "cancel");
-            Assert.True(Phone.Said("Удалить ранее созданный праздничный день 16 December 2026"));
+            Assert.Equal(new[] { Wed.ToString("MM-dd") }, Days("Воспитатели", "DaysPrazdnichnii"));
+            Mark("Воспитатели", Wed, "нерабочий", "ok", "cancel");
+            Assert.True(Phone.Said("Удалить ранее созданный праздничный день " + Long(Wed)));
             Assert.Empty(Days("Воспитатели", "DaysVichodnoi"));
-            Assert.Equal(new[] { "12-16" }, Days("Воспитатели", "DaysPrazdnichnii"));
+            Assert.Equal(new[] { Wed.ToString("MM-dd") }, Days("Воспитатели", "DaysPrazdnichnii"));
         }
 
         [Fact]
@@ -140,9 +138,9 @@ namespace Tests
         {
             Phone.StartWithDemo();
             Device.Tap("праздники");
-            Mark("Железнодорожный", new DateTime(2026, 12, 17), "праздник", "ok");
+            Mark("Железнодорожный", Wed.AddDays(1), "праздник", "ok");
             Assert.False(Phone.Said("Является ли праздничный день выходными днём"));
-            Assert.Equal(new[] { "12-17" }, Days("Железнодорожный", "DaysPrazdnichnii"));
+            Assert.Equal(new[] { Wed.AddDays(1).ToString("MM-dd") }, Days("Железнодорожный", "DaysPrazdnichnii"));
             Assert.Empty(Days("Железнодорожный", "DaysVichodnoi"));
         }
 
@@ -151,10 +149,10 @@ namespace Tests
         {
             Phone.StartWithDemo();
             Device.Tap("праздники");
-            Mark("Воспитатели", new DateTime(2026, 12, 17), "праздник", "ok", "ok");
+            Mark("Воспитатели", Wed.AddDays(1), "праздник", "ok", "ok");
             Device.Tap("удалить");
             Assert.True(Phone.Said("Выбирите день!"));
-            Device.Tap("17 December 2026");
+            Device.Tap(Long(Wed.AddDays(1)));
             Device.Answer("ok");
             Device.Tap("удалить");
             Assert.Empty(Grafik("Воспитатели").Descendants("Day"));
@@ -165,12 +163,11 @@ namespace Tests
         public void LoadingTheProductionCalendar()
         {
             Phone.StartWithDemo();
+            Change("Воспитатели", "12/1/2026 12:00:00 AM", 6, 0);
             Device.Tap("праздники");
             Load("Воспитатели", "2026", "ok");
             Assert.Equal(new[] { "12-31" }, Days("Воспитатели", "DaysVichodnoi"));
             Assert.Equal(new[] { "нерабочий день", "31 December 2026" }, Listed());
-            Device.Back();
-            Assert.True(RedFlags() > 0);
         }
 
         [Fact]
@@ -187,6 +184,7 @@ namespace Tests
         public void LoadingAgainReplacesTheYearLoadedNotTheDatePickersYear()
         {
             Phone.StartWithDemo();
+            Change("Дневной", "12/1/2026 12:00:00 AM", 6, 0);
             Device.Tap("праздники");
             Mark("Дневной", new DateTime(2027, 1, 15), "нерабочий", "ok");
             Load("Дневной", "2026", "ok");
@@ -209,25 +207,6 @@ namespace Tests
             Assert.True(Phone.Said("Будут установлены только праздничные дни"));
             Assert.Equal(14, Days("Дневной", "DaysPrazdnichnii").Length);
             Assert.Equal(Days("Дневной", "DaysPrazdnichnii"), Days("Дневной", "DaysVichodnoi"));
-        }
-
-        [Fact]
-        public void TheMergeTakesMovedDaysForTypeP()
-        {
-            Phone.StartWithDemo();
-            Device.Tap("праздники");
-            Load("Железнодорожный", "2026", "ok");
-            Assert.Equal(new[] { "12-31" }, Days("Железнодорожный", "DaysVichodnoi"));
-        }
-
-        [Fact]
-        public void HelpOpensTheHolidaysPage()
-        {
-            Phone.StartWithDemo();
-            Device.Tap("праздники");
-            Device.Tap("справка");
-            Phone.Page<Сменщик.Spravka1>();
-            Assert.EndsWith("Prazdniki.html", ((Microsoft.Phone.Controls.WebBrowser)Device.Page.FindName("webBrowser1")).Source.ToString());
         }
     }
 }

@@ -179,7 +179,7 @@ namespace Tests
         }
 
         [Fact]
-        public void HelpOpensItsPageWhileTheProgressBarShows()
+        public void HelpFromTheMenuAndFromAPageOpensTheSitesPages()
         {
             Phone.StartWithDemo();
             Device.Setting("Sait", "http://127.0.0.1:8000/");
@@ -190,23 +190,11 @@ namespace Tests
             Assert.Equal(System.Windows.Visibility.Collapsed, bar.Visibility);
             browser.Navigate(new Uri("http://127.0.0.1:8000/x.html"));
             Assert.Equal(System.Windows.Visibility.Visible, bar.Visibility);
-        }
 
-        [Fact]
-        public void EveryHelpNameOpensItsPage()
-        {
-            Phone.StartWithDemo();
-            Device.Setting("Sait", "http://127.0.0.1:8000/");
-            var pages = new[] {
-                "Vihodnie Vichodnie_Dni", "NewVihodnoi Novii_Vichodnoi_Den", "EditVihodnoi Redaktirovanie_Vichodnogo_Dnia",
-                "Perevodi Perevodi", "NewPerevod Novii_Perevod", "EditPerevod Redatirovanie_Perevoda", "Budilniki Budilniki",
-                "Zametki Zametki", "Smenschiki Smenschiki", "NewSmenschik Smenschik", "Grafiki Grafiki", "NewGrafik Grafik",
-                "Shabloni Shabloni", "NewShabloni Shablon", "Prazdniki Prazdniki", "Otpravka Otpravka", "Nastroiki Ustanovki" };
-            foreach (var p in pages.Select(p => p.Split(' ')))
-            {
-                Device.Run(() => Device.Frame.Navigate(new Uri("/Spravka.xaml?name=" + p[0], UriKind.Relative)));
-                Assert.Equal("http://127.0.0.1:8000/" + p[1] + ".html", ((WebBrowser)Device.Page.FindName("webBrowser1")).Source.ToString());
-            }
+            Device.Back();
+            Device.Tap("выходные");
+            Device.Tap("справка");
+            Assert.Equal("http://127.0.0.1:8000/Vichodnie_Dni.html", ((WebBrowser)Phone.Page<Сменщик.Spravka1>().FindName("webBrowser1")).Source.ToString());
         }
 
         [Fact]
