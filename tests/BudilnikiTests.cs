@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows.Controls;
@@ -16,16 +15,6 @@ namespace Tests
         static Alarm[] Alarms() { return ScheduledActionService.GetActions<Alarm>().ToArray(); }
 
         static Alarm[] Listed() { return ((ListBox)Device.Page.FindName("ReminderListBox")).Items.Cast<Alarm>().ToArray(); }
-
-        /// <summary>Changes one of the phone's files before the page that reads it is opened.</summary>
-        static void Rewrite(string name, Action<XDocument> change)
-        {
-            var doc = Phone.File(name);
-            change(doc);
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var stream = store.OpenFile(name, FileMode.Create))
-                doc.Save(stream);
-        }
 
         static void OpenBudilniki()
         {
@@ -55,8 +44,8 @@ namespace Tests
         {
             Phone.StartWithDemo();
             Device.Trial = false;
-            if (grafiki != null) Rewrite("Grafiki.Xml", grafiki);
-            if (smenschiki != null) Rewrite("Smenschiki.Xml", smenschiki);
+            if (grafiki != null) Phone.Rewrite("Grafiki.Xml", grafiki);
+            if (smenschiki != null) Phone.Rewrite("Smenschiki.Xml", smenschiki);
             OpenBudilniki();
             return MakeShiftAlarms("1", "30");
         }

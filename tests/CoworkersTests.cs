@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Threading;
@@ -165,11 +164,11 @@ namespace Tests
                 Device.Back();
             }
             // Both days off get one creation time, as two adds in one second do; a minute back keeps them apart from the demo's transfers.
-            var doc = Phone.File("Smenschiki.Xml");
-            foreach (var made in doc.Descendants("Perevod").Where(p => (string)p.Element("PerevodGrafikNazvanie") == "Отгул"))
-                made.Element("PerevodVremiaSozdania").Value = DateTime.Now.AddMinutes(-1).ToString(new CultureInfo("en-US"));
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var stream = store.OpenFile("Smenschiki.Xml", FileMode.Create)) doc.Save(stream);
+            Phone.Rewrite("Smenschiki.Xml", doc =>
+            {
+                foreach (var made in doc.Descendants("Perevod").Where(p => (string)p.Element("PerevodGrafikNazvanie") == "Отгул"))
+                    made.Element("PerevodVremiaSozdania").Value = DateTime.Now.AddMinutes(-1).ToString(new CultureInfo("en-US"));
+            });
             Device.Tap("выходные");
             Device.Tap("Отгул");
             Device.Answer("ok");

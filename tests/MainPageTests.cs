@@ -227,15 +227,15 @@ namespace Tests
         /// <summary>Makes Дневной one shift from midnight to midnight on every day of the week.</summary>
         static void RoundTheClock()
         {
-            var doc = Phone.File("Grafiki.Xml");
-            var g = doc.Descendants("Grafik").Single(x => (string)x.Element("GrafikNazvanie") == "Дневной");
-            var smena = g.Element("Smeni").Element("Smena");
-            smena.Elements("OsobieDen").Remove();
-            smena.Element("SmenaNachalo").Value = smena.Element("SmenaKonets").Value = "12:00 AM";
-            smena.Element("SmenaKonetsGalochka").Value = "True";
-            g.Element("NedelnieVichodnie").RemoveNodes();
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var stream = store.OpenFile("Grafiki.Xml", System.IO.FileMode.Create)) doc.Save(stream);
+            Phone.Rewrite("Grafiki.Xml", doc =>
+            {
+                var g = doc.Descendants("Grafik").Single(x => (string)x.Element("GrafikNazvanie") == "Дневной");
+                var smena = g.Element("Smeni").Element("Smena");
+                smena.Elements("OsobieDen").Remove();
+                smena.Element("SmenaNachalo").Value = smena.Element("SmenaKonets").Value = "12:00 AM";
+                smena.Element("SmenaKonetsGalochka").Value = "True";
+                g.Element("NedelnieVichodnie").RemoveNodes();
+            });
         }
 
         [Fact]

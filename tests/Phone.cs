@@ -31,6 +31,16 @@ namespace Tests
                 return XDocument.Load(stream);
         }
 
+        /// <summary>Changes one of the phone's files before the page that reads it is opened.</summary>
+        public static void Rewrite(string name, Action<XDocument> change)
+        {
+            var doc = File(name);
+            change(doc);
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var stream = store.OpenFile(name, FileMode.Create))
+                doc.Save(stream);
+        }
+
         public static T Page<T>() where T : class
         {
             var page = Device.Page as T;

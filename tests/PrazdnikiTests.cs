@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -35,12 +34,12 @@ namespace Tests
         /// <summary>Puts one schedule's start and weekly days off as the test needs them.</summary>
         static void Change(string name, string start, params int[] weekend)
         {
-            var doc = Phone.File("Grafiki.Xml");
-            var g = doc.Descendants("Grafik").Single(x => (string)x.Element("GrafikNazvanie") == name);
-            g.Element("GrafikOtschet").Value = start;
-            g.Element("NedelnieVichodnie").ReplaceNodes(weekend.Select(d => new XElement("NedelnieVichodnoi", d)));
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var stream = store.OpenFile("Grafiki.Xml", FileMode.Create)) doc.Save(stream);
+            Phone.Rewrite("Grafiki.Xml", doc =>
+            {
+                var g = doc.Descendants("Grafik").Single(x => (string)x.Element("GrafikNazvanie") == name);
+                g.Element("GrafikOtschet").Value = start;
+                g.Element("NedelnieVichodnie").ReplaceNodes(weekend.Select(d => new XElement("NedelnieVichodnoi", d)));
+            });
         }
 
         /// <summary>Serves stubs/site on a free 127.0.0.1 port and points the app at it; loads YEAR for the picked schedule.</summary>

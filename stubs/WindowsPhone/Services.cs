@@ -7,7 +7,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using WindowsPhone;
@@ -253,28 +252,22 @@ namespace System.IO.IsolatedStorage
                 new XAttribute("Key", p.Key),
                 new XAttribute("Type", p.Value == null ? "null" : p.Value.GetType().FullName),
                 p.Value is IFormattable ? ((IFormattable)p.Value).ToString(p.Value is DateTime ? "o" : null, CultureInfo.InvariantCulture) : (p.Value ?? "").ToString())));
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var stream = store.OpenFile(FileName, FileMode.Create))
-                root.Save(stream);
+            Device.Keep(FileName, root);
         }
 
         static IsolatedStorageSettings Load()
         {
             var s = new IsolatedStorageSettings();
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            var root = Device.Kept(FileName);
+            if (root == null) return s;
+            foreach (var e in root.Elements("Setting"))
             {
-                if (!store.FileExists(FileName)) return s;
-                XElement root;
-                using (var stream = store.OpenFile(FileName, FileMode.Open)) root = XElement.Load(stream);
-                foreach (var e in root.Elements("Setting"))
-                {
-                    string type = (string)e.Attribute("Type");
-                    object v = type == "null" ? null
-                        : type == typeof(string).FullName ? e.Value
-                        : type == typeof(DateTime).FullName ? DateTime.Parse(e.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
-                        : Convert.ChangeType(e.Value, Type.GetType(type), CultureInfo.InvariantCulture);
-                    s.values[(string)e.Attribute("Key")] = v;
-                }
+                string type = (string)e.Attribute("Type");
+                object v = type == "null" ? null
+                    : type == typeof(string).FullName ? e.Value
+                    : type == typeof(DateTime).FullName ? DateTime.Parse(e.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                    : Convert.ChangeType(e.Value, Type.GetType(type), CultureInfo.InvariantCulture);
+                s.values[(string)e.Attribute("Key")] = v;
             }
             return s;
         }
