@@ -170,12 +170,15 @@ namespace Tests
         }
 
         [Fact]
-        public void AYearTheSiteHasNoFileForFails()
+        public void AYearTheSiteHasNoFileForFailsAndKeepsThatYearsDays()
         {
             Phone.StartWithDemo();
+            Change("Дневной", "1/1/2025 12:00:00 AM", 6, 0);
             Device.Tap("праздники");
+            Mark("Дневной", new DateTime(2025, 1, 15), "нерабочий", "ok");
             Load("Дневной", "2025", "ok");
             Assert.True(Phone.Said("Не удалось загрузить с сервера прозводственный календарь на 2025 год"));
+            Assert.Equal(new[] { "01-15" }, Days("Дневной", "DaysVichodnoi"));
             Phone.Page<Сменщик.Prazdniki>();
         }
 

@@ -757,28 +757,6 @@ namespace Сменщик
             var result = MessageBox.Show(AppResources.Загрузить_с_сервера_прозводственный_календарь_для_графика + " " + listPicker1.SelectedItem.ToString() + " " + AppResources.для + " " + listPicker2.SelectedItem.ToString() + " " + AppResources.на + " " + listPicker3.SelectedItem.ToString() + " " + AppResources.год + "?", AppResources.Подтвердите, MessageBoxButton.OKCancel);
             if (result == MessageBoxResult.OK)
             {
-                using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
-                {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
-                    GrafikiFail = XDocument.Load(GrafikiFailIs);
-                    IEnumerable<XElement> Grafiki =
-                        from c in GrafikiFail.Descendants("Day")
-                        where (string)c.Parent.Parent.Element("GrafikTip") != "O"
-                        where (string)c.Parent.Parent.Element("GrafikSvoi") == "Y"
-                        where (string)c.Parent.Parent.Element("GrafikNazvanie") == listPicker1.SelectedItem.ToString()
-                        where ((DateTime)c.Element("DayData")).Year == (int)listPicker3.SelectedItem
-                        select c;
-                    // The existing days in the chosen schedule are removed and saved before the
-                    // download starts. If the download fails, these days are not restored.
-                    Grafiki.Remove();
-                    GrafikiFailIs.Dispose();
-                }
-                using (IsolatedStorageFile roamingStorage = IsolatedStorageFile.GetUserStoreForApplication())
-                {
-                    IsolatedStorageFileStream RoamingStream = roamingStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream);
-                    RoamingStream.Dispose();
-                }
                 WebClient webClient = new WebClient();
                 webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(HttpsCompleted);
                 string god = listPicker3.SelectedItem.ToString();
@@ -805,6 +783,28 @@ namespace Сменщик
                 // expects a root "Prazdniki" with children "DaysVichodnoi", "DaysRabochii" and
                 // "DaysPrazdnichnii", each holding "Day" elements.
                 XDocument ProizvodstvenniiKalendarXML = XDocument.Parse(e.Result);
+                using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    GrafikiFail = XDocument.Load(GrafikiFailIs);
+                    IEnumerable<XElement> Grafiki =
+                        from c in GrafikiFail.Descendants("Day")
+                        where (string)c.Parent.Parent.Element("GrafikTip") != "O"
+                        where (string)c.Parent.Parent.Element("GrafikSvoi") == "Y"
+                        where (string)c.Parent.Parent.Element("GrafikNazvanie") == listPicker1.SelectedItem.ToString()
+                        where ((DateTime)c.Element("DayData")).Year == (int)listPicker3.SelectedItem
+                        select c;
+                    // The existing days of that year in the chosen schedule are removed and saved
+                    // only once the calendar has come, so a failed download keeps them.
+                    Grafiki.Remove();
+                    GrafikiFailIs.Dispose();
+                }
+                using (IsolatedStorageFile roamingStorage = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    IsolatedStorageFileStream RoamingStream = roamingStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(RoamingStream);
+                    RoamingStream.Dispose();
+                }
                 DateTime GrafikOtschet;
                 string GrafikTip;
                 using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
