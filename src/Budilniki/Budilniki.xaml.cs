@@ -195,18 +195,16 @@ namespace Сменщик
                 DateTime buday = (DateTime)datePicker1.Value;
                 DateTime vremia = (DateTime)timePicker1.Value;
                 // Date from one picker and time of day from the other are joined into one moment.
-                DateTime vremiaNachalo = buday + vremia.TimeOfDay;
+                DateTime vremiaNachalo = buday.Date + vremia.TimeOfDay;
                 if (vremiaNachalo < DateTime.Now)
                 {
                     MessageBox.Show (AppResources.Время_будильника_должно_быть_в_будующем);
                     return;
                 }
                 buday = (DateTime)datePicker1.Value;
-                // End is the chosen time plus 3 minutes, joined to the same date.
+                // End is the start plus 3 minutes, so 23:58 ends at 00:01 on the next date.
                 vremia = ((DateTime)timePicker1.Value).AddMinutes(3);
-                DateTime vremiaKonets = buday + vremia.TimeOfDay;
-                // This catches the time wrapping past midnight. Example: 23:58 plus 3 minutes is
-                // 00:01 on the same date, which is earlier than the start.
+                DateTime vremiaKonets = vremiaNachalo.AddMinutes(3);
                 if (vremiaKonets < vremiaNachalo)
                 {
                     MessageBox.Show(AppResources.Начальное_время_должно_быть_меньше_конечного);

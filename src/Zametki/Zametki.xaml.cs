@@ -86,7 +86,7 @@ namespace Сменщик
             // Only the time-of-day is taken from the time picker and added to the date picker's
             // value, so a picked date of the 10th plus 14:30 from the time picker gives 14:30 on
             // the 10th, whatever date the time picker itself holds.
-            beginTime = DateDataBegin + TimeDataBegin.TimeOfDay;
+            beginTime = DateDataBegin.Date + TimeDataBegin.TimeOfDay;
 
             // Проверка выбранных отображаемых значений времени за предел настоящего времени
             if (beginTime < DateTime.Now)
