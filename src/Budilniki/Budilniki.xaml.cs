@@ -167,7 +167,7 @@ namespace Сменщик
             {
                 // Both files are required together. One without the other is treated the same as
                 // neither.
-                if (IsolatedStorageFile.GetUserStoreForApplication().FileExists("Grafiki.Xml") & IsolatedStorageFile.GetUserStoreForApplication().FileExists("Smenschiki.Xml"))
+                if (storage.FileExists("Grafiki.Xml") & storage.FileExists("Smenschiki.Xml"))
                 {
                     IsolatedStorageFileStream SmenschikiStream = storage.OpenFile("Grafiki.Xml", FileMode.OpenOrCreate, FileAccess.Read);
                     GrafikiFail = XDocument.Load(SmenschikiStream);

@@ -298,8 +298,8 @@ namespace Сменщик.Otpravka
             {
                 // Both schedule files must exist. Otherwise the documents stay null and a message
                 // is shown.
-                if (IsolatedStorageFile.GetUserStoreForApplication().FileExists("Grafiki.Xml")
-                        & IsolatedStorageFile.GetUserStoreForApplication().FileExists("Smenschiki.Xml"))
+                if (appStorage.FileExists("Grafiki.Xml")
+                        & appStorage.FileExists("Smenschiki.Xml"))
                 {
                     using (IsolatedStorageFileStream fStream1 = appStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read))
                     {
