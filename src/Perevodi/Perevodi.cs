@@ -167,11 +167,18 @@ namespace Сменщик
                 ViborPerevod = NavigationContext.QueryString["name"];
             }
 
-            // The stored name is applied only once the picker already has a selection, so a name
-            // absent from the list is not forced in.
-            if (listPicker1.SelectedIndex != -1)
+            // The stored name is applied only once the picker already has a selection, and only
+            // on the way in: on a return the picker keeps the colleague picked here, and
+            // ViborPerevod then holds the address of the page that was opened.
+            if (listPicker1.SelectedIndex != -1 && args.NavigationMode != System.Windows.Navigation.NavigationMode.Back)
             {
                 listPicker1.SelectedItem = ViborPerevod;
+            }
+            // On a return from NewPerevod or EditPerevod the transfers are read again, since that
+            // page may have changed the file.
+            if (args.NavigationMode == System.Windows.Navigation.NavigationMode.Back)
+            {
+                ZagruzkaListBox1();
             }
             base.OnNavigatedTo(args);
         }
@@ -182,21 +189,6 @@ namespace Сменщик
             if (args.Content is MainPage)
             {
                 (args.Content as MainPage).SmenschikilistPickerObnovlenie = PerevodilistPickerObnovlenie2;
-            }
-            // Reloads colleague names because NewPerevod may have changed the file. Clearing the
-            // picker items also triggers a list reload through SelectionChanged.
-            if (args.Content is NewPerevod)
-            {
-                ZagruzkalistPicker1();
-            }
-            if (args.Content is EditPerevod)
-            {
-                // The list of colleagues is reloaded only after a delete, when this has been set.
-                // It stays null until a delete happens.
-                if (PerevodilistPickerObnovlenie2 != "")
-                {
-                    ZagruzkalistPicker1();
-                }
             }
             base.OnNavigatedFrom(args);
         }

@@ -177,8 +177,7 @@ namespace Сменщик
                             SmenschikiFail.Save(file);
                             file.Dispose();
                             // Records which co-worker was changed. OnNavigatedFrom hands this name
-                            // to MainPage and uses it to decide whether to reload before going to
-                            // the edit page.
+                            // to MainPage.
                             VihodnielistPickerObnovlenie2 = listPicker1.SelectedItem.ToString();
                         }
                     }
@@ -198,19 +197,23 @@ namespace Сменщик
         protected override void OnNavigatedTo(NavigationEventArgs args)
         {
             // A name passed in the query string becomes the co-worker to select. The selection is
-            // applied only if the picker already has a selection.
+            // applied only if the picker already has a selection, and only on the way in: on a
+            // return the picker keeps the co-worker the user picked here, and ViborVichodnoi then
+            // holds the address of the page that was opened.
             System.Collections.Generic.IDictionary<string, string> QueryString = NavigationContext.QueryString;
             if (QueryString.ContainsKey("name"))
             {
                 ViborVichodnoi = NavigationContext.QueryString["name"];
             }
-            if (listPicker1.SelectedIndex != -1)
+            if (listPicker1.SelectedIndex != -1 && args.NavigationMode != NavigationMode.Back)
             {
                 listPicker1.SelectedItem = ViborVichodnoi;
             }
-            if (args.Content is NewVihodnoi)
+            // On a return from the add or edit page the entries are read again, since that page
+            // may have changed the file.
+            if (args.NavigationMode == NavigationMode.Back)
             {
-                ZagruzkalistPicker1();
+                ZagruzkaListBox1();
             }
             base.OnNavigatedTo(args);
         }
@@ -220,17 +223,6 @@ namespace Сменщик
             if (args.Content is MainPage)
             {
                 (args.Content as MainPage).SmenschikilistPickerObnovlenie = VihodnielistPickerObnovlenie2;
-            }
-            if (args.Content is NewVihodnoi)
-            {
-                ZagruzkalistPicker1();
-            }
-            if (args.Content is EditVihodnoi)
-            {
-                if (VihodnielistPickerObnovlenie2 != "")
-                {
-                    ZagruzkalistPicker1();
-                }
             }
             base.OnNavigatedFrom(args);
         }
