@@ -90,7 +90,7 @@ namespace Сменщик
         {
             // The chosen colleague's name is passed on so the new transfer is attached to that
             // colleague. This needs a selected picker item.
-            ViborPerevod = "/Perevodi/NewPerevod.xaml?name=" + listPicker1.SelectedItem.ToString();
+            ViborPerevod = "/Perevodi/NewPerevod.xaml?name=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString());
             NavigationService.Navigate(new Uri(ViborPerevod, UriKind.RelativeOrAbsolute));
         }
         void Izmenit(Object sender, EventArgs e)
@@ -103,7 +103,7 @@ namespace Сменщик
             }
             // The creation time in en-US form identifies the transfer for EditPerevod. The index
             // is taken from the array built alongside the list, so the two must stay aligned.
-            ViborPerevod = "/Perevodi/EditPerevod.xaml?smenschik=" + listPicker1.SelectedItem.ToString() + "&perevod=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US);
+            ViborPerevod = "/Perevodi/EditPerevod.xaml?smenschik=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString()) + "&perevod=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US);
             NavigationService.Navigate(new Uri(ViborPerevod, UriKind.RelativeOrAbsolute));
         }
         void Udalit(Object sender, EventArgs e)

@@ -109,7 +109,7 @@ namespace Сменщик
         {
             if (listPicker1.SelectedIndex != -1)
             {
-                ViborVichodnoi = "/Vihodnie/NewVihodnoi.xaml?name=" + listPicker1.SelectedItem.ToString();
+                ViborVichodnoi = "/Vihodnie/NewVihodnoi.xaml?name=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString());
             }
             else
             {
@@ -132,7 +132,7 @@ namespace Сменщик
             {
                 // The index is valid only while PerevodVremiaSozdania was rebuilt by the same
                 // ZagruzkaListBox1 call that filled listBox1.
-                ViborVichodnoi = "/Vihodnie/EditVihodnoi.xaml?smenschik=" + listPicker1.SelectedItem.ToString() + "&vihodnoi=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(my_en_US);
+                ViborVichodnoi = "/Vihodnie/EditVihodnoi.xaml?smenschik=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString()) + "&vihodnoi=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(my_en_US);
                 this.NavigationService.Navigate(new Uri(ViborVichodnoi, UriKind.RelativeOrAbsolute));
             }
         }
