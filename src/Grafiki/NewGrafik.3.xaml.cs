@@ -28,8 +28,8 @@ namespace Сменщик
             {               
                 using (IsolatedStorageFile UserStore = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream ShabloniStream = UserStore.OpenFile("Shabloni.Xml", FileMode.Open, FileAccess.Read);                    
-                    ShabloniFail = XDocument.Load(ShabloniStream);
+                    using (IsolatedStorageFileStream ShabloniStream = UserStore.OpenFile("Shabloni.Xml", FileMode.Open, FileAccess.Read))
+                        ShabloniFail = XDocument.Load(ShabloniStream);
                     // Single throws if no template has the selected name or if two share it. The
                     // int casts below also throw when an element is missing.
                     var chek = ShabloniFail.Element("Shabloni").Elements("Shablon").Elements("ShablonNazvanie").Where(c => c.Value == listPicker2.SelectedItem.ToString()).Select(c => new { zaprosShablonNomer = c.Parent.Element("ShablonNomer"), zaprosShablonNazvanie = c.Parent.Element("ShablonNazvanie"), zaprosShablonOpisanie = c.Parent.Element("ShablonOpisanie"), zaprosShablonKolDnei = c.Parent.Element("ShablonKolDnei"), zaprosShablonKolBrigad = c.Parent.Element("ShablonKolBrigad"), zaprosShablonKolSmen = c.Parent.Element("ShablonKolSmen"), zaprosShablonTip = c.Parent.Element("ShablonTip"), zaprosShablonMassiv = c.Parent.Element("ShablonMassiv") }).Single();
@@ -104,7 +104,6 @@ namespace Сменщик
                     SmenaPrazdnikObhodKonets = new string[KolSmen];
                     SmenaPrazdnikObhodNachaloGalochka = new bool[KolSmen];
                     SmenaPrazdnikObhodKonetsGalochka = new bool[KolSmen];
-                    ShabloniStream.Dispose();
                 }               
                 // These run only after the per-shift and per-crew arrays above have been sized for
                 // this template.

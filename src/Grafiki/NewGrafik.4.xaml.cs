@@ -30,8 +30,8 @@ namespace Сменщик
             {
                 using (var isolatedFileStore = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    var isolatedStorageFileStream = isolatedFileStore.OpenFile("Shabloni.Xml", System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    ShabloniFail = XDocument.Load(isolatedStorageFileStream);
+                    using (var isolatedStorageFileStream = isolatedFileStore.OpenFile("Shabloni.Xml", System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                        ShabloniFail = XDocument.Load(isolatedStorageFileStream);
                     var Zapros =
                         from c in ShabloniFail.Element("Shabloni").Elements("Shablon").Elements("ShablonNazvanie")
                         where c.Value == listPicker2.SelectedItem.ToString()
@@ -71,7 +71,6 @@ namespace Сменщик
                             Nach++;
                         }
                     }
-                    isolatedStorageFileStream.Dispose();
                 }
                 canvas2.Height = (KolBrigad + 1) * VisotaStrok;
                 double ShirinaObzagolovkaStrok = ShirinaStolbsov * 4;

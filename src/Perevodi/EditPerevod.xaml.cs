@@ -129,6 +129,7 @@ namespace Сменщик
         if (UkazannieGrafiki.Count() == 0)
         {
           MessageBox.Show(AppResources.У_вас_нет_графиков, AppResources.Ошибка , MessageBoxButton.OK);
+          isoFileStream.Dispose();
           NavigationService.GoBack();
         }
         else
@@ -268,6 +269,7 @@ namespace Сменщик
           if (q > datePicker1.Value.Value)
           {
             MessageBox.Show(AppResources.Дата_начала_отслеживания_сменщика + " " + "\n" + datePicker1.Value.Value.ToString("dd MMMM yyyy", myDTFI) + "\n" + AppResources.меньше_даты_начала_отслеживания_графика + " " + "\n" + q.ToString("dd MMMM yyyy", myDTFI), AppResources.Ошибка, MessageBoxButton.OK);
+            isoFileStream.Dispose();
             return;
           }
         }

@@ -89,6 +89,7 @@ namespace Сменщик
                 // items, shows an error and navigates back.
                 if (query.Count() == 0)
                 {
+                    oFileStream.Dispose();
                     return;
                 }
                 foreach (XElement oElement in query)
@@ -157,14 +158,14 @@ namespace Сменщик
                               select c);
                     // With no matching schedule, the method returns without a message and nothing
                     // is saved.
-                    if (query2.Count() == 0) { return; }
+                    if (query2.Count() == 0) { oFileStream.Dispose(); return; }
                 // Single throws if more than one schedule with this name matches the filters, so
                 // schedule names are assumed unique.
                 var query2vremia = (DateTime)query2.Single();
                 // The colleague's tracking start may not come before the schedule's GrafikOtschet
                 // start date.
                 if (query2vremia > datePicker1.Value)
-                { MessageBox.Show(AppResources.Дата_начала_отслеживания_сменщика + "\n" + datePicker1.Value.Value.ToString("dd MMMM yyyy", myDTFI) + "\n" + AppResources.меньше_даты_начала_отслеживания_графика + "\n" + query2vremia.ToString("dd MMMM yyyy", myDTFI), AppResources.Ошибка, MessageBoxButton.OK); return; }
+                { MessageBox.Show(AppResources.Дата_начала_отслеживания_сменщика + "\n" + datePicker1.Value.Value.ToString("dd MMMM yyyy", myDTFI) + "\n" + AppResources.меньше_даты_начала_отслеживания_графика + "\n" + query2vremia.ToString("dd MMMM yyyy", myDTFI), AppResources.Ошибка, MessageBoxButton.OK); oFileStream.Dispose(); return; }
                 oFileStream.Dispose(); }
             //передохранилище
             using (IsolatedStorageFile isoFile = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication())

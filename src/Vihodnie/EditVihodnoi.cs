@@ -118,6 +118,7 @@ namespace Сменщик
                 if (GrafikNazvanie.Count() == 0)
                 {
                     MessageBox.Show(AppResources.У_вас_нет_графиков, AppResources.Ошибка, MessageBoxButton.OK);
+                    GrafikIsolatedStorageFile.Dispose();
                     NavigationService.GoBack();
                 }
                 else

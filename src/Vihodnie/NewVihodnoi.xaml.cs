@@ -120,6 +120,7 @@ namespace Сменщик
                 if (Grafiki_Nazvanie.Count() == 0)
                 {
                     MessageBox.Show(AppResources.У_вас_нет_графиков, AppResources.Ошибка, MessageBoxButton.OK);
+                    rawStream.Dispose();
                     Dispatcher.BeginInvoke(() => NavigationService.GoBack());
                 }
                 else
