@@ -19,8 +19,9 @@ namespace Сменщик
             {
                 textBox2.Text = "";
                 SchetchikSmen = 1;
-                // Crew names stay locked while shifts are being entered.
-                this.textBox3.IsEnabled = false;
+                // The shift name box stays locked until a shift is shown, as the crew reset does
+                // for its own box.
+                this.textBox2.IsEnabled = false;
                 
             }
             else if (NachaloVvodaSmen == 1 & SchetchikSmen <= KolSmen)
