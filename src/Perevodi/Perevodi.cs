@@ -168,8 +168,8 @@ namespace Сменщик
             }
 
             // The stored name is applied only once the picker already has a selection, and only
-            // on the way in: on a return the picker keeps the colleague picked here, and
-            // ViborPerevod then holds the address of the page that was opened.
+            // on the way in: on a return the picker keeps the colleague picked here, and ViborPerevod
+            // may then hold the address of the page that was opened.
             if (listPicker1.SelectedIndex != -1 && args.NavigationMode != System.Windows.Navigation.NavigationMode.Back)
             {
                 listPicker1.SelectedItem = ViborPerevod;

@@ -198,8 +198,8 @@ namespace Сменщик
         {
             // A name passed in the query string becomes the co-worker to select. The selection is
             // applied only if the picker already has a selection, and only on the way in: on a
-            // return the picker keeps the co-worker the user picked here, and ViborVichodnoi then
-            // holds the address of the page that was opened.
+            // return the picker keeps the co-worker the user picked here, and ViborVichodnoi may
+            // then hold the address of the page that was opened.
             System.Collections.Generic.IDictionary<string, string> QueryString = NavigationContext.QueryString;
             if (QueryString.ContainsKey("name"))
             {
