@@ -90,7 +90,7 @@ namespace Сменщик
         {
             // The chosen colleague's name is passed on so the new transfer is attached to that
             // colleague. This needs a selected picker item.
-            ViborPerevod = "/Perevodi/NewPerevod.xaml?name=" + listPicker1.SelectedItem.ToString();
+            ViborPerevod = "/Perevodi/NewPerevod.xaml?name=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString());
             NavigationService.Navigate(new Uri(ViborPerevod, UriKind.RelativeOrAbsolute));
         }
         void Izmenit(Object sender, EventArgs e)
@@ -103,7 +103,7 @@ namespace Сменщик
             }
             // The creation time in en-US form identifies the transfer for EditPerevod. The index
             // is taken from the array built alongside the list, so the two must stay aligned.
-            ViborPerevod = "/Perevodi/EditPerevod.xaml?smenschik=" + listPicker1.SelectedItem.ToString() + "&perevod=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US);
+            ViborPerevod = "/Perevodi/EditPerevod.xaml?smenschik=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString()) + "&perevod=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US);
             NavigationService.Navigate(new Uri(ViborPerevod, UriKind.RelativeOrAbsolute));
         }
         void Udalit(Object sender, EventArgs e)
@@ -167,11 +167,18 @@ namespace Сменщик
                 ViborPerevod = NavigationContext.QueryString["name"];
             }
 
-            // The stored name is applied only once the picker already has a selection, so a name
-            // absent from the list is not forced in.
-            if (listPicker1.SelectedIndex != -1)
+            // The stored name is applied only once the picker already has a selection, and only
+            // on the way in: on a return the picker keeps the colleague picked here, and ViborPerevod
+            // may then hold the address of the page that was opened.
+            if (listPicker1.SelectedIndex != -1 && args.NavigationMode != System.Windows.Navigation.NavigationMode.Back)
             {
                 listPicker1.SelectedItem = ViborPerevod;
+            }
+            // On a return from NewPerevod or EditPerevod the transfers are read again, since that
+            // page may have changed the file.
+            if (args.NavigationMode == System.Windows.Navigation.NavigationMode.Back)
+            {
+                ZagruzkaListBox1();
             }
             base.OnNavigatedTo(args);
         }
@@ -182,21 +189,6 @@ namespace Сменщик
             if (args.Content is MainPage)
             {
                 (args.Content as MainPage).SmenschikilistPickerObnovlenie = PerevodilistPickerObnovlenie2;
-            }
-            // Reloads colleague names because NewPerevod may have changed the file. Clearing the
-            // picker items also triggers a list reload through SelectionChanged.
-            if (args.Content is NewPerevod)
-            {
-                ZagruzkalistPicker1();
-            }
-            if (args.Content is EditPerevod)
-            {
-                // The list of colleagues is reloaded only after a delete, when this has been set.
-                // It stays null until a delete happens.
-                if (PerevodilistPickerObnovlenie2 != "")
-                {
-                    ZagruzkalistPicker1();
-                }
             }
             base.OnNavigatedFrom(args);
         }
