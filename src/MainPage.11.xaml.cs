@@ -488,8 +488,9 @@ namespace Сменщик
                             // phase. For example, with Otschet on a Monday, the date 10 days later
                             // (a Thursday), weekly days off {6, 0}, DenPoShablonu 1 and KolDnei 5:
                             // Cycle 1, VichodnieDa 2, index (10 − 2 + 0) % 5 = 3, which matches
-                            // the 8 weekdays worked before that Thursday.
-                            NomDay = (int)((TimeDifferent.TotalDays - VichodnieDa - VichodnoiPrazdPered + RabochieiPrazdnichnii + DenPoShablonu - 1) % KolDnei);
+                            // the 8 weekdays worked before that Thursday. The remainder is brought
+                            // into 0..KolDnei-1, so a date before Otschet counts back from it.
+                            NomDay = (int)(((TimeDifferent.TotalDays - VichodnieDa - VichodnoiPrazdPered + RabochieiPrazdnichnii + DenPoShablonu - 1) % KolDnei + KolDnei) % KolDnei);
                             if (TriGada[NomDay, Brigada - 1] != 0)
                             {
                                 VichodnoiDenPoShablonu = 0;

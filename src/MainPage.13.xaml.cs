@@ -450,7 +450,7 @@ namespace Сменщик
                           // off up to this day, plus moved workdays up to this day, then shifted
                           // by DenPoShablonu and wrapped to KolDnei. Only days that are actually
                           // worked advance the pattern.
-                          NomDay = (int)((raznica.TotalDays - vihodnikpriotscheteProshPred - vInd + rInd + DenPoShablonu - 1) % KolDnei);
+                          NomDay = (int)(((raznica.TotalDays - vihodnikpriotscheteProshPred - vInd + rInd + DenPoShablonu - 1) % KolDnei + KolDnei) % KolDnei);
                           if (TriGada[NomDay, Brigada - 1] != 0)
                           { VichodnoiDenPoShablonu = 0; }
                           else { VichodnoiDenPoShablonu = 1; }

@@ -494,7 +494,7 @@ namespace Сменщик
                             //проверка на выходной
 
 
-                            NomDay = (int)((ras.TotalDays - ras6 - ras1 + ras2 + DenPoShablonu - 1) % KolDnei);
+                            NomDay = (int)(((ras.TotalDays - ras6 - ras1 + ras2 + DenPoShablonu - 1) % KolDnei + KolDnei) % KolDnei);
 
                             if (TriGada[NomDay, Brigada - 1] != 0)
                             {

@@ -112,6 +112,33 @@ namespace Tests
         }
 
         [Fact]
+        public void DaysBeforeAScheduleStartsCountingAreCountedBackInTheCalendarTheComparisonAndTheAlarms()
+        {
+            Phone.StartWithDemo();
+            NewCoworker("Пётр", DateTime.Today, "Воспитатели", true);
+            // Воспитатели (weekdays, у and д by turns) now starts counting 40 days after Пётр came onto it.
+            var start = DateTime.Today.AddDays(40);
+            Phone.Rewrite("Grafiki.Xml", doc => doc.Descendants("Grafik").Single(g => (string)g.Element("GrafikNazvanie") == "Воспитатели")
+                .Element("GrafikOtschet").Value = start.ToString(CultureInfo.GetCultureInfo("en-US")));
+            IsolatedStorageSettings.ApplicationSettings["BudilnikVklucheni"] = true;
+            IsolatedStorageSettings.ApplicationSettings["BudilnikVremia"] = "01:00:00";
+            Device.Leave();
+
+            Device.Start(() => new Сменщик.App());
+
+            Assert.Contains(ScheduledActionService.GetActions<Alarm>(), a => a.Name.StartsWith("Smennii") && a.Content.Contains("Воспитатели"));
+            Device.Pick("listPicker1", "Пётр");
+            Device.Tap("button2");
+            var worked = Enumerable.Range(1, 28).Select(d => new DateTime(Shown.Year, Shown.Month, d))
+                .Where(d => d < start && d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday).Select(d => ((SolidColorBrush)Cell(d.Day)).Color).ToList();
+            for (int i = 1; i < worked.Count; i++) Assert.NotEqual(worked[i - 1], worked[i]);
+            Device.Pick("listPicker3", "Пётр");
+            Device.Tap("button7");
+            Assert.Contains("у", Texts("Sravnenie"));
+            Assert.Contains("д", Texts("Sravnenie"));
+        }
+
+        [Fact]
         public void HoldOnADayNumberOpensThatDay()
         {
             Phone.StartWithDemo();
