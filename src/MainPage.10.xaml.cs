@@ -281,13 +281,15 @@ namespace Сменщик
                 // date. It also overwrites VremiaSravnenie, so the week grid will later start from
                 // this date.
                 VremiaSravnenie = datePicker3.Value.Value;
-                Sravnenie.Height = VisotaStrokSravnenie * 6;
+                // At least six rows high, and more when the workers' bands and the time label under
+                // them need it, as in the brigades' view.
+                Sravnenie.Height = Math.Max(VisotaStrokSravnenie * 6, (VisotaStrokSravnenie + 20) * SmenschikiSravnenie.Length + 46);
                 // The 384 px width is what every time-to-pixel conversion below is based on.
                 Sravnenie.Width = 384;
                 int xcoord = 15;
                 //шкала времени
                 Border border1 = new Border();
-                border1.Height = VisotaStrokSravnenie * 6;
+                border1.Height = Sravnenie.Height;
                 border1.Width = Sravnenie.Width;
                 border1.HorizontalAlignment = HorizontalAlignment.Left;
                 border1.VerticalAlignment = VerticalAlignment.Top;

@@ -303,17 +303,17 @@ namespace Сменщик
                 //Перебор дат графика
                 ZaprosGrafikObschie();
                 int brigada2 = KolBrigad;//Запись количества строк в переменную
-                // The height is fixed at six comparison rows, while each team row actually takes
-                // VisotaStrokSravnenie + 20 pixels starting at 30. With many teams the drawing can
-                // run past this height.
-                Grafik.Height = VisotaStrokSravnenie * 6;//Задание высоты под сетку
+                // At least six comparison rows high. Each team row takes VisotaStrokSravnenie + 20
+                // pixels starting at 30, and the time label under the last row about 30 more, so
+                // with many teams the height grows to hold them all.
+                Grafik.Height = Math.Max(VisotaStrokSravnenie * 6, (VisotaStrokSravnenie + 20) * brigada2 + 46);//Задание высоты под сетку
                 // The width is fixed at 384 so the minute scale below stays constant.
                 Grafik.Width = 384;
                 int Visota = 15;//Начальная высота
                 //Рисуем сетку для графика
                 //Фон под строками с датами
                 Border bas = new Border();
-                bas.Height = VisotaStrokSravnenie * 6;
+                bas.Height = Grafik.Height;
                 bas.Width = Grafik.Width;
                 bas.HorizontalAlignment = HorizontalAlignment.Left;
                 bas.VerticalAlignment = VerticalAlignment.Top;

@@ -181,6 +181,27 @@ namespace Tests
             Assert.Contains("00:00", Texts("Grafik"));
         }
 
+        /// <summary>Every child of the grid starts, and ends where its height is set, within the grid's height.</summary>
+        static void HoldsEveryRow(string name)
+        {
+            var grid = Grid(name);
+            Assert.All(grid.Children.OfType<System.Windows.FrameworkElement>(), e => Assert.True(e.Margin.Top + (double.IsNaN(e.Height) ? 0 : e.Height) <= grid.Height));
+        }
+
+        [Fact]
+        public void TheDayViewsOfFourBrigadesAndOfFiveCoworkersHoldEveryRow()
+        {
+            Phone.StartWithDemo();
+            Device.Pick("listPicker2", "Железнодорожный");
+            Device.Tap("Grafik");
+            HoldsEveryRow("Grafik");
+
+            for (int i = 0; i < 5; i++) Device.Tap("button7");
+            Device.Tap("Sravnenie");
+
+            HoldsEveryRow("Sravnenie");
+        }
+
         [Fact]
         public void ComparisonAddsAndClearsCoworkers()
         {
