@@ -26,10 +26,10 @@ namespace Сменщик
                 case 0:
                           {
                               string NavHref;
-                              // A selected schedule name is passed in the query string so the page
-                              // opens on it; with nothing picked the page opens without a name.
+                              // A selected coworker's name is passed, escaped, in the query string so
+                              // the page opens on it; with nothing picked the page opens without a name.
                               if (listPicker1.SelectedIndex != -1) 
-                                  NavHref = "/Vihodnie/Vihodnie.xaml?name=" + listPicker1.SelectedItem;
+                                  NavHref = "/Vihodnie/Vihodnie.xaml?name=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString());
                               else 
                                   NavHref = "/Vihodnie/Vihodnie.xaml";
                               NavigationService.Navigate(new Uri(NavHref, UriKind.RelativeOrAbsolute));
@@ -40,7 +40,7 @@ namespace Сменщик
                     {
                         string NavHref;
                         if (listPicker1.SelectedIndex != -1)
-                            NavHref = "/Perevodi/Perevodi.xaml?name=" + listPicker1.SelectedItem;
+                            NavHref = "/Perevodi/Perevodi.xaml?name=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString());
                         else
                             NavHref = "/Perevodi/Perevodi.xaml";
 
@@ -73,7 +73,7 @@ namespace Сменщик
                     {
                         string NavHref;
                         if (listPicker1.SelectedIndex != -1)
-                            NavHref = "/Prazdniki/Prazdniki.xaml?name=" + listPicker1.SelectedItem;
+                            NavHref = "/Prazdniki/Prazdniki.xaml?name=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString());
                         else
                             NavHref = "/Prazdniki/Prazdniki.xaml";
 
