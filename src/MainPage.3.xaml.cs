@@ -31,20 +31,20 @@ namespace Сменщик
                 // is reloaded and the previously loaded GrafikiFail and SmenschikiFail stay in
                 // use. The check uses a non-short-circuit '&', so both FileExists calls always
                 // run.
-                if (IsolatedStorageFile.GetUserStoreForApplication().FileExists("Grafiki.Xml") &
-                    IsolatedStorageFile.GetUserStoreForApplication().FileExists("Smenschiki.Xml"))
+                if (isf.FileExists("Grafiki.Xml") &
+                    isf.FileExists("Smenschiki.Xml"))
                 {
-                    // These streams are not in using blocks; if XDocument.Load throws on malformed
-                    // XML, the stream opened here is not disposed by this method.
-                    IsolatedStorageFileStream myIsolatedStorageFileStream = isf.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
-                    GrafikiFail = XDocument.Load(myIsolatedStorageFileStream);
+                    // The using blocks close each stream even when XDocument.Load throws on
+                    // malformed XML; the XDocument has already read the whole stream into memory.
+                    using (IsolatedStorageFileStream myIsolatedStorageFileStream = isf.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read))
+                    {
+                        GrafikiFail = XDocument.Load(myIsolatedStorageFileStream);
+                    }
 
-                    IsolatedStorageFileStream file1 = isf.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
-                    SmenschikiFail = XDocument.Load(file1);
-                    // Disposal happens only after both loads succeed, because the XDocument has
-                    // already read the whole stream into memory.
-                    myIsolatedStorageFileStream.Dispose();
-                    file1.Dispose();
+                    using (IsolatedStorageFileStream file1 = isf.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read))
+                    {
+                        SmenschikiFail = XDocument.Load(file1);
+                    }
                 }
                 else
                 {
