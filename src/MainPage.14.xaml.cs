@@ -171,6 +171,7 @@ namespace Сменщик
                                         ObshiiBudilniki = false;
                                         PerviiDenObshii = PerviiDenObshii.AddDays(1);
                                         NombudObshiiBudilnika++;
+                                        Obnulenie();
                                     }
                                     else
                                     {
@@ -346,6 +347,7 @@ namespace Сменщик
                                         ObshiiBudilniki = false;
                                         PerviiDenObshii = PerviiDenObshii.AddDays(1);
                                         NombudObshiiBudilnika++;
+                                        Obnulenie();
                                     }
                                     else
                                     {

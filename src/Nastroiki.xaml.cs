@@ -362,6 +362,7 @@ namespace Сменщик
                                         if (z.Date == DateTime.Now.Date & SmenaKonetsGalochka == "False" & SmenaKonets <= DateTime.Now)
                                         {
                                             i3 = false; z = z.AddDays(1); f++;
+                                            Obnulenie();
                                         }
                                         else
                                         {
@@ -374,6 +375,7 @@ namespace Сменщик
                                         Obnulenie();
                                     }
                                 }
+                                else { z = z.AddDays(1); f++; }
                             }
                             if (i3)
                             {
