@@ -80,7 +80,10 @@ namespace Сменщик
                 {
                     ScheduledActionService.Remove("PeriodicAgent");
                 }
-                ScheduledActionService.Add(periodicTask);
+                // Add also throws when the user has turned the app's background agents off or
+                // the phone's agent limit is reached; the tile is pinned all the same.
+                try { ScheduledActionService.Add(periodicTask); }
+                catch (InvalidOperationException) { }
                 // The tile is recognised only by the "TileID=2" fragment in its navigation URI,
                 // which must match the URI passed to ShellTile.Create below.
                 ShellTile oliveTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));

@@ -336,7 +336,10 @@ namespace Сменщик
                         // old entry has to be removed first.
                         ScheduledActionService.Remove(ZivTileObnovi.Name);
                     }
-                    ScheduledActionService.Add(ZivTileObnovi);
+                    // Add throws when the user has turned the app's background agents off or the
+                    // phone's agent limit is reached; the tile is then refreshed without it.
+                    try { ScheduledActionService.Add(ZivTileObnovi); }
+                    catch (InvalidOperationException) { }
                     // The tile is refreshed right away so it does not sit stale until the agent's
                     // next run.
                     ZivoiTileObnovlenie();

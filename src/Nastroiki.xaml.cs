@@ -301,7 +301,10 @@ namespace Сменщик
                     if (ScheduledActionService.Find(periodicTask.Name) != null)
                         ScheduledActionService.Remove("PeriodicAgent");
 
-                    ScheduledActionService.Add(periodicTask);
+                    // Add also throws when the user has turned the app's background agents off or
+                    // the phone's agent limit is reached; the tile is pinned all the same.
+                    try { ScheduledActionService.Add(periodicTask); }
+                    catch (InvalidOperationException) { }
 
                     ShellTile activeTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));
 

@@ -100,6 +100,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TheTileIsPinnedWhileTheAppsBackgroundAgentsAreOff()
+        {
+            Device.Reset();
+            Device.AgentsOff = true;
+            Device.Answer("ok", "ok", "cancel");
+            Device.Start(() => new Сменщик.App());
+            Phone.Page<Сменщик.MainPage>();
+            Assert.True(Phone.Said("[tile] pinned /MainPage.xaml?TileID=2"));
+
+            Device.Tap("установки");
+            Device.Tap("button9");
+            Device.Tap("button9");
+            Assert.Equal(2, Device.Said.Count(s => s.StartsWith("[tile] pinned")));
+            Assert.Equal("Удалить иконку с рабочего стола", ((Button)Device.Page.FindName("button9")).Content);
+            Assert.Null(ScheduledActionService.Find("PeriodicAgent"));
+        }
+
+        [Fact]
         public void DemoIsRemovedAndInstalledAgain()
         {
             Phone.StartWithDemo();

@@ -74,6 +74,8 @@ namespace WindowsPhone
         public static PhoneApplicationPage Page { get { return Frame == null ? null : Frame.Content as PhoneApplicationPage; } }
         /// <summary>What the store answers for this app. A trial, unless a test's own call says otherwise.</summary>
         public static bool Trial { get; set; } = true;
+        /// <summary>True when the user has turned the app's background agents off: adding a periodic task then throws, as on the phone.</summary>
+        public static bool AgentsOff { get; set; }
         /// <summary>True once the user has left the app with the back key on its first page.</summary>
         public static bool Closed { get; private set; }
         /// <summary>Every line the phone has shown outside the page: message boxes, tasks, tiles, alarms.</summary>
@@ -114,6 +116,7 @@ namespace WindowsPhone
             answers.Clear();
             Frame = null;
             Trial = true;
+            AgentsOff = false;
         }
 
         /// <summary>Drops what the last run held in memory (settings, scheduled actions, tiles, the UI loop); they are read again from the store.</summary>
