@@ -99,7 +99,7 @@ namespace Сменщик
                                 new XElement("NedelnieVichodnoi", "0")));
                     XElement GrafikTri = new XElement("Grafik",
                         new XComment("Создан " + DateTime.Now.ToLongTimeString()),
-                            new XElement("GrafikNomer", GrafikiFail.Element("Grafiki").Elements("Grafik").Count() + 1),
+                            new XElement("GrafikNomer", GrafikiFail.Element("Grafiki").Elements("Grafik").Count() + 2),
                             new XElement("GrafikNazvanie", "Воспитатели"),
                             new XElement("GrafikOpisanie", "Воспитатели"),
                             new XElement("GrafikKolDnei", "2"),
@@ -158,7 +158,7 @@ namespace Сменщик
                                 new XElement("NedelnieVichodnoi", "0")));
                     XElement GrafikChetir = new XElement("Grafik",
                         new XComment("Создан " + DateTime.Now.ToLongTimeString()),
-                            new XElement("GrafikNomer", GrafikiFail.Element("Grafiki").Elements("Grafik").Count() + 1),
+                            new XElement("GrafikNomer", GrafikiFail.Element("Grafiki").Elements("Grafik").Count() + 3),
                             new XElement("GrafikNazvanie", "Железнодорожный"),
                             new XElement("GrafikOpisanie", "Железнодорожный"),
                             new XElement("GrafikKolDnei", "4"),
@@ -242,7 +242,7 @@ namespace Сменщик
                                         new XElement("SmenschikBrigada", "Бригада № 1"))));
                     XElement SmenschikTri = new XElement("Smenschik",
                         new XComment("Создан " + DateTime.Now.ToLongTimeString()),
-                            new XElement("SmenschikNomer", SmenschikiFail.Element("Smenschiki").Elements("Smenschik").Count() + 1),
+                            new XElement("SmenschikNomer", SmenschikiFail.Element("Smenschiki").Elements("Smenschik").Count() + 2),
                             new XElement("SmenschikNazvanie", "Александр"),
                             new XElement("Perevodi",
                                 new XElement("Perevod",

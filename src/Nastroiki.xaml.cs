@@ -638,7 +638,7 @@ namespace Сменщик
                     XElement example1 = new XElement("Grafik",
                                             new XComment("Создан " + DateTime.Now.ToLongTimeString()),
                                             new XElement("GrafikNomer", (from c in GrafikiFail.Element("Grafiki").Elements("Grafik")
-                                                                         select c).Count() + 1),
+                                                                         select c).Count() + 2),
                                             new XElement("GrafikNazvanie", "Воспитатели"),
                                             new XElement("GrafikOpisanie", "Воспитатели"),
                                             new XElement("GrafikKolDnei", "2"),
@@ -703,7 +703,7 @@ namespace Сменщик
                     XElement example2 = new XElement("Grafik",
                                               new XComment("Создан " + DateTime.Now.ToLongTimeString()),
                                               new XElement("GrafikNomer", (from c in GrafikiFail.Element("Grafiki").Elements("Grafik")
-                                                                           select c).Count() + 1),
+                                                                           select c).Count() + 3),
                                               new XElement("GrafikNazvanie", "Железнодорожный"),
                                               new XElement("GrafikOpisanie", "Железнодорожный"),
                                               new XElement("GrafikKolDnei", "4"),
@@ -790,7 +790,7 @@ namespace Сменщик
                     XElement example5 = new XElement("Smenschik",
                                           new XComment("Создан " + DateTime.Now.ToLongTimeString()),
                                           new XElement("SmenschikNomer", (from c in SmenschikiFail.Element("Smenschiki").Elements("Smenschik")
-                                                                          select c).Count() + 1),
+                                                                          select c).Count() + 2),
                                           new XElement("SmenschikNazvanie", "Александр"), new XElement("Perevodi",
                                               new XElement("Perevod",
                                                   new XElement("PerevodVremiaSozdania", DateTime.Now.ToString(my_en_US)),
@@ -849,7 +849,7 @@ namespace Сменщик
                             }
 
                         }
-                        isfsa1.Dispose();
+                        isfsa1.Dispose(); store.Dispose(); store1.Dispose();
                     
                     
                     if (settings.SmenschikOsnovnoiSetting != null)
