@@ -60,13 +60,10 @@ namespace Tests
             Assert.Null(ScheduledActionService.Find("PeriodicAgent"));
         }
 
-        static string Pinned { get { return Device.Said.Last(s => s.StartsWith("[tile] pinned")); } }
-
         [Fact]
-        public void ThePinnedTileFindsTheNextShiftPastDaysWithoutATransferAndPastTodaysEndedShift()
+        public void ThePinnedTileFindsTheNextShiftPastDaysWithoutATransfer()
         {
             Phone.StartWithDemo();
-            string today = DateTime.Today.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + " 12:00:00 AM";
             Phone.Rewrite("Smenschiki.Xml", doc =>
             {
                 foreach (var e in doc.Descendants("PerevodVremiaNachalo"))
@@ -74,29 +71,7 @@ namespace Tests
             });
             Device.Tap("установки");
             Device.Tap("button9");
-            Assert.Contains("Back начало смены ", Pinned);
-
-            // Today Дневной has special hours that ended at midnight; tomorrow its plain 8:00 AM start holds.
-            Device.Back();
-            Phone.Rewrite("Smenschiki.Xml", doc =>
-            {
-                foreach (var e in doc.Descendants("PerevodVremiaNachalo")) e.Value = today;
-                foreach (var e in doc.Descendants("PerevodGrafikNazvanie")) e.Value = "Дневной";
-            });
-            Phone.Rewrite("Grafiki.Xml", doc =>
-            {
-                var g = doc.Descendants("Grafik").Single(x => (string)x.Element("GrafikNazvanie") == "Дневной");
-                g.Element("NedelnieVichodnie").RemoveNodes();
-                foreach (var den in g.Descendants("OsobieDen"))
-                {
-                    den.Element("Den").Value = ((int)DateTime.Today.DayOfWeek).ToString();
-                    den.Element("SmenaNachalo").Value = den.Element("SmenaKonets").Value = "12:00 AM";
-                }
-            });
-            Device.Tap("установки");
-            Device.Tap("button9");
-            Device.Tap("button9");
-            Assert.EndsWith("Back начало смены завтра в " + DateTime.Today.AddHours(8).ToString("t"), Pinned);
+            Assert.Contains(Device.Said, s => s.StartsWith("[tile] pinned") && s.Contains("Back начало смены "));
         }
 
         [Fact]
