@@ -301,7 +301,10 @@ namespace Сменщик
                     if (ScheduledActionService.Find(periodicTask.Name) != null)
                         ScheduledActionService.Remove("PeriodicAgent");
 
-                    ScheduledActionService.Add(periodicTask);
+                    // Add also throws when the user has turned the app's background agents off or
+                    // the phone's agent limit is reached; the tile is pinned all the same.
+                    try { ScheduledActionService.Add(periodicTask); }
+                    catch (InvalidOperationException) { }
 
                     ShellTile activeTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));
 
@@ -362,6 +365,7 @@ namespace Сменщик
                                         if (z.Date == DateTime.Now.Date & SmenaKonetsGalochka == "False" & SmenaKonets <= DateTime.Now)
                                         {
                                             i3 = false; z = z.AddDays(1); f++;
+                                            Obnulenie();
                                         }
                                         else
                                         {
@@ -374,6 +378,7 @@ namespace Сменщик
                                         Obnulenie();
                                     }
                                 }
+                                else { z = z.AddDays(1); f++; }
                             }
                             if (i3)
                             {
@@ -633,7 +638,7 @@ namespace Сменщик
                     XElement example1 = new XElement("Grafik",
                                             new XComment("Создан " + DateTime.Now.ToLongTimeString()),
                                             new XElement("GrafikNomer", (from c in GrafikiFail.Element("Grafiki").Elements("Grafik")
-                                                                         select c).Count() + 1),
+                                                                         select c).Count() + 2),
                                             new XElement("GrafikNazvanie", "Воспитатели"),
                                             new XElement("GrafikOpisanie", "Воспитатели"),
                                             new XElement("GrafikKolDnei", "2"),
@@ -698,7 +703,7 @@ namespace Сменщик
                     XElement example2 = new XElement("Grafik",
                                               new XComment("Создан " + DateTime.Now.ToLongTimeString()),
                                               new XElement("GrafikNomer", (from c in GrafikiFail.Element("Grafiki").Elements("Grafik")
-                                                                           select c).Count() + 1),
+                                                                           select c).Count() + 3),
                                               new XElement("GrafikNazvanie", "Железнодорожный"),
                                               new XElement("GrafikOpisanie", "Железнодорожный"),
                                               new XElement("GrafikKolDnei", "4"),
@@ -785,7 +790,7 @@ namespace Сменщик
                     XElement example5 = new XElement("Smenschik",
                                           new XComment("Создан " + DateTime.Now.ToLongTimeString()),
                                           new XElement("SmenschikNomer", (from c in SmenschikiFail.Element("Smenschiki").Elements("Smenschik")
-                                                                          select c).Count() + 1),
+                                                                          select c).Count() + 2),
                                           new XElement("SmenschikNazvanie", "Александр"), new XElement("Perevodi",
                                               new XElement("Perevod",
                                                   new XElement("PerevodVremiaSozdania", DateTime.Now.ToString(my_en_US)),
@@ -844,7 +849,7 @@ namespace Сменщик
                             }
 
                         }
-                        isfsa1.Dispose();
+                        isfsa1.Dispose(); store.Dispose(); store1.Dispose();
                     
                     
                     if (settings.SmenschikOsnovnoiSetting != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -56,6 +57,38 @@ namespace Tests
 
             Device.Tap("button9");
             Assert.True(Phone.Said("[tile] unpinned /MainPage.xaml?TileID=2"));
+            Assert.Null(ScheduledActionService.Find("PeriodicAgent"));
+        }
+
+        [Fact]
+        public void ThePinnedTileFindsTheNextShiftPastDaysWithoutATransfer()
+        {
+            Phone.StartWithDemo();
+            Phone.Rewrite("Smenschiki.Xml", doc =>
+            {
+                foreach (var e in doc.Descendants("PerevodVremiaNachalo"))
+                    e.Value = DateTime.Today.AddDays(7).ToString("M/d/yyyy", CultureInfo.InvariantCulture) + " 12:00:00 AM";
+            });
+            Device.Tap("установки");
+            Device.Tap("button9");
+            Assert.Contains(Device.Said, s => s.StartsWith("[tile] pinned") && s.Contains("Back начало смены "));
+        }
+
+        [Fact]
+        public void TheTileIsPinnedWhileTheAppsBackgroundAgentsAreOff()
+        {
+            Device.Reset();
+            Device.AgentsOff = true;
+            Device.Answer("ok", "ok", "cancel");
+            Device.Start(() => new Сменщик.App());
+            Phone.Page<Сменщик.MainPage>();
+            Assert.True(Phone.Said("[tile] pinned /MainPage.xaml?TileID=2"));
+
+            Device.Tap("установки");
+            Device.Tap("button9");
+            Device.Tap("button9");
+            Assert.Equal(2, Device.Said.Count(s => s.StartsWith("[tile] pinned")));
+            Assert.Equal("Удалить иконку с рабочего стола", ((Button)Device.Page.FindName("button9")).Content);
             Assert.Null(ScheduledActionService.Find("PeriodicAgent"));
         }
 
