@@ -1332,8 +1332,9 @@ namespace Сменщик
                     // the extra holiday days off up to this date (i77) and raised by the extra
                     // working days (i78). For example, Otschet is a Monday, the weekly days off
                     // are 6 and 0, and the date is the Wednesday nine days later. Then schet = 1*2
-                    // + 0 = 2 and NomDay = (9 - 2) % KolDnei, which is 1 when KolDnei = 2.
-                    NomDay = (int)((raznicaiipr.TotalDays - schet - i77 + i78 + DenPoShablonu - 1) % KolDnei);
+                    // + 0 = 2 and NomDay = (9 - 2) % KolDnei, which is 1 when KolDnei = 2. The
+                    // remainder is brought into 0..KolDnei-1, so a date before Otschet counts back.
+                    NomDay = (int)(((raznicaiipr.TotalDays - schet - i77 + i78 + DenPoShablonu - 1) % KolDnei + KolDnei) % KolDnei);
 
                     if (TriGada[NomDay, (Brigada - 1)] !=0)
                     { VichodnoiDenPoShablonu = 0; }

@@ -841,8 +841,9 @@ namespace Сменщик
                         // Only working days move the pattern forward. Weekly days off and extra
                         // days off are subtracted, and extra working days are added back. Example:
                         // 10 elapsed, otnimem 2, one extra day off, no extra working day,
-                        // DenPoShablonu 1, KolDnei 5 gives (10 - 2 - 1 + 0 + 0) % 5 = 2.
-                        NomDay = (int)((KolDnai.TotalDays - otnimem - DayVichodnie1 + DayRabochii1 + DenPoShablonu - 1) % KolDnei);
+                        // DenPoShablonu 1, KolDnei 5 gives (10 - 2 - 1 + 0 + 0) % 5 = 2. The remainder
+                        // is brought into 0..KolDnei-1, so a date before Otschet counts back from it.
+                        NomDay = (int)(((KolDnai.TotalDays - otnimem - DayVichodnie1 + DayRabochii1 + DenPoShablonu - 1) % KolDnei + KolDnei) % KolDnei);
                         if (TriGada[NomDay, Brigada - 1] != 0)
                         {
                             VichodnoiDenPoShablonu = 0;

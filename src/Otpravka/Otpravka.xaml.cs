@@ -806,8 +806,10 @@ namespace Сменщик.Otpravka
                             // Elapsed days minus weekly days off, minus holiday days off up to
                             // today (interwal), plus moved working days up to today (podrabot),
                             // shifted by DenPoShablonu - 1, then taken modulo the template length.
-                            // TotalDays is a double, so the cast truncates after the modulo.
-                            NomDay = (int)(((ttt.TotalDays - Col3 - interwal + podrabot + DenPoShablonu - 1) % KolDnei));
+                            // TotalDays is a double, so the cast truncates after the modulo. The
+                            // remainder is brought into 0..KolDnei-1, so a date before Otschet counts
+                            // back from it.
+                            NomDay = (int)(((ttt.TotalDays - Col3 - interwal + podrabot + DenPoShablonu - 1) % KolDnei + KolDnei) % KolDnei);
                             if (TriGada[NomDay, Brigada - 1] != 0)
                             {
                                 VichodnoiDenPoShablonu = 0;
