@@ -133,7 +133,7 @@ namespace Microsoft.Phone.Scheduler
         public static void Add(ScheduledAction action)
         {
             if (Find(action.Name) != null) throw new InvalidOperationException("The scheduler already has an action named " + action.Name + ".");
-            if (action is PeriodicTask && Device.AgentsOff) throw new InvalidOperationException("BNS Error: The action is disabled");
+            if (action is PeriodicTask && Device.AgentsOff) throw new InvalidOperationException("Background agents are turned off for this app.");
             var notification = action as ScheduledNotification;
             Actions.Add(action);
             Save();
