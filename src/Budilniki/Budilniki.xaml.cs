@@ -201,15 +201,8 @@ namespace Сменщик
                     MessageBox.Show (AppResources.Время_будильника_должно_быть_в_будующем);
                     return;
                 }
-                buday = (DateTime)datePicker1.Value;
                 // End is the start plus 3 minutes, so 23:58 ends at 00:01 on the next date.
-                vremia = ((DateTime)timePicker1.Value).AddMinutes(3);
                 DateTime vremiaKonets = vremiaNachalo.AddMinutes(3);
-                if (vremiaKonets < vremiaNachalo)
-                {
-                    MessageBox.Show(AppResources.Начальное_время_должно_быть_меньше_конечного);
-                    return;
-                }
                 RecurrenceInterval povtorenie = RecurrenceInterval.None;
                 Alarm kalendar = new Alarm(name);
                 // With empty text, the content is just the formatted time.
