@@ -755,13 +755,15 @@ namespace Сменщик
                                               new XElement("NedelnieVichodnie"));
 
                     IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
-                    IsolatedStorageFileStream isfs = store.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
-                    GrafikiFail = XDocument.Load(isfs);
-                    GrafikiFail.Element("Grafiki").Add(example); GrafikiFail.Element("Grafiki").Add(example1); GrafikiFail.Element("Grafiki").Add(example2);
-                    isfs.Dispose();
-                    IsolatedStorageFileStream isfsa = store.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(isfsa);
-                    isfsa.Dispose();
+                    using (IsolatedStorageFileStream isfs = store.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read))
+                    {
+                        GrafikiFail = XDocument.Load(isfs);
+                        GrafikiFail.Element("Grafiki").Add(example); GrafikiFail.Element("Grafiki").Add(example1); GrafikiFail.Element("Grafiki").Add(example2);
+                    }
+                    using (IsolatedStorageFileStream isfsa = store.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write))
+                    {
+                        GrafikiFail.Save(isfsa);
+                    }
 
 
                     XElement example4 = new XElement("Smenschik",
@@ -809,15 +811,16 @@ namespace Сменщик
                                                   ));
 
                     IsolatedStorageFile store1 = IsolatedStorageFile.GetUserStoreForApplication();
-                    IsolatedStorageFileStream isfs1 = store1.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
-                    SmenschikiFail = XDocument.Load(isfs1);
-                    SmenschikiFail.Element("Smenschiki").Add(example4); SmenschikiFail.Element("Smenschiki").Add(example5);
-                    isfs1.Dispose();
+                    using (IsolatedStorageFileStream isfs1 = store1.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read))
+                    {
+                        SmenschikiFail = XDocument.Load(isfs1);
+                        SmenschikiFail.Element("Smenschiki").Add(example4); SmenschikiFail.Element("Smenschiki").Add(example5);
+                    }
 
-                    IsolatedStorageFileStream isfs1a = store1.OpenFile("Smenschiki.Xml", FileMode.Create, FileAccess.Write);
-
-                    SmenschikiFail.Save(isfs1a);
-                    isfs1a.Dispose();
+                    using (IsolatedStorageFileStream isfs1a = store1.OpenFile("Smenschiki.Xml", FileMode.Create, FileAccess.Write))
+                    {
+                        SmenschikiFail.Save(isfs1a);
+                    }
                     settings.DemoPrimerSetting = true;
                     // The demo sets Марина as main colleague so the tile and main page show a
                     // schedule right away.
@@ -831,8 +834,10 @@ namespace Сменщик
 
                    listPicker3.Items.Clear(); listPicker3.Items.Add("");
 
-                          IsolatedStorageFileStream isfsa1 = store.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
-                        SmenschikiFail = XDocument.Load(isfsa1);
+                        using (IsolatedStorageFileStream isfsa1 = store.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read))
+                        {
+                            SmenschikiFail = XDocument.Load(isfsa1);
+                        }
 
                         var wT =
                            from c in
@@ -849,7 +854,7 @@ namespace Сменщик
                             }
 
                         }
-                        isfsa1.Dispose(); store.Dispose(); store1.Dispose();
+                        store.Dispose(); store1.Dispose();
                     
                     
                     if (settings.SmenschikOsnovnoiSetting != null)

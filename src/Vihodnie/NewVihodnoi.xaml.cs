@@ -89,8 +89,10 @@ namespace Сменщик
             {
                 // The worker file is only read here to fill the picker; it is reloaded again on
                 // save so the newest content is used.
-                IsolatedStorageFileStream rawStream_BD_Smenschiki = BD_Smenschiki.OpenFile("Smenschiki.Xml", FileMode.OpenOrCreate, FileAccess.Read);
-                SmenschikiFail = XDocument.Load(rawStream_BD_Smenschiki);
+                using (IsolatedStorageFileStream rawStream_BD_Smenschiki = BD_Smenschiki.OpenFile("Smenschiki.Xml", FileMode.OpenOrCreate, FileAccess.Read))
+                {
+                    SmenschikiFail = XDocument.Load(rawStream_BD_Smenschiki);
+                }
                 // Workers are listed in the order they appear in the file.
                 var SmenschikiNazavanie = from c in SmenschikiFail.Element("Smenschiki").Elements("Smenschik").Elements("SmenschikNazvanie")
                                           select c;
@@ -101,16 +103,16 @@ namespace Сменщик
                     listPicker1.Items.Add(IstochnikList);
                 }
 
-                rawStream_BD_Smenschiki.Dispose();
-
             }
 
             //Открытие файла БД и заполнение List
             listPicker2.Items.Clear();
             using (var fileProvider = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                IsolatedStorageFileStream rawStream = fileProvider.OpenFile("Grafiki.Xml", FileMode.OpenOrCreate, FileAccess.Read);
-                GrafikiFail = XDocument.Load(rawStream);
+                using (IsolatedStorageFileStream rawStream = fileProvider.OpenFile("Grafiki.Xml", FileMode.OpenOrCreate, FileAccess.Read))
+                {
+                    GrafikiFail = XDocument.Load(rawStream);
+                }
                 // только графики выходных
                 var Grafiki_Nazvanie = from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
                                        where (String)c.Parent.Element("GrafikTip") == "O"
@@ -120,7 +122,6 @@ namespace Сменщик
                 if (Grafiki_Nazvanie.Count() == 0)
                 {
                     MessageBox.Show(AppResources.У_вас_нет_графиков, AppResources.Ошибка, MessageBoxButton.OK);
-                    rawStream.Dispose();
                     Dispatcher.BeginInvoke(() => NavigationService.GoBack());
                 }
                 else
@@ -130,7 +131,6 @@ namespace Сменщик
                         String IstochnikList = (String)GrafikiListNazvnie;
                         listPicker2.Items.Add(IstochnikList);
                     }
-                    rawStream.Dispose();
                 }
 
             }
