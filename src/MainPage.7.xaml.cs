@@ -614,8 +614,8 @@ namespace Сменщик
 
                     // This keeps the time label inside the 384-pixel width. It is centred on the
                     // marker when there is room, and otherwise pinned to the left or right edge.
-                    // ActualWidth is 0 until layout has run, so here the first branch applies
-                    // except at the exact edges.
+                    // The phone's TextBlock measures its text as soon as Text and FontSize are
+                    // set, so ActualWidth already holds the label's width here.
                     if (((int)Math.Ceiling(tektsutki * cekunda) > tt.ActualWidth / 2) && (Grafik.Width - (int)Math.Ceiling(tektsutki * cekunda) > tt.ActualWidth / 2))
                         tt.Margin = new Thickness((int)Math.Ceiling(tektsutki * cekunda) - tt.ActualWidth / 2, (VisotaStrokSravnenie + 20) * BrigadaNazvanie.Length + 36 - 20, 0, 0);
                     else if ((int)Math.Ceiling(tektsutki * cekunda) <= tt.ActualWidth / 2)
