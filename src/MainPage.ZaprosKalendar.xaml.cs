@@ -102,8 +102,7 @@ namespace Сменщик
                     int rx1 = 0;
                     foreach (XElement d in x)
                     {
-                        string par = (string)d;
-                        SmenaKratkoeM[rx1] = par;
+                        SmenaKratkoeM[rx1] = (string)d;
                         rx1++;
                     }
                     var x1 = e.ZaprosSmenaNazvanie;
@@ -111,8 +110,7 @@ namespace Сменщик
                     int rx2 = 0;
                     foreach (XElement d in x1)
                     {
-                        string par = (string)d;
-                        SmenaNazvanieM[rx2] = par;
+                        SmenaNazvanieM[rx2] = (string)d;
                         rx2++;
                     }
                     var x2 = e.ZaprosSmenaNomer;
@@ -120,8 +118,7 @@ namespace Сменщик
                     int rx3 = 0;
                     foreach (XElement d in x2)
                     {
-                        int par = (int)d;
-                        SmenaNomer[rx3] = par;
+                        SmenaNomer[rx3] = (int)d;
                         rx3++;
                     }
                     var x3 = e.ZaprosSmenaSvet;
@@ -129,8 +126,7 @@ namespace Сменщик
                     int rx4 = 0;
                     foreach (XElement d in x3)
                     {
-                        int par = (int)d;
-                        SmenaSvet[rx4] = par;
+                        SmenaSvet[rx4] = (int)d;
                         rx4++;
                     }
                     var x4 = e.ZaprosVichodnie;
@@ -140,8 +136,7 @@ namespace Сменщик
                     {
                         // The explicit DateTime cast parses the element text and throws if it is
                         // not a valid date.
-                        DateTime par = (DateTime)d;
-                        DayVichodnie[rx5] = par;
+                        DayVichodnie[rx5] = (DateTime)d;
                         rx5++;
                     }
                     var x5 = e.ZaprosPrazdnichnii;
@@ -149,8 +144,7 @@ namespace Сменщик
                     int rx6 = 0;
                     foreach (XElement d in x5)
                     {
-                        DateTime par = (DateTime)d;
-                        DayPrazdnichnie[rx6] = par;
+                        DayPrazdnichnie[rx6] = (DateTime)d;
                         rx6++;
                     }
                     var x6 = e.ZaprosRabochii;
@@ -158,8 +152,7 @@ namespace Сменщик
                     int rx7 = 0;
                     foreach (XElement d in x6)
                     {
-                        DateTime par = (DateTime)d;
-                        DayRabochii[rx7] = par;
+                        DayRabochii[rx7] = (DateTime)d;
                         rx7++;
                     }
 
@@ -168,8 +161,7 @@ namespace Сменщик
                     int rx8 = 0;
                     foreach (XElement d in x7)
                     {
-                        int par = (int)d;
-                        VichodnieDniNedelnie[rx8] = par;
+                        VichodnieDniNedelnie[rx8] = (int)d;
                         rx8++;
                     }
                     // Type "O" schedules skip loading the shift hours and special-day data. The
@@ -184,8 +176,7 @@ namespace Сменщик
                         int rx9 = 0;
                         foreach (XElement d in x8)
                         {
-                            DateTime par = (DateTime)d;
-                            SmenaNachaloM[rx9] = par;
+                            SmenaNachaloM[rx9] = (DateTime)d;
                             rx9++;
                         }
                         var x9 = e.ZaprosSmenaKonets;
@@ -193,8 +184,7 @@ namespace Сменщик
                         int rx10 = 0;
                         foreach (XElement d in x9)
                         {
-                            DateTime par = (DateTime)d;
-                            SmenaKonetsM[rx10] = par;
+                            SmenaKonetsM[rx10] = (DateTime)d;
                             rx10++;
                         }
                         var x10 = e.ZaprosSmenaNachaloGalochka;
@@ -202,8 +192,7 @@ namespace Сменщик
                         int rx11 = 0;
                         foreach (XElement d in x10)
                         {
-                            string par = (string)d;
-                            SmenaNachaloGalochkaM[rx11] = par;
+                            SmenaNachaloGalochkaM[rx11] = (string)d;
                             rx11++;
                         }
                         var x11 = e.ZaprosSmenaKonetsGalochka;
@@ -211,8 +200,7 @@ namespace Сменщик
                         int rx12 = 0;
                         foreach (XElement d in x11)
                         {
-                            string par = (string)d;
-                            SmenaKonetsGalochkaM[rx12] = par;
+                            SmenaKonetsGalochkaM[rx12] = (string)d;
                             rx12++;
                         }
                         var x12 = e.ZaprosOsobieDenDen;
@@ -220,8 +208,7 @@ namespace Сменщик
                         int rx13 = 0;
                         foreach (XElement d in x12)
                         {
-                            string par = (string)d;
-                            OsobieDenDenM[rx13] = par;
+                            OsobieDenDenM[rx13] = (string)d;
                             rx13++;
                         }
                         var x13 = e.ZaprosOsobieDenSmenaNomer;
@@ -229,8 +216,7 @@ namespace Сменщик
                         int rx14 = 0;
                         foreach (XElement d in x13)
                         {
-                            string par = (string)d;
-                            OsobieDenSmenaNomerM[rx14] = par;
+                            OsobieDenSmenaNomerM[rx14] = (string)d;
                             rx14++;
                         }
                         var x14 = e.ZaprosOsobieDenSmenaNachalo;
@@ -238,8 +224,7 @@ namespace Сменщик
                         int rx15 = 0;
                         foreach (XElement d in x14)
                         {
-                            DateTime par = (DateTime)d;
-                            OsobieDenSmenaNachaloM[rx15] = par;
+                            OsobieDenSmenaNachaloM[rx15] = (DateTime)d;
                             rx15++;
                         }
                         var x15 = e.ZaprosOsobieDenSmenaKonets;
@@ -247,8 +232,7 @@ namespace Сменщик
                         int rx16 = 0;
                         foreach (XElement d in x15)
                         {
-                            DateTime par = (DateTime)d;
-                            OsobieDenSmenaKonetsM[rx16] = par;
+                            OsobieDenSmenaKonetsM[rx16] = (DateTime)d;
                             rx16++;
                         }
                         var x16 = e.ZaprosOsobieDenSmenaNachaloGalochka;
@@ -256,8 +240,7 @@ namespace Сменщик
                         int rx17 = 0;
                         foreach (XElement d in x16)
                         {
-                            string par = (string)d;
-                            OsobieDenSmenaNachaloGalochkaM[rx17] = par;
+                            OsobieDenSmenaNachaloGalochkaM[rx17] = (string)d;
                             rx17++;
                         }
                         var x17 = e.ZaprosOsobieDenSmenaKonetsGalochka;
@@ -265,8 +248,7 @@ namespace Сменщик
                         int rx18 = 0;
                         foreach (XElement d in x17)
                         {
-                            string par = (string)d;
-                            OsobieDenSmenaKonetsGalochkaM[rx18] = par;
+                            OsobieDenSmenaKonetsGalochkaM[rx18] = (string)d;
                             rx18++;
                         }
 
@@ -678,8 +660,7 @@ namespace Сменщик
                     int rx1 = 0;
                     foreach (DateTime d in zapros2)
                     {
-                        DateTime par = (DateTime)d;
-                        ZametkiNachaloM[rx1] = par;
+                        ZametkiNachaloM[rx1] = d;
                         rx1++;
                     }
                 }
@@ -693,8 +674,7 @@ namespace Сменщик
                     int rx2 = 0;
                     foreach (string d in zapros3)
                     {
-                        string par = (string)d;
-                        ZametkiTitleM[rx2] = par;
+                        ZametkiTitleM[rx2] = d;
                         rx2++;
                     }
                 }
@@ -708,8 +688,7 @@ namespace Сменщик
                     int rx3 = 0;
                     foreach (string d in zapros4)
                     {
-                        string par = (string)d;
-                        ZametkiContentM[rx3] = par;
+                        ZametkiContentM[rx3] = d;
                         rx3++;
                     }
                 }
