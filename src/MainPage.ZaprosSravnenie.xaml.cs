@@ -94,8 +94,7 @@ namespace Сменщик
                     int SmenaKratkoeMTEMP = 0;
                     foreach (var item in zaprosSmenaKratkoe)
                     {
-                        string v = (string)item;
-                        SmenaKratkoeM[SmenaKratkoeMTEMP] = v;
+                        SmenaKratkoeM[SmenaKratkoeMTEMP] = (string)item;
                         SmenaKratkoeMTEMP++;
                     }
                     var zaprosSmenaNazvanie = sravnenieZaprosLast.ZaprosSmenaNazvanie;
@@ -103,8 +102,7 @@ namespace Сменщик
                     int SmenaNazvanieMTEMP = 0;
                     foreach (var item in zaprosSmenaNazvanie)
                     {
-                        string v = (string)item;
-                        SmenaNazvanieM[SmenaNazvanieMTEMP] = v;
+                        SmenaNazvanieM[SmenaNazvanieMTEMP] = (string)item;
                         SmenaNazvanieMTEMP++;
                     }
                     var zaprosSmenaNomer = sravnenieZaprosLast.ZaprosSmenaNomer;
@@ -112,8 +110,7 @@ namespace Сменщик
                     int SmenaNomerTEMP = 0;
                     foreach (var item in zaprosSmenaNomer)
                     {
-                        int v = (int)item;
-                        SmenaNomer[SmenaNomerTEMP] = v;
+                        SmenaNomer[SmenaNomerTEMP] = (int)item;
                         SmenaNomerTEMP++;
                     }
                     var zaprosSmenaSvet = sravnenieZaprosLast.ZaprosSmenaSvet;
@@ -121,8 +118,7 @@ namespace Сменщик
                     int SmenaSvetTEMP = 0;
                     foreach (var item in zaprosSmenaSvet)
                     {
-                        int v = (int)item;
-                        SmenaSvet[SmenaSvetTEMP] = v;
+                        SmenaSvet[SmenaSvetTEMP] = (int)item;
                         SmenaSvetTEMP++;
                     }
                     var zaprosVichodnie = sravnenieZaprosLast.ZaprosVichodnie;
@@ -130,8 +126,7 @@ namespace Сменщик
                     int DayVichodnieTemp = 0;
                     foreach (var item in zaprosVichodnie)
                     {
-                        DateTime v = (DateTime)item;
-                        DayVichodnie[DayVichodnieTemp] = v;
+                        DayVichodnie[DayVichodnieTemp] = (DateTime)item;
                         DayVichodnieTemp++;
                     }
                     var zaprosPrazdnichnii = sravnenieZaprosLast.ZaprosPrazdnichnii;
@@ -139,8 +134,7 @@ namespace Сменщик
                     int DayPrazdnichnieTemp = 0;
                     foreach (var item in zaprosPrazdnichnii)
                     {
-                        DateTime v = (DateTime)item;
-                        DayPrazdnichnie[DayPrazdnichnieTemp] = v;
+                        DayPrazdnichnie[DayPrazdnichnieTemp] = (DateTime)item;
                         DayPrazdnichnieTemp++;
                     }
                     var zaprosRabochii = sravnenieZaprosLast.ZaprosRabochii;
@@ -148,8 +142,7 @@ namespace Сменщик
                     int DayRabochiiTemp = 0;
                     foreach (var item in zaprosRabochii)
                     {
-                        DateTime v = (DateTime)item;
-                        DayRabochii[DayRabochiiTemp] = v;
+                        DayRabochii[DayRabochiiTemp] = (DateTime)item;
                         DayRabochiiTemp++;
                     }
                     var zaprosNedelnieVichodnie = sravnenieZaprosLast.ZaprosNedelnieVichodnie;
@@ -157,8 +150,7 @@ namespace Сменщик
                     int VichodnieDniNedelnieTemp = 0;
                     foreach (var item in zaprosNedelnieVichodnie)
                     {
-                        int v = (int)item;
-                        VichodnieDniNedelnie[VichodnieDniNedelnieTemp] = v;
+                        VichodnieDniNedelnie[VichodnieDniNedelnieTemp] = (int)item;
                         VichodnieDniNedelnieTemp++;
                     }
                     // For type "O", the start and end times and the special-day arrays are not
@@ -170,8 +162,7 @@ namespace Сменщик
                         int SmenaNachaloMTemp = 0;
                         foreach (var item in zaprosSmenaNachalo)
                         {
-                            DateTime v = (DateTime)item;
-                            SmenaNachaloM[SmenaNachaloMTemp] = v;
+                            SmenaNachaloM[SmenaNachaloMTemp] = (DateTime)item;
                             SmenaNachaloMTemp++;
                         }
                         var zaprosSmenaKonets = sravnenieZaprosLast.ZaprosSmenaKonets;
@@ -179,8 +170,7 @@ namespace Сменщик
                         int SmenaKonetsMTemp = 0;
                         foreach (var item in zaprosSmenaKonets)
                         {
-                            DateTime v = (DateTime)item;
-                            SmenaKonetsM[SmenaKonetsMTemp] = v;
+                            SmenaKonetsM[SmenaKonetsMTemp] = (DateTime)item;
                             SmenaKonetsMTemp++;
                         }
                         var zaprosSmenaNachaloGalochka = sravnenieZaprosLast.ZaprosSmenaNachaloGalochka;
@@ -188,8 +178,7 @@ namespace Сменщик
                         int SmenaNachaloGalochkaMTemp = 0;
                         foreach (var item in zaprosSmenaNachaloGalochka)
                         {
-                            string v = (string)item;
-                            SmenaNachaloGalochkaM[SmenaNachaloGalochkaMTemp] = v;
+                            SmenaNachaloGalochkaM[SmenaNachaloGalochkaMTemp] = (string)item;
                             SmenaNachaloGalochkaMTemp++;
                         }
                         var zaprosSmenaKonetsGalochka = sravnenieZaprosLast.ZaprosSmenaKonetsGalochka;
@@ -197,8 +186,7 @@ namespace Сменщик
                         int SmenaKonetsGalochkaMTemp = 0;
                         foreach (var item in zaprosSmenaKonetsGalochka)
                         {
-                            string v = (string)item;
-                            SmenaKonetsGalochkaM[SmenaKonetsGalochkaMTemp] = v;
+                            SmenaKonetsGalochkaM[SmenaKonetsGalochkaMTemp] = (string)item;
                             SmenaKonetsGalochkaMTemp++;
                         }
                         var zaprosOsobieDenDen = sravnenieZaprosLast.ZaprosOsobieDenDen;
@@ -206,8 +194,7 @@ namespace Сменщик
                         int OsobieDenDenMTemp = 0;
                         foreach (var item in zaprosOsobieDenDen)
                         {
-                            string v = (string)item;
-                            OsobieDenDenM[OsobieDenDenMTemp] = v;
+                            OsobieDenDenM[OsobieDenDenMTemp] = (string)item;
                             OsobieDenDenMTemp++;
                         }
                         var zaprosOsobieDenSmenaNomer = sravnenieZaprosLast.ZaprosOsobieDenSmenaNomer;
@@ -215,8 +202,7 @@ namespace Сменщик
                         int OsobieDenSmenaNomerMTemp = 0;
                         foreach (var item in zaprosOsobieDenSmenaNomer)
                         {
-                            string v = (string)item;
-                            OsobieDenSmenaNomerM[OsobieDenSmenaNomerMTemp] = v;
+                            OsobieDenSmenaNomerM[OsobieDenSmenaNomerMTemp] = (string)item;
                             OsobieDenSmenaNomerMTemp++;
                         }
                         var zaprosOsobieDenSmenaNachalo = sravnenieZaprosLast.ZaprosOsobieDenSmenaNachalo;
@@ -224,8 +210,7 @@ namespace Сменщик
                         int OsobieDenSmenaNachaloMTemp = 0;
                         foreach (var item in zaprosOsobieDenSmenaNachalo)
                         {
-                            DateTime v = (DateTime)item;
-                            OsobieDenSmenaNachaloM[OsobieDenSmenaNachaloMTemp] = v;
+                            OsobieDenSmenaNachaloM[OsobieDenSmenaNachaloMTemp] = (DateTime)item;
                             OsobieDenSmenaNachaloMTemp++;
                         }
                         var zaprosOsobieDenSmenaKonets = sravnenieZaprosLast.ZaprosOsobieDenSmenaKonets;
@@ -233,8 +218,7 @@ namespace Сменщик
                         int OsobieDenSmenaKonetsMTemp = 0;
                         foreach (var item in zaprosOsobieDenSmenaKonets)
                         {
-                            DateTime v = (DateTime)item;
-                            OsobieDenSmenaKonetsM[OsobieDenSmenaKonetsMTemp] = v;
+                            OsobieDenSmenaKonetsM[OsobieDenSmenaKonetsMTemp] = (DateTime)item;
                             OsobieDenSmenaKonetsMTemp++;
                         }
                         var zaprosOsobieDenSmenaNachaloGalochka = sravnenieZaprosLast.ZaprosOsobieDenSmenaNachaloGalochka;
@@ -242,8 +226,7 @@ namespace Сменщик
                         int OsobieDenSmenaNachaloGalochkaMTemp = 0;
                         foreach (var item in zaprosOsobieDenSmenaNachaloGalochka)
                         {
-                            string v = (string)item;
-                            OsobieDenSmenaNachaloGalochkaM[OsobieDenSmenaNachaloGalochkaMTemp] = v;
+                            OsobieDenSmenaNachaloGalochkaM[OsobieDenSmenaNachaloGalochkaMTemp] = (string)item;
                             OsobieDenSmenaNachaloGalochkaMTemp++;
                         }
                         var zaprosOsobieDenSmenaKonetsGalochka = sravnenieZaprosLast.ZaprosOsobieDenSmenaKonetsGalochka;
@@ -251,8 +234,7 @@ namespace Сменщик
                         int OsobieDenSmenaKonetsGalochkaMTemp = 0;
                         foreach (var item in zaprosOsobieDenSmenaKonetsGalochka)
                         {
-                            string v = (string)item;
-                            OsobieDenSmenaKonetsGalochkaM[OsobieDenSmenaKonetsGalochkaMTemp] = v;
+                            OsobieDenSmenaKonetsGalochkaM[OsobieDenSmenaKonetsGalochkaMTemp] = (string)item;
                             OsobieDenSmenaKonetsGalochkaMTemp++;
                         }
                     }
