@@ -93,8 +93,7 @@ namespace Сменщик
                   int f1 = 0;
                   foreach (var p in po1)
                   {
-                      string dd = (string)p;
-                      SmenaKratkoeM[f1] = dd;
+                      SmenaKratkoeM[f1] = (string)p;
                       f1++;
                   }
 
@@ -103,8 +102,7 @@ namespace Сменщик
                   int f2 = 0;
                   foreach (var p in po2)
                   {
-                      string dd = (string)p;
-                      SmenaNazvanieM[f2] = dd;
+                      SmenaNazvanieM[f2] = (string)p;
                       f2++;
                   }
 
@@ -113,8 +111,7 @@ namespace Сменщик
                   int f3 = 0;
                   foreach (var p in po3)
                   {
-                      int dd = (int)p;
-                      SmenaNomer[f3] = dd;
+                      SmenaNomer[f3] = (int)p;
                       f3++;
                   }
 
@@ -123,8 +120,7 @@ namespace Сменщик
                   int f4 = 0;
                   foreach (var p in po4)
                   {
-                      int dd = (int)p;
-                      SmenaSvet[f4] = dd;
+                      SmenaSvet[f4] = (int)p;
                       f4++;
                   }
 
@@ -133,8 +129,7 @@ namespace Сменщик
                   int f5 = 0;
                   foreach (var p in po5)
                   {
-                      DateTime dd = (DateTime)p;
-                      DayVichodnie[f5] = dd;
+                      DayVichodnie[f5] = (DateTime)p;
                       f5++;
                   }
 
@@ -143,8 +138,7 @@ namespace Сменщик
                   int f6 = 0;
                   foreach (var p in po6)
                   {
-                      DateTime dd = (DateTime)p;
-                      DayPrazdnichnie[f6] = dd;
+                      DayPrazdnichnie[f6] = (DateTime)p;
                       f6++;
                   }
 
@@ -153,8 +147,7 @@ namespace Сменщик
                   int f7 = 0;
                   foreach (var p in po7)
                   {
-                      DateTime dd = (DateTime)p;
-                      DayRabochii[f7] = dd;
+                      DayRabochii[f7] = (DateTime)p;
                       f7++;
                   }
 
@@ -163,8 +156,7 @@ namespace Сменщик
                   int f8 = 0;
                   foreach (var p in po8)
                   {
-                      int dd = (int)p;
-                      VichodnieDniNedelnie[f8] = dd;
+                      VichodnieDniNedelnie[f8] = (int)p;
                       f8++;
                   }
 
@@ -176,8 +168,7 @@ namespace Сменщик
                       int f9 = 0;
                       foreach (var p in po9)
                       {
-                          DateTime dd = (DateTime)p;
-                          SmenaNachaloM[f9] = dd;
+                          SmenaNachaloM[f9] = (DateTime)p;
                           f9++;
                       }
 
@@ -186,8 +177,7 @@ namespace Сменщик
                       int f10 = 0;
                       foreach (var p in po10)
                       {
-                          DateTime dd = (DateTime)p;
-                          SmenaKonetsM[f10] = dd;
+                          SmenaKonetsM[f10] = (DateTime)p;
                           f10++;
                       }
 
@@ -196,8 +186,7 @@ namespace Сменщик
                       int f11 = 0;
                       foreach (var p in po11)
                       {
-                          string dd = (string)p;
-                          SmenaNachaloGalochkaM[f11] = dd;
+                          SmenaNachaloGalochkaM[f11] = (string)p;
                           f11++;
                       }
 
@@ -206,8 +195,7 @@ namespace Сменщик
                       int f12 = 0;
                       foreach (var p in po12)
                       {
-                          string dd = (string)p;
-                          SmenaKonetsGalochkaM[f12] = dd;
+                          SmenaKonetsGalochkaM[f12] = (string)p;
                           f12++;
                       }
 
@@ -216,8 +204,7 @@ namespace Сменщик
                       int f13 = 0;
                       foreach (var p in po13)
                       {
-                          string dd = (string)p;
-                          OsobieDenDenM[f13] = dd;
+                          OsobieDenDenM[f13] = (string)p;
                           f13++;
                       }
 
@@ -226,8 +213,7 @@ namespace Сменщик
                       int f14 = 0;
                       foreach (var p in po14)
                       {
-                          string dd = (string)p;
-                          OsobieDenSmenaNomerM[f14] = dd;
+                          OsobieDenSmenaNomerM[f14] = (string)p;
                           f14++;
                       }
 
@@ -236,8 +222,7 @@ namespace Сменщик
                       int f15 = 0;
                       foreach (var p in po15)
                       {
-                          DateTime dd = (DateTime)p;
-                          OsobieDenSmenaNachaloM[f15] = dd;
+                          OsobieDenSmenaNachaloM[f15] = (DateTime)p;
                           f15++;
                       }
 
@@ -246,8 +231,7 @@ namespace Сменщик
                       int f16 = 0;
                       foreach (var p in po16)
                       {
-                          DateTime dd = (DateTime)p;
-                          OsobieDenSmenaKonetsM[f16] = dd;
+                          OsobieDenSmenaKonetsM[f16] = (DateTime)p;
                           f16++;
                       }
 
@@ -256,8 +240,7 @@ namespace Сменщик
                       int f17 = 0;
                       foreach (var p in po17)
                       {
-                          string dd = (string)p;
-                          OsobieDenSmenaNachaloGalochkaM[f17] = dd;
+                          OsobieDenSmenaNachaloGalochkaM[f17] = (string)p;
                           f17++;
                       }
 
@@ -266,8 +249,7 @@ namespace Сменщик
                       int f18 = 0;
                       foreach (var p in po18)
                       {
-                          string dd = (string)p;
-                          OsobieDenSmenaKonetsGalochkaM[f18] = dd;
+                          OsobieDenSmenaKonetsGalochkaM[f18] = (string)p;
                           f18++;
                       }
 
@@ -321,8 +303,8 @@ namespace Сменщик
                       {
                           VichodnoiSegodnia = false;
                           // Pattern cell to shift number to colour index, all 1-based, hence each
-                          // "- 1". A cell of 0 means a day off and is never used here because line
-                          // 308 has already taken that path. Every value must fall within its
+                          // "- 1". A cell of 0 means a day off and is never used here because the
+                          // check above has already taken that path. Every value must fall within its
                           // array, or an IndexOutOfRangeException is thrown.
                           SmenaSvetRed = SmenaSvetR[SmenaSvet[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1] - 1];
                           SmenaSvetGreen = SmenaSvetG[SmenaSvet[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1] - 1];
@@ -374,7 +356,7 @@ namespace Сменщик
 
                       int vInd = 0, rInd = 0;
                       // vInd counts extra days off on or before this day, and rInd counts moved
-                      // workdays the same way; both feed the index on line 414. Every entry is
+                      // workdays the same way; both feed the index below. Every entry is
                       // checked, so the lists need not be sorted.
                       foreach (var vichodnoi in DayVichodnie)
                       {
@@ -430,7 +412,7 @@ namespace Сменщик
                           int vihodnikpriotscheteProsh = 0;
 
                           // Counts weekly days off in the partial week from the start of the last
-                          // whole week up to and including this day; line 412 adds the whole weeks
+                          // whole week up to and including this day; the sum below adds the whole weeks
                           // at VichodnieDniNedelnie.Length each.
                           for (DateTime pr = DateTime.Parse(Otschet, my_en_US).AddDays(nedel * 7);
                               pr <= DayOfKalendar; pr = pr.AddDays(1))
