@@ -85,8 +85,7 @@ namespace Сменщик
                     int SmenaKolichestvo = 0;
                     foreach (var SmenaKratkoe in SmenaKratkoeQuery)
                     {
-                        string SmenaKratkoe1 = (string)SmenaKratkoe;
-                        SmenaKratkoeM[SmenaKolichestvo] = SmenaKratkoe1;
+                        SmenaKratkoeM[SmenaKolichestvo] = (string)SmenaKratkoe;
                         SmenaKolichestvo++;
                     }
                     var SmenaNazvanieQuery = pp.ZaprosSmenaNazvanie;
@@ -94,8 +93,7 @@ namespace Сменщик
                     int SmenaKolichestvo1 = 0;
                     foreach (var SmenaNazvanie in SmenaNazvanieQuery)
                     {
-                        string SmenaNazvanie1 = (string)SmenaNazvanie;
-                        SmenaNazvanieM[SmenaKolichestvo1] = SmenaNazvanie1;
+                        SmenaNazvanieM[SmenaKolichestvo1] = (string)SmenaNazvanie;
                         SmenaKolichestvo1++;
                     }
                     var SmenaNomerQuery = pp.ZaprosSmenaNomer;
@@ -103,8 +101,7 @@ namespace Сменщик
                     int SmenaKolichestvo2 = 0;
                     foreach (var SmenaNomer1 in SmenaNomerQuery)
                     {
-                        int SmenaNomer2 = (int)SmenaNomer1;
-                        SmenaNomer[SmenaKolichestvo2] = SmenaNomer2;
+                        SmenaNomer[SmenaKolichestvo2] = (int)SmenaNomer1;
                         SmenaKolichestvo2++;
                     }
 
@@ -113,8 +110,7 @@ namespace Сменщик
                     int SmenaSvetKolichestvo2 = 0;
                     foreach (var SmenaSvet1 in SmenaSvetQuery)
                     {
-                        int SmenaSvet2 = (int)SmenaSvet1;
-                        SmenaSvet[SmenaSvetKolichestvo2] = SmenaSvet2;
+                        SmenaSvet[SmenaSvetKolichestvo2] = (int)SmenaSvet1;
                         SmenaSvetKolichestvo2++;
                     }
                     var DayVichodnieQuery = pp.ZaprosVichodnie;
@@ -124,8 +120,7 @@ namespace Сменщик
                     {
                         // An explicit DateTime cast parses the element text in XML date format,
                         // not in my_en_US.
-                        DateTime DayVichodnie2 = (DateTime)DayVichodnie1;
-                        DayVichodnie[DayVichodnieKolichestvo] = DayVichodnie2;
+                        DayVichodnie[DayVichodnieKolichestvo] = (DateTime)DayVichodnie1;
                         DayVichodnieKolichestvo++;
                     }
                     var DayPrazdnichniiQuery = pp.ZaprosPrazdnichnii;
@@ -133,8 +128,7 @@ namespace Сменщик
                     int DayPrazdnichniiKolichestvo = 0;
                     foreach (var DayPrazdnichnii1 in DayPrazdnichniiQuery)
                     {
-                        DateTime DayPrazdnichnii2 = (DateTime)DayPrazdnichnii1;
-                        DayPrazdnichnie[DayPrazdnichniiKolichestvo] = DayPrazdnichnii2;
+                        DayPrazdnichnie[DayPrazdnichniiKolichestvo] = (DateTime)DayPrazdnichnii1;
                         DayPrazdnichniiKolichestvo++;
                     }
                     var DayRabochiiQuery = pp.ZaprosRabochii;
@@ -142,8 +136,7 @@ namespace Сменщик
                     int DayRabochiiKolichestvo = 0;
                     foreach (var DayRabochii1 in DayRabochiiQuery)
                     {
-                        DateTime DayRabochii2 = (DateTime)DayRabochii1;
-                        DayRabochii[DayRabochiiKolichestvo] = DayRabochii2;
+                        DayRabochii[DayRabochiiKolichestvo] = (DateTime)DayRabochii1;
                         DayRabochiiKolichestvo++;
                     }
                     var VichodnieDniNedelnieQuery = pp.ZaprosNedelnieVichodnie;
@@ -151,8 +144,7 @@ namespace Сменщик
                     int VichodnieDniNedelnie2 = 0;
                     foreach (var VichodnieDniNedelnie1 in VichodnieDniNedelnieQuery)
                     {
-                        int VichodnieDniNedelnie22 = (int)VichodnieDniNedelnie1;
-                        VichodnieDniNedelnie[VichodnieDniNedelnie2] = VichodnieDniNedelnie22;
+                        VichodnieDniNedelnie[VichodnieDniNedelnie2] = (int)VichodnieDniNedelnie1;
                         VichodnieDniNedelnie2++;
                     }
                     // For type "O", the shift times and special-day arrays are not loaded. Only
@@ -165,8 +157,7 @@ namespace Сменщик
                         int SmenaKolichestvo4 = 0;
                         foreach (var SmenaNachalo1 in SmenaNachaloQuery)
                         {
-                            DateTime SmenaNachalo2 = (DateTime)SmenaNachalo1;
-                            SmenaNachaloM[SmenaKolichestvo4] = SmenaNachalo2;
+                            SmenaNachaloM[SmenaKolichestvo4] = (DateTime)SmenaNachalo1;
                             SmenaKolichestvo4++;
                         }
                         var SmenaKonetsQuery = pp.ZaprosSmenaKonets;
@@ -174,8 +165,7 @@ namespace Сменщик
                         int SmenaKolichestvo5 = 0;
                         foreach (var SmenaKonets1 in SmenaKonetsQuery)
                         {
-                            DateTime SmenaKonets2 = (DateTime)SmenaKonets1;
-                            SmenaKonetsM[SmenaKolichestvo5] = SmenaKonets2;
+                            SmenaKonetsM[SmenaKolichestvo5] = (DateTime)SmenaKonets1;
                             SmenaKolichestvo5++;
                         }
                         var SmenaNachaloGalochkaQuery = pp.ZaprosSmenaNachaloGalochka;
@@ -183,8 +173,7 @@ namespace Сменщик
                         int SmenaKolichestvo6 = 0;
                         foreach (var SmenaNachaloGalochka1 in SmenaNachaloGalochkaQuery)
                         {
-                            string SmenaNachaloGalochka2 = (string)SmenaNachaloGalochka1;
-                            SmenaNachaloGalochkaM[SmenaKolichestvo6] = SmenaNachaloGalochka2;
+                            SmenaNachaloGalochkaM[SmenaKolichestvo6] = (string)SmenaNachaloGalochka1;
                             SmenaKolichestvo6++;
                         }
 
@@ -193,8 +182,7 @@ namespace Сменщик
                         int SmenaKolichestvo7 = 0;
                         foreach (var SmenaKonetsGalochka1 in SmenaKonetsGalochkaQuery)
                         {
-                            string SmenaKonetsGalochka2 = (string)SmenaKonetsGalochka1;
-                            SmenaKonetsGalochkaM[SmenaKolichestvo7] = SmenaKonetsGalochka2;
+                            SmenaKonetsGalochkaM[SmenaKolichestvo7] = (string)SmenaKonetsGalochka1;
                             SmenaKolichestvo7++;
                         }
 
@@ -205,8 +193,7 @@ namespace Сменщик
                         int SmenaKolichestvo8 = 0;
                         foreach (var OsobieDenDen1 in OsobieDenDenQuery)
                         {
-                            string OsobieDenDen2 = (string)OsobieDenDen1;
-                            OsobieDenDenM[SmenaKolichestvo8] = OsobieDenDen2;
+                            OsobieDenDenM[SmenaKolichestvo8] = (string)OsobieDenDen1;
                             SmenaKolichestvo8++;
                         }
 
@@ -215,8 +202,7 @@ namespace Сменщик
                         int SmenaKolichestvo9 = 0;
                         foreach (var OsobieDenSmenaNomer1 in OsobieDenSmenaNomerQuery)
                         {
-                            string OsobieDenSmenaNomer2 = (string)OsobieDenSmenaNomer1;
-                            OsobieDenSmenaNomerM[SmenaKolichestvo9] = OsobieDenSmenaNomer2;
+                            OsobieDenSmenaNomerM[SmenaKolichestvo9] = (string)OsobieDenSmenaNomer1;
                             SmenaKolichestvo9++;
                         }
 
@@ -225,8 +211,7 @@ namespace Сменщик
                         int SmenaKolichestvo10 = 0;
                         foreach (var OsobieDenSmenaNachalo1 in OsobieDenSmenaNachaloQuery)
                         {
-                            DateTime OsobieDenSmenaNachalo2 = (DateTime)OsobieDenSmenaNachalo1;
-                            OsobieDenSmenaNachaloM[SmenaKolichestvo10] = OsobieDenSmenaNachalo2;
+                            OsobieDenSmenaNachaloM[SmenaKolichestvo10] = (DateTime)OsobieDenSmenaNachalo1;
                             SmenaKolichestvo10++;
                         }
 
@@ -235,8 +220,7 @@ namespace Сменщик
                         int SmenaKolichestvo11 = 0;
                         foreach (var OsobieDenSmenaKonets1 in OsobieDenSmenaKonetsQuery)
                         {
-                            DateTime OsobieDenSmenaKonets2 = (DateTime)OsobieDenSmenaKonets1;
-                            OsobieDenSmenaKonetsM[SmenaKolichestvo11] = OsobieDenSmenaKonets2;
+                            OsobieDenSmenaKonetsM[SmenaKolichestvo11] = (DateTime)OsobieDenSmenaKonets1;
                             SmenaKolichestvo11++;
                         }
 
@@ -245,8 +229,7 @@ namespace Сменщик
                         int SmenaKolichestvo12 = 0;
                         foreach (var OsobieDenSmenaNachaloGalochka1 in OsobieDenSmenaNachaloGalochkaQuery)
                         {
-                            string OsobieDenSmenaNachaloGalochka2 = (string)OsobieDenSmenaNachaloGalochka1;
-                            OsobieDenSmenaNachaloGalochkaM[SmenaKolichestvo12] = OsobieDenSmenaNachaloGalochka2;
+                            OsobieDenSmenaNachaloGalochkaM[SmenaKolichestvo12] = (string)OsobieDenSmenaNachaloGalochka1;
                             SmenaKolichestvo12++;
                         }
 
@@ -255,8 +238,7 @@ namespace Сменщик
                         int SmenaKolichestvo13 = 0;
                         foreach (var OsobieDenSmenaKonetsGalochka1 in OsobieDenSmenaKonetsGalochkaQuery)
                         {
-                            string OsobieDenSmenaKonetsGalochka2 = (string)OsobieDenSmenaKonetsGalochka1;
-                            OsobieDenSmenaKonetsGalochkaM[SmenaKolichestvo13] = OsobieDenSmenaKonetsGalochka2;
+                            OsobieDenSmenaKonetsGalochkaM[SmenaKolichestvo13] = (string)OsobieDenSmenaKonetsGalochka1;
                             SmenaKolichestvo13++;
                         }
                     }
