@@ -50,8 +50,7 @@ namespace Сменщик
                     int Br = 0;
                     foreach (var r in Nomer)
                     {
-                        int v = (int)r;
-                        BrigadaNomer[Br] = v;
+                        BrigadaNomer[Br] = (int)r;
                         Br++;
                     }
 
@@ -60,8 +59,7 @@ namespace Сменщик
                     int Br2 = 0;
                     foreach (var r in Nazvanie)
                     {
-                        string v = (string)r;
-                        BrigadaNazvanie[Br2] = v;
+                        BrigadaNazvanie[Br2] = (string)r;
                         Br2++;
                     }
                 }
