@@ -285,7 +285,7 @@ namespace Сменщик
                       // KolDnei. Example: with KolDnei 4 and DenPoShablonu 1, days 1000 and 1004
                       // both give index 0, so the pattern repeats every four days regardless of
                       // holidays.
-                      NomDay = (int)(((DayOfKalendar.Ticks / 864000000000L) + DenPoShablonu - 1) % KolDnei);
+                      NomDay = (int)(((DayOfKalendar.Ticks / TimeSpan.TicksPerDay) + DenPoShablonu - 1) % KolDnei);
                       if (TriGada[NomDay, Brigada - 1] != 0)
                       { VichodnoiDenPoShablonu = 0; }
                       else { VichodnoiDenPoShablonu = 1; }
@@ -504,7 +504,7 @@ namespace Сменщик
                           // weeks, divided by 7, wrapped to KolDnei, so one pattern row covers a
                           // whole week. Example: KolDnei 2 alternates the row every seven days,
                           // changing on the weekday that tick 0 fell on.
-                          NomDay = (int)((DayOfKalendar.Ticks / 864000000000L + (DenPoShablonu - 1) * 7) / 7) % KolDnei;
+                          NomDay = (int)((DayOfKalendar.Ticks / TimeSpan.TicksPerDay + (DenPoShablonu - 1) * 7) / 7) % KolDnei;
                           if (TriGada[NomDay, Brigada - 1] != 0)
                           { VichodnoiDenPoShablonu = 0; }
                           else { VichodnoiDenPoShablonu = 1; }

@@ -265,12 +265,12 @@ namespace Сменщик
                     // or holiday. The holiday flags affect only the special-day times.
                     if (Tip == "P")
                     {
-                        // DayOfKalendar.Ticks / 864000000000 is the number of whole days since 1
+                        // DayOfKalendar.Ticks / TimeSpan.TicksPerDay is the number of whole days since 1
                         // January of year 1, because one day is 864,000,000,000 ticks.
                         // DenPoShablonu is 1-based, so a value of 1 adds no shift. For example,
                         // day number 738000 with DenPoShablonu 3 and KolDnei 4 gives (738000 + 2)
                         // % 4 = 2, so pattern row 2 is used.
-                        NomDay = (int)(((DayOfKalendar.Ticks / 864000000000) + (DenPoShablonu - 1)) % KolDnei);
+                        NomDay = (int)(((DayOfKalendar.Ticks / TimeSpan.TicksPerDay) + (DenPoShablonu - 1)) % KolDnei);
                         // In TriGada, 0 means a day off for that brigade. Any other value is a
                         // 1-based position in SmenaNomer. Brigada is also 1-based, hence the - 1.
                         if (TriGada[NomDay, Brigada - 1] != 0) { VichodnoiDenPoShablonu = 0; }
@@ -574,7 +574,7 @@ namespace Сменщик
                             // 7 moves the start by whole weeks. For example, day 738003 with
                             // DenPoShablonu 2 gives (738003 + 7) / 7 = 105430, and with KolDnei 3
                             // that is row 105430 % 3 = 1.
-                            NomDay = (int)(((DayOfKalendar.Ticks / 864000000000) + ((DenPoShablonu - 1) * 7)) / 7) % KolDnei;
+                            NomDay = (int)(((DayOfKalendar.Ticks / TimeSpan.TicksPerDay) + ((DenPoShablonu - 1) * 7)) / 7) % KolDnei;
                             if (TriGada[NomDay, Brigada - 1] != 0) { VichodnoiDenPoShablonu = 0; }
                             else { VichodnoiDenPoShablonu = 1; }
                             if (VichodnoiDenPoShablonu == 0)
