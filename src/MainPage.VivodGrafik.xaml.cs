@@ -322,7 +322,7 @@ namespace Сменщик
                 Grafik.Children.Add(bas);
                 // This is pixels per minute of the day: 384 / 1440 ≈ 0.267. One hour is therefore
                 // 16 pixels, and 06:00 lands at x = 96.
-                double cekunda = Grafik.Width / (double)1440;
+                double cekunda = Grafik.Width / 1440;
                 for (int j = 1; j <= brigada2; j++)
                 {
                     // Each team's row looks at three days: the day before the picked date, the

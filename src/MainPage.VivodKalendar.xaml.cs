@@ -749,8 +749,7 @@ namespace Сменщик
                             Zelenaya1.Margin = new Thickness(
                                 (int) (Math.Ceiling((Zelenaya).TotalMinutes*ra) - 2),
                                 MinNachala, 0, 0);
-                            Zelenaya1.Fill = new SolidColorBrush(Color.FromArgb((byte) (255), (byte) 0, (byte) 255,
-                                (byte) 0));
+                            Zelenaya1.Fill = new SolidColorBrush(Color.FromArgb(255, 0, 255, 0));
                             Kalendar.Children.Add(Zelenaya1);
                             TextBlock Tekyshee = new TextBlock();
                             Tekyshee.Text = DateTime.Now.ToString("t", myDTFI);

@@ -25,7 +25,7 @@ namespace Сменщик
               // line 77 makes the newest assignment win when ranges overlap.
               var budilniki = SmenschikiFail.Descendants("Perevod").
 
-                  Where(r => ((XElement)r.Parent.Parent).Element("SmenschikNazvanie").Value == settings.SmenschikOsnovnoiSetting).
+                  Where(r => r.Parent.Parent.Element("SmenschikNazvanie").Value == settings.SmenschikOsnovnoiSetting).
 
                   Where(r => DateTime.Parse((string)r.Element("PerevodVremiaNachalo"), my_en_US) <= DayOfKalendar &
 
