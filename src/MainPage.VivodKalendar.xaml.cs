@@ -415,7 +415,7 @@ namespace Сменщик
                 Kalendar.Children.Add(ZamesFon);
                 // Pixels per minute: 384 / 1440 is about 0.267. For example, 06:00 is 360 minutes,
                 // or 96 px from the left, and one hour is 16 px.
-                double ra = Kalendar.Width/1440;
+                double ra = Kalendar.Width/osotsutkis;
                 {
                     // РИСОВАНИЕ ФОНА ОТ ПОЛНОЧИ ДО ПОЛНОЧИ
                     Border Fon1 = new Border();
