@@ -292,13 +292,12 @@ namespace Сменщик
                     // URI contains "TileID=2" is blanked. If that tile is not pinned, nothing is
                     // changed.
                     ShellTile tile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));
-                    string my187 = "";
                     if (tile != null)
                     {
                         StandardTileData NewTileData =
                             new StandardTileData
                             {
-                                BackContent = my187,
+                                BackContent = "",
                             };
                             tile.Update(NewTileData);
                     }

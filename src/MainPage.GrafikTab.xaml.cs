@@ -62,8 +62,7 @@ var Spisok = from c in GrafikiFail.Element ( "Grafiki" ).Elements ( "Grafik" ).E
 listPicker2 . Items . Clear ();
 
 foreach (XElement p in Spisok ){
-string l =(string) p ;
-listPicker2 . Items . Add ( l );
+listPicker2 . Items . Add ( (string) p );
 }
 
  }

@@ -275,7 +275,6 @@ namespace Сменщик
             TextBlock tbBrigadaNazv;
             Border borders;
             Border metka;
-            DateTime timetworld;
             DateTime segodnia;
             TextBlock vremenaSut;
             Border border;
@@ -386,8 +385,7 @@ namespace Сменщик
                         Grafik.Children.Add(metka);
                     }
                     //Рисуем подписи под разметкой
-                    timetworld = DateTime.Now;
-                    segodnia = timetworld.Date;
+                    segodnia = DateTime.Now.Date;
                     for (int ici = 0; ici <= 6; ici++)
                     {
                         vremenaSut = new TextBlock();

@@ -397,8 +397,7 @@ namespace Сменщик
 
                     }
                     //вывод часов
-                    DateTime today = DateTime.Now;
-                    DateTime date = today.Date;
+                    DateTime date = DateTime.Now.Date;
                     // Seven time labels run from midnight to midnight in four-hour steps, 64 px
                     // apart. Only the time of day is shown, so the date used to build them does
                     // not matter. The -13 offset roughly centres each label on its tick. The
@@ -436,8 +435,7 @@ namespace Сменщик
                                     // current date. The difference therefore equals minutes since
                                     // midnight only when the other value also carries today's
                                     // date.
-                                    DateTime date1 = DateTime.Parse("12:00 AM");
-                                    TimeSpan date12 = SmenaKonets - date1;
+                                    TimeSpan date12 = SmenaKonets - DateTime.Parse("12:00 AM");
                                     border1New.Width = (int)Math.Ceiling(date12.TotalMinutes * haker);
                                     border1New.Margin = new Thickness(0, xcoord, 0, 0);
                                     border1New.Background = new SolidColorBrush(Color.FromArgb((byte)opacity, (byte)(SmenaSvetRed * delenie), (byte)(SmenaSvetGreen * delenie), (byte)(SmenaSvetBlue * delenie)));
