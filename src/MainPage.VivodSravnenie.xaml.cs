@@ -286,7 +286,7 @@ namespace Сменщик
                 Sravnenie.Height = Math.Max(VisotaStrokSravnenie * 6, (VisotaStrokSravnenie + 20) * SmenschikiSravnenie.Length + 46);
                 // The 384 px width is what every time-to-pixel conversion below is based on.
                 Sravnenie.Width = 384;
-                int xcoord = 15;
+                int Visota = 15;
                 //шкала времени
                 Border border1 = new Border();
                 border1.Height = Sravnenie.Height;
@@ -309,13 +309,13 @@ namespace Сменщик
                     // This is the top of each worker's band, with a 20 px gap between bands that
                     // holds the name. With VisotaStrokSravnenie = 50, the bands start at 30, 100
                     // and 170.
-                    xcoord = (VisotaStrokSravnenie + 20) * (smena - 1) + 30;
+                    Visota = (VisotaStrokSravnenie + 20) * (smena - 1) + 30;
                     TextBlock txt1 = new TextBlock();
                     txt1.Text = SmenschikiSravnenie[smena-1].ToString();
                     txt1.FontSize = 18;
                     txt1.TextAlignment = TextAlignment.Left;
                     // The name sits 22 px above its band, inside the gap.
-                    txt1.Margin = new Thickness(0, xcoord - 22, 0, 0);
+                    txt1.Margin = new Thickness(0, Visota - 22, 0, 0);
                     Sravnenie.Children.Add(txt1);
                     //ячейка для смен
                     Border border2 = new Border();
@@ -323,7 +323,7 @@ namespace Сменщик
                     border2.Width = Sravnenie.Width;
                     border2.HorizontalAlignment = HorizontalAlignment.Left;
                     border2.VerticalAlignment = VerticalAlignment.Top;
-                    border2.Margin = new Thickness(0, xcoord, 0, 0);
+                    border2.Margin = new Thickness(0, Visota, 0, 0);
                     if (settings.SvetVichodnoiSetting == "Black" & WhiteTheme == false)
                     {
                         border2.Background = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
@@ -384,7 +384,7 @@ namespace Сменщик
                         }
                         border3.HorizontalAlignment = HorizontalAlignment.Left;
                         border3.VerticalAlignment = VerticalAlignment.Top;
-                        border3.Margin = new Thickness(i * haker * 60, xcoord, 0, 0);
+                        border3.Margin = new Thickness(i * haker * 60, Visota, 0, 0);
                         if (WhiteTheme == false)
                         {
                             border3.Background = new SolidColorBrush(Color.FromArgb(255, 230, 230, 230));
@@ -437,14 +437,14 @@ namespace Сменщик
                                     // date.
                                     TimeSpan date12 = SmenaKonets - DateTime.Parse("12:00 AM");
                                     border1New.Width = (int)Math.Ceiling(date12.TotalMinutes * haker);
-                                    border1New.Margin = new Thickness(0, xcoord, 0, 0);
+                                    border1New.Margin = new Thickness(0, Visota, 0, 0);
                                     border1New.Background = new SolidColorBrush(Color.FromArgb((byte)opacity, (byte)(SmenaSvetRed * delenie), (byte)(SmenaSvetGreen * delenie), (byte)(SmenaSvetBlue * delenie)));
                                     Sravnenie.Children.Add(border1New);
                                     TextBlock txt3 = new TextBlock();
                                     txt3.Text = SmenaKonets.ToString("t", myDTFI);
                                     txt3.FontSize = 16;
                                     txt3.TextAlignment = TextAlignment.Left;
-                                    txt3.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * haker) - 20, VisotaStrokSravnenie + xcoord - txt3.ActualHeight, 0, 0);
+                                    txt3.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * haker) - 20, VisotaStrokSravnenie + Visota - txt3.ActualHeight, 0, 0);
                                     Sravnenie.Children.Add(txt3);
                                 }
                                 Border borderSmena = new Border();
@@ -463,11 +463,11 @@ namespace Сменщик
                                     TimeSpan date11 = SmenaKonets - DateTime.Parse("12:00 AM");
                                     TimeSpan date13 = SmenaKonets - DateTime.Parse("12:00 AM");
                                     borderSmena.Width = (int)Math.Ceiling(date11.TotalMinutes * haker);
-                                    borderSmena.Margin = new Thickness(0, xcoord, 0, 0);
+                                    borderSmena.Margin = new Thickness(0, Visota, 0, 0);
                                     txt2.Text = SmenaKonets.ToString("t", myDTFI);
                                     txt2.FontSize = 16;
                                     txt2.TextAlignment = TextAlignment.Left;
-                                    txt2.Margin = new Thickness((int)Math.Ceiling(date13.TotalMinutes * haker) - 20, VisotaStrokSravnenie + xcoord - txt2.ActualHeight, 0, 0);
+                                    txt2.Margin = new Thickness((int)Math.Ceiling(date13.TotalMinutes * haker) - 20, VisotaStrokSravnenie + Visota - txt2.ActualHeight, 0, 0);
                                 }
                                 else if (SmenaNachaloGalochka == "False" & SmenaKonetsGalochka == "True" & i1 == 2)
                                 {
@@ -477,11 +477,11 @@ namespace Сменщик
                                     // the full 384 px.
                                     TimeSpan date12 = DateTime.Parse("11:59:59 PM") - SmenaNachalo;
                                     borderSmena.Width = (int)Math.Ceiling(date12.TotalMinutes * haker);
-                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker), xcoord, 0, 0);
+                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker), Visota, 0, 0);
                                     txtNachalo.Text = SmenaNachalo.ToString("t", myDTFI);
                                     txtNachalo.FontSize = 16;
                                     txtNachalo.TextAlignment = TextAlignment.Left;
-                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker) - 20, xcoord, 0, 0);
+                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker) - 20, Visota, 0, 0);
                                 }
                                 else if (SmenaNachaloGalochka == "False" & SmenaKonetsGalochka == "False" & i1 == 2)
                                 {
@@ -491,21 +491,21 @@ namespace Сменщик
                                     // is 192 px wide, so the end label sits near x = 300.
                                     TimeSpan date12 = SmenaKonets - SmenaNachalo;
                                     borderSmena.Width = (int)Math.Ceiling(date12.TotalMinutes * haker);
-                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker), xcoord, 0, 0);
+                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker), Visota, 0, 0);
                                     txtNachalo.Text = SmenaNachalo.ToString("t", myDTFI);
                                     txtNachalo.FontSize = 16;
                                     txtNachalo.TextAlignment = TextAlignment.Left;
-                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker) - 20, xcoord, 0, 0);
+                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker) - 20, Visota, 0, 0);
                                     txt2.Text = SmenaKonets.ToString("t", myDTFI);
                                     txt2.FontSize = 16;
                                     txt2.TextAlignment = TextAlignment.Left;
-                                    txt2.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * haker) + (int)Math.Ceiling(date11.TotalMinutes * haker) - 20, VisotaStrokSravnenie + xcoord - txt2.ActualHeight, 0, 0);
+                                    txt2.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * haker) + (int)Math.Ceiling(date11.TotalMinutes * haker) - 20, VisotaStrokSravnenie + Visota - txt2.ActualHeight, 0, 0);
                                 }
                                 else if (SmenaNachaloGalochka == "True" & SmenaKonetsGalochka == "True" & i1 == 2)
                                 {
                                     // Ceiling(1440 * haker) is the full 384 px band width.
                                     borderSmena.Width =(int)Math.Ceiling(1440 * haker);
-                                    borderSmena.Margin = new Thickness(0, xcoord, 0, 0);
+                                    borderSmena.Margin = new Thickness(0, Visota, 0, 0);
 
                                 }
                                 // The bar, the start label and the end label are added even when
@@ -525,14 +525,14 @@ namespace Сменщик
                                     TimeSpan date11New = SmenaNachalo - DateTime.Parse("12:00:00 AM");
                                     TimeSpan date12New = DateTime.Parse("11:59:59 PM") - SmenaNachalo;
                                     border1New.Width = (int)Math.Ceiling(date12New.TotalMinutes * haker);
-                                    border1New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * haker), xcoord, 0, 0);
+                                    border1New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * haker), Visota, 0, 0);
                                     border1New.Background = new SolidColorBrush(Color.FromArgb((byte)opacity, (byte)(SmenaSvetRed * delenie), (byte)(SmenaSvetGreen * delenie), (byte)(SmenaSvetBlue * delenie)));
                                     Sravnenie.Children.Add(border1New);
                                     TextBlock txt2New = new TextBlock();
                                     txt2New.Text = SmenaNachalo.ToString("t", myDTFI);
                                     txt2New.FontSize = 16;
                                     txt2New.TextAlignment = TextAlignment.Left;
-                                    txt2New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * haker) - 20, xcoord, 0, 0);
+                                    txt2New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * haker) - 20, Visota, 0, 0);
                                     Sravnenie.Children.Add(txt2New);
                                 }
                             }
@@ -548,7 +548,7 @@ namespace Сменщик
                     border01.Width = Sravnenie.Width;
                     border01.HorizontalAlignment = HorizontalAlignment.Left;
                     border01.VerticalAlignment = VerticalAlignment.Top;
-                    border01.Margin = new Thickness(0, xcoord, 0, 0);
+                    border01.Margin = new Thickness(0, Visota, 0, 0);
                     border01.BorderThickness = new Thickness(1);
                     if (WhiteTheme == false)
                     {
