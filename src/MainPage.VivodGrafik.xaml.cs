@@ -321,7 +321,7 @@ namespace Сменщик
                 Grafik.Children.Add(bas);
                 // This is pixels per minute of the day: 384 / 1440 ≈ 0.267. One hour is therefore
                 // 16 pixels, and 06:00 lands at x = 96.
-                double cekunda = Grafik.Width / 1440;
+                double ra = Grafik.Width / 1440;
                 for (int j = 1; j <= brigada2; j++)
                 {
                     // Each team's row looks at three days: the day before the picked date, the
@@ -378,7 +378,7 @@ namespace Сменщик
 
                         //Рисуем цвет для прямоугольника
 
-                        metka.Margin = new Thickness(i2*cekunda*60, Visota, 0, 0);
+                        metka.Margin = new Thickness(i2*ra*60, Visota, 0, 0);
                         if (WhiteTheme == false)
                             metka.Background = new SolidColorBrush(Color.FromArgb(255, 230, 230, 230));
                         else metka.Background = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
@@ -394,7 +394,7 @@ namespace Сменщик
                     vremenaSut.TextAlignment = TextAlignment.Center;
                     // The 13-pixel shift roughly centres each label over its tick. This makes the
                     // 00:00 label start at a negative x.
-                    vremenaSut.Margin = new Thickness(ici*cekunda*60*4-13, -2, 0, 0);
+                    vremenaSut.Margin = new Thickness(ici*ra*60*4-13, -2, 0, 0);
                     Grafik.Children.Add(vremenaSut);
                 }
                     //Выведем данные для каждой бригады
@@ -428,7 +428,7 @@ namespace Сменщик
                                     // gives a width of ceil(360 × 0.267) = 96.
                                     konecSmeny = SmenaKonets - DateTime.Parse("12:00 AM");
                                     //Рисуем длину смены для разных вариантов галочек на закрывашки
-                                    border.Width = (int)Math.Ceiling(konecSmeny.TotalMinutes * cekunda);
+                                    border.Width = (int)Math.Ceiling(konecSmeny.TotalMinutes * ra);
                                     
                                     border.Margin = new Thickness(0, Visota, 0, 0);
                                     //Рисуем цвет для прямоугольника
@@ -441,7 +441,7 @@ namespace Сменщик
 
                                     proezdsvetNachalo2.TextAlignment = TextAlignment.Center;
                                     //Рисуем .Length смены для разных вариантов галочек на закрывашки
-                                    proezdsvetNachalo2.Margin = new Thickness((int)Math.Ceiling(konecSmeny.TotalMinutes * cekunda) - 20, VisotaStrokSravnenie + Visota - proezdsvetNachalo2.ActualHeight, 0, 0);
+                                    proezdsvetNachalo2.Margin = new Thickness((int)Math.Ceiling(konecSmeny.TotalMinutes * ra) - 20, VisotaStrokSravnenie + Visota - proezdsvetNachalo2.ActualHeight, 0, 0);
                                     
                                     Grafik.Children.Add(proezdsvetNachalo2);
                                 }
@@ -461,14 +461,14 @@ namespace Сменщик
                                     nachalo = SmenaKonets - DateTime.Parse("12:00 AM");
                                     konec = SmenaKonets - DateTime.Parse("12:00 AM");
                                     //конец начала.начало конца
-                                    border2.Width = (int)Math.Ceiling(nachalo.TotalMinutes * cekunda);
+                                    border2.Width = (int)Math.Ceiling(nachalo.TotalMinutes * ra);
                                     border2.Margin = new Thickness(0, Visota, 0, 0);
                                     proezdSvetConec.Text = SmenaKonets.ToString("t", myDTFI);
                                     proezdSvetConec.FontSize = 16;
 
                                     proezdSvetConec.TextAlignment = TextAlignment.Center;
 
-                                    proezdSvetConec.Margin = new Thickness((int)Math.Ceiling(konec.TotalMinutes * cekunda) - 20, VisotaStrokSravnenie + Visota - proezdSvetConec.ActualHeight, 0, 0);
+                                    proezdSvetConec.Margin = new Thickness((int)Math.Ceiling(konec.TotalMinutes * ra) - 20, VisotaStrokSravnenie + Visota - proezdSvetConec.ActualHeight, 0, 0);
                                 }
                                 else if (SmenaNachaloGalochka == "False" & SmenaKonetsGalochka == "True" & i == 2)
                                 {
@@ -479,12 +479,12 @@ namespace Сменщик
                                     y3 = DateTime.Parse("11:59:59 PM") - SmenaNachalo;
                                     //конец начала.начало конца
                                     //Рисуем цвет для прямоугольника
-                                    border2.Width = (int)Math.Ceiling(y3.TotalMinutes * cekunda);
-                                    border2.Margin = new Thickness((int)Math.Ceiling(x2.TotalMinutes * cekunda), Visota, 0, 0);
+                                    border2.Width = (int)Math.Ceiling(y3.TotalMinutes * ra);
+                                    border2.Margin = new Thickness((int)Math.Ceiling(x2.TotalMinutes * ra), Visota, 0, 0);
                                     proezdSvetNachalo.Text = SmenaNachalo.ToString("t", myDTFI);
                                     proezdSvetNachalo.FontSize = 16;
                                     proezdSvetNachalo.TextAlignment = TextAlignment.Center;
-                                    proezdSvetNachalo.Margin = new Thickness((int)Math.Ceiling(x2.TotalMinutes * cekunda) - 20, Visota, 0, 0);
+                                    proezdSvetNachalo.Margin = new Thickness((int)Math.Ceiling(x2.TotalMinutes * ra) - 20, Visota, 0, 0);
                                     
                                 }
                                 else if (SmenaNachaloGalochka == "False" & SmenaKonetsGalochka == "False" & i == 2)
@@ -496,12 +496,12 @@ namespace Сменщик
                                     y5 = SmenaKonets - SmenaNachalo;
                                     //конец начала.начало конца
                                     //Рисуем цвет для прямоугольника
-                                    border2.Width = (int)Math.Ceiling(y5.TotalMinutes * cekunda);
-                                    border2.Margin = new Thickness((int)Math.Ceiling(y4.TotalMinutes * cekunda), Visota, 0, 0);
+                                    border2.Width = (int)Math.Ceiling(y5.TotalMinutes * ra);
+                                    border2.Margin = new Thickness((int)Math.Ceiling(y4.TotalMinutes * ra), Visota, 0, 0);
                                     proezdSvetNachalo.Text = SmenaNachalo.ToString("t", myDTFI);
                                     proezdSvetNachalo.FontSize = 16;
                                     proezdSvetNachalo.TextAlignment = TextAlignment.Center;
-                                    proezdSvetNachalo.Margin = new Thickness((int)Math.Ceiling(y4.TotalMinutes * cekunda) - 20, Visota, 0, 0);
+                                    proezdSvetNachalo.Margin = new Thickness((int)Math.Ceiling(y4.TotalMinutes * ra) - 20, Visota, 0, 0);
                                     proezdSvetConec.Text = SmenaKonets.ToString("t", myDTFI);
                                     proezdSvetConec.FontSize = 16;
                                     proezdSvetConec.TextAlignment = TextAlignment.Center;
@@ -509,14 +509,14 @@ namespace Сменщик
                                     // The end label's x is built from two rounded values, start
                                     // plus length, so it can sit up to a pixel away from the
                                     // band's true right edge.
-                                    proezdSvetConec.Margin = new Thickness((int)Math.Ceiling(y5.TotalMinutes * cekunda) + (int)Math.Ceiling(y4.TotalMinutes * cekunda) - 20, VisotaStrokSravnenie + Visota - proezdSvetConec.ActualHeight, 0, 0);
+                                    proezdSvetConec.Margin = new Thickness((int)Math.Ceiling(y5.TotalMinutes * ra) + (int)Math.Ceiling(y4.TotalMinutes * ra) - 20, VisotaStrokSravnenie + Visota - proezdSvetConec.ActualHeight, 0, 0);
                                    
                                 }
                                 else if (SmenaNachaloGalochka == "True" & SmenaKonetsGalochka == "True" & i == 2)
                                 {
                                     //конец начала.начало конца
                                     //Рисуем цвет для прямоугольника
-                                    border2.Width = (int)Math.Ceiling(1440.0 * cekunda);
+                                    border2.Width = (int)Math.Ceiling(1440.0 * ra);
                                     border2.Margin = new Thickness(0, Visota, 0, 0);
                                 }
 
@@ -541,8 +541,8 @@ namespace Сменщик
                                     x3 = SmenaNachalo - DateTime.Parse("12:00:00 AM");
                                     TimeSpan z2 = DateTime.Parse("11:59:59 PM") - SmenaNachalo;
                                     //Рисуем длину смены для разных вариантов галочек на закрывашки
-                                    border3.Width = (int)Math.Ceiling(z2.TotalMinutes * cekunda);
-                                    border3.Margin = new Thickness((int)Math.Ceiling(x3.TotalMinutes * cekunda), Visota, 0, 0);
+                                    border3.Width = (int)Math.Ceiling(z2.TotalMinutes * ra);
+                                    border3.Margin = new Thickness((int)Math.Ceiling(x3.TotalMinutes * ra), Visota, 0, 0);
                                     //Рисуем цвет для прямоугольника
                                     border3.Background = new SolidColorBrush(Color.FromArgb((byte)Prozrachnost2, (byte)(SmenaSvetRed * KoefSveta2), (byte)(SmenaSvetGreen * KoefSveta2), (byte)(SmenaSvetBlue * KoefSveta2)));
                                     Grafik.Children.Add(border3);
@@ -552,7 +552,7 @@ namespace Сменщик
                                     napis2.FontSize = 16;
                                     napis2.TextAlignment = TextAlignment.Center;
                                     //Рисуем .Length смены для разных вариантов галочек на закрывашки
-                                    napis2.Margin = new Thickness((int)Math.Ceiling(x3.TotalMinutes * cekunda) - 20, Visota, 0, 0);
+                                    napis2.Margin = new Thickness((int)Math.Ceiling(x3.TotalMinutes * ra) - 20, Visota, 0, 0);
                                     
                                     Grafik.Children.Add(napis2);
                                 }
@@ -600,7 +600,7 @@ namespace Сменщик
                     line2.HorizontalAlignment = HorizontalAlignment.Left;
                     line2.VerticalAlignment = VerticalAlignment.Top;
                     // The 2-pixel shift centres the 4-pixel-wide marker on the current minute.
-                    line2.Margin = new Thickness((int)Math.Ceiling(tektsutki * cekunda) - 2, 30, 0, 0);
+                    line2.Margin = new Thickness((int)Math.Ceiling(tektsutki * ra) - 2, 30, 0, 0);
                     //Рисуем цвет для прямоугольника
                     line2.Fill = new SolidColorBrush(Color.FromArgb(255, 0, 255, 0));//Зеленый
                     Grafik.Children.Add(line2);
@@ -614,11 +614,11 @@ namespace Сменщик
                     // marker when there is room, and otherwise pinned to the left or right edge.
                     // The phone's TextBlock measures its text as soon as Text and FontSize are
                     // set, so ActualWidth already holds the label's width here.
-                    if (((int)Math.Ceiling(tektsutki * cekunda) > tt.ActualWidth / 2) && (Grafik.Width - (int)Math.Ceiling(tektsutki * cekunda) > tt.ActualWidth / 2))
-                        tt.Margin = new Thickness((int)Math.Ceiling(tektsutki * cekunda) - tt.ActualWidth / 2, (VisotaStrokSravnenie + 20) * BrigadaNazvanie.Length + 36 - 20, 0, 0);
-                    else if ((int)Math.Ceiling(tektsutki * cekunda) <= tt.ActualWidth / 2)
+                    if (((int)Math.Ceiling(tektsutki * ra) > tt.ActualWidth / 2) && (Grafik.Width - (int)Math.Ceiling(tektsutki * ra) > tt.ActualWidth / 2))
+                        tt.Margin = new Thickness((int)Math.Ceiling(tektsutki * ra) - tt.ActualWidth / 2, (VisotaStrokSravnenie + 20) * BrigadaNazvanie.Length + 36 - 20, 0, 0);
+                    else if ((int)Math.Ceiling(tektsutki * ra) <= tt.ActualWidth / 2)
                         tt.Margin = new Thickness(0, (VisotaStrokSravnenie + 20) * BrigadaNazvanie.Length + 36 - 20, 0, 0);
-                    else if (Grafik.Width - (int)Math.Ceiling(tektsutki * cekunda) <= tt.ActualWidth / 2)
+                    else if (Grafik.Width - (int)Math.Ceiling(tektsutki * ra) <= tt.ActualWidth / 2)
                         tt.Margin = new Thickness(Grafik.Width - tt.ActualWidth, (VisotaStrokSravnenie + 20) * BrigadaNazvanie.Length + 36 - 20, 0, 0);
 
                     Grafik.Children.Add(tt);

@@ -298,7 +298,7 @@ namespace Сменщик
                 Sravnenie.Children.Add(border1);
                 // Pixels per minute across a 24-hour day: 384 / 1440 ≈ 0.267. One hour is
                 // therefore 16 px, and 06:00 falls at x = 96.
-                double haker = Sravnenie.Width / 1440.0;
+                double ra = Sravnenie.Width / 1440.0;
 
                 for (int smena = 1; smena <= SmenschikiSravnenie.Length; smena++)
                 {
@@ -384,7 +384,7 @@ namespace Сменщик
                         }
                         border3.HorizontalAlignment = HorizontalAlignment.Left;
                         border3.VerticalAlignment = VerticalAlignment.Top;
-                        border3.Margin = new Thickness(i * haker * 60, Visota, 0, 0);
+                        border3.Margin = new Thickness(i * ra * 60, Visota, 0, 0);
                         if (WhiteTheme == false)
                         {
                             border3.Background = new SolidColorBrush(Color.FromArgb(255, 230, 230, 230));
@@ -408,7 +408,7 @@ namespace Сменщик
                         txt.Text = date.AddHours(i4 * 4).ToString("t", myDTFI);
                         txt.FontSize = 12;
                         txt.TextAlignment = TextAlignment.Left;
-                        txt.Margin = new Thickness(i4 * haker * 60 * 4 - 13, - 2, 0, 0);
+                        txt.Margin = new Thickness(i4 * ra * 60 * 4 - 13, - 2, 0, 0);
                         Sravnenie.Children.Add(txt);
                     }
 
@@ -436,7 +436,7 @@ namespace Сменщик
                                     // midnight only when the other value also carries today's
                                     // date.
                                     TimeSpan date12 = SmenaKonets - DateTime.Parse("12:00 AM");
-                                    border1New.Width = (int)Math.Ceiling(date12.TotalMinutes * haker);
+                                    border1New.Width = (int)Math.Ceiling(date12.TotalMinutes * ra);
                                     border1New.Margin = new Thickness(0, Visota, 0, 0);
                                     border1New.Background = new SolidColorBrush(Color.FromArgb((byte)opacity, (byte)(SmenaSvetRed * delenie), (byte)(SmenaSvetGreen * delenie), (byte)(SmenaSvetBlue * delenie)));
                                     Sravnenie.Children.Add(border1New);
@@ -444,7 +444,7 @@ namespace Сменщик
                                     txt3.Text = SmenaKonets.ToString("t", myDTFI);
                                     txt3.FontSize = 16;
                                     txt3.TextAlignment = TextAlignment.Left;
-                                    txt3.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * haker) - 20, VisotaStrokSravnenie + Visota - txt3.ActualHeight, 0, 0);
+                                    txt3.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * ra) - 20, VisotaStrokSravnenie + Visota - txt3.ActualHeight, 0, 0);
                                     Sravnenie.Children.Add(txt3);
                                 }
                                 Border borderSmena = new Border();
@@ -462,12 +462,12 @@ namespace Сменщик
                                 {
                                     TimeSpan date11 = SmenaKonets - DateTime.Parse("12:00 AM");
                                     TimeSpan date13 = SmenaKonets - DateTime.Parse("12:00 AM");
-                                    borderSmena.Width = (int)Math.Ceiling(date11.TotalMinutes * haker);
+                                    borderSmena.Width = (int)Math.Ceiling(date11.TotalMinutes * ra);
                                     borderSmena.Margin = new Thickness(0, Visota, 0, 0);
                                     txt2.Text = SmenaKonets.ToString("t", myDTFI);
                                     txt2.FontSize = 16;
                                     txt2.TextAlignment = TextAlignment.Left;
-                                    txt2.Margin = new Thickness((int)Math.Ceiling(date13.TotalMinutes * haker) - 20, VisotaStrokSravnenie + Visota - txt2.ActualHeight, 0, 0);
+                                    txt2.Margin = new Thickness((int)Math.Ceiling(date13.TotalMinutes * ra) - 20, VisotaStrokSravnenie + Visota - txt2.ActualHeight, 0, 0);
                                 }
                                 else if (SmenaNachaloGalochka == "False" & SmenaKonetsGalochka == "True" & i1 == 2)
                                 {
@@ -476,12 +476,12 @@ namespace Сменщик
                                     // within one day. That is 1439.98 minutes, which rounds up to
                                     // the full 384 px.
                                     TimeSpan date12 = DateTime.Parse("11:59:59 PM") - SmenaNachalo;
-                                    borderSmena.Width = (int)Math.Ceiling(date12.TotalMinutes * haker);
-                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker), Visota, 0, 0);
+                                    borderSmena.Width = (int)Math.Ceiling(date12.TotalMinutes * ra);
+                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * ra), Visota, 0, 0);
                                     txtNachalo.Text = SmenaNachalo.ToString("t", myDTFI);
                                     txtNachalo.FontSize = 16;
                                     txtNachalo.TextAlignment = TextAlignment.Left;
-                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker) - 20, Visota, 0, 0);
+                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * ra) - 20, Visota, 0, 0);
                                 }
                                 else if (SmenaNachaloGalochka == "False" & SmenaKonetsGalochka == "False" & i1 == 2)
                                 {
@@ -490,21 +490,21 @@ namespace Сменщик
                                     // the start. For 08:00 to 20:00, the bar starts at x = 128 and
                                     // is 192 px wide, so the end label sits near x = 300.
                                     TimeSpan date12 = SmenaKonets - SmenaNachalo;
-                                    borderSmena.Width = (int)Math.Ceiling(date12.TotalMinutes * haker);
-                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker), Visota, 0, 0);
+                                    borderSmena.Width = (int)Math.Ceiling(date12.TotalMinutes * ra);
+                                    borderSmena.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * ra), Visota, 0, 0);
                                     txtNachalo.Text = SmenaNachalo.ToString("t", myDTFI);
                                     txtNachalo.FontSize = 16;
                                     txtNachalo.TextAlignment = TextAlignment.Left;
-                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * haker) - 20, Visota, 0, 0);
+                                    txtNachalo.Margin = new Thickness((int)Math.Ceiling(date11.TotalMinutes * ra) - 20, Visota, 0, 0);
                                     txt2.Text = SmenaKonets.ToString("t", myDTFI);
                                     txt2.FontSize = 16;
                                     txt2.TextAlignment = TextAlignment.Left;
-                                    txt2.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * haker) + (int)Math.Ceiling(date11.TotalMinutes * haker) - 20, VisotaStrokSravnenie + Visota - txt2.ActualHeight, 0, 0);
+                                    txt2.Margin = new Thickness((int)Math.Ceiling(date12.TotalMinutes * ra) + (int)Math.Ceiling(date11.TotalMinutes * ra) - 20, VisotaStrokSravnenie + Visota - txt2.ActualHeight, 0, 0);
                                 }
                                 else if (SmenaNachaloGalochka == "True" & SmenaKonetsGalochka == "True" & i1 == 2)
                                 {
-                                    // Ceiling(1440 * haker) is the full 384 px band width.
-                                    borderSmena.Width =(int)Math.Ceiling(1440 * haker);
+                                    // Ceiling(1440 * ra) is the full 384 px band width.
+                                    borderSmena.Width =(int)Math.Ceiling(1440 * ra);
                                     borderSmena.Margin = new Thickness(0, Visota, 0, 0);
 
                                 }
@@ -524,15 +524,15 @@ namespace Сменщик
                                     border1New.Height = VisotaStrokSravnenie;
                                     TimeSpan date11New = SmenaNachalo - DateTime.Parse("12:00:00 AM");
                                     TimeSpan date12New = DateTime.Parse("11:59:59 PM") - SmenaNachalo;
-                                    border1New.Width = (int)Math.Ceiling(date12New.TotalMinutes * haker);
-                                    border1New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * haker), Visota, 0, 0);
+                                    border1New.Width = (int)Math.Ceiling(date12New.TotalMinutes * ra);
+                                    border1New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * ra), Visota, 0, 0);
                                     border1New.Background = new SolidColorBrush(Color.FromArgb((byte)opacity, (byte)(SmenaSvetRed * delenie), (byte)(SmenaSvetGreen * delenie), (byte)(SmenaSvetBlue * delenie)));
                                     Sravnenie.Children.Add(border1New);
                                     TextBlock txt2New = new TextBlock();
                                     txt2New.Text = SmenaNachalo.ToString("t", myDTFI);
                                     txt2New.FontSize = 16;
                                     txt2New.TextAlignment = TextAlignment.Left;
-                                    txt2New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * haker) - 20, Visota, 0, 0);
+                                    txt2New.Margin = new Thickness((int)Math.Ceiling(date11New.TotalMinutes * ra) - 20, Visota, 0, 0);
                                     Sravnenie.Children.Add(txt2New);
                                 }
                             }
@@ -577,7 +577,7 @@ namespace Сменщик
                     rectangle.HorizontalAlignment = HorizontalAlignment.Left;
                     rectangle.VerticalAlignment = VerticalAlignment.Top;
                     // Subtracting 2 centres the 4 px line on the current minute.
-                    rectangle.Margin = new Thickness((int)Math.Ceiling(timenow.TotalMinutes * haker) - 2, 30, 0, 0);
+                    rectangle.Margin = new Thickness((int)Math.Ceiling(timenow.TotalMinutes * ra) - 2, 30, 0, 0);
                     rectangle.Fill = new SolidColorBrush(Color.FromArgb(255, 0, 255, 0));
                     Sravnenie.Children.Add(rectangle);
                     TextBlock txtNow = new TextBlock();
@@ -587,15 +587,15 @@ namespace Сменщик
                     // The time label is centred under the line, but clamped so it stays inside the
                     // 384 px width. At 00:30 (x = 8), it is pinned to the left edge; at 23:45 (x =
                     // 380), it is pinned to the right edge.
-                    if ((int)Math.Ceiling(timenow.TotalMinutes * haker) > txtNow.ActualWidth / 2 & (Sravnenie.Width - (int)Math.Ceiling(timenow.TotalMinutes * haker) > txtNow.ActualWidth / 2))
+                    if ((int)Math.Ceiling(timenow.TotalMinutes * ra) > txtNow.ActualWidth / 2 & (Sravnenie.Width - (int)Math.Ceiling(timenow.TotalMinutes * ra) > txtNow.ActualWidth / 2))
                     {
-                        txtNow.Margin = new Thickness((int)Math.Ceiling(timenow.TotalMinutes * haker) - txtNow.ActualWidth / 2, (VisotaStrokSravnenie + 20) * SmenschikiSravnenie.Length + 16, 0, 0);
+                        txtNow.Margin = new Thickness((int)Math.Ceiling(timenow.TotalMinutes * ra) - txtNow.ActualWidth / 2, (VisotaStrokSravnenie + 20) * SmenschikiSravnenie.Length + 16, 0, 0);
                     }
-                    else if ((int)Math.Ceiling(timenow.TotalMinutes * haker) <= txtNow.ActualWidth / 2)
+                    else if ((int)Math.Ceiling(timenow.TotalMinutes * ra) <= txtNow.ActualWidth / 2)
                     {
                         txtNow.Margin = new Thickness(0, (VisotaStrokSravnenie + 20) * SmenschikiSravnenie.Length + 16, 0, 0);
                     }
-                    else if ((Sravnenie.Width - (int)Math.Ceiling(timenow.TotalMinutes * haker) <= txtNow.ActualWidth / 2))
+                    else if ((Sravnenie.Width - (int)Math.Ceiling(timenow.TotalMinutes * ra) <= txtNow.ActualWidth / 2))
                     {
                         txtNow.Margin = new Thickness(Sravnenie.Width - txtNow.ActualWidth, (VisotaStrokSravnenie + 20) * SmenschikiSravnenie.Length + 16, 0, 0);
                     }
