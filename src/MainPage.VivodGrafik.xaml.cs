@@ -292,7 +292,7 @@ namespace Сменщик
             Border border3;
             TimeSpan x3;
             Border rectline;
-            DateTime pattern;
+            DateTime seichas;
             TextBlock napis2;
             // The comparison view needs a selection in listPicker2, just as the grid does. With no
             // selection, nothing is drawn, since Grafik has already been cleared.
@@ -585,7 +585,7 @@ namespace Сменщик
                 // 1110 minutes, which maps to x = 296.
                 double tektsutki = (DateTime.Now - DateTime.Parse("12:00 AM")).TotalMinutes;
                 //Выводим линию текущего времени только если выбран день сегодня
-                pattern = DateTime.Now;
+                seichas = DateTime.Now;
                 // The current-time marker is shown only when the picked date is today; other days
                 // get no marker.
                 if (datePicker2.Value.Value.Date == DateTime.Now.Date)
@@ -605,7 +605,7 @@ namespace Сменщик
                     line2.Fill = new SolidColorBrush(Color.FromArgb(255, 0, 255, 0));//Зеленый
                     Grafik.Children.Add(line2);
                     TextBlock tt = new TextBlock();
-                    tt.Text = pattern.ToString("t", myDTFI);
+                    tt.Text = seichas.ToString("t", myDTFI);
                     tt.FontSize = 20;
 
                     tt.TextAlignment = TextAlignment.Center;
