@@ -275,11 +275,11 @@ namespace Сменщик
                         // 1-based position in SmenaNomer. Brigada is also 1-based, hence the - 1.
                         if (TriGada[NomDay, Brigada - 1] != 0) { VichodnoiDenPoShablonu = 0; }
                         else { VichodnoiDenPoShablonu = 1; }
-                        foreach (var pkdvj in DayVichodnie)
+                        foreach (var item in DayVichodnie)
                         {
                             // Dates are compared exactly. DayOfKalendar must carry the same time
                             // of day as the stored dates, normally midnight, to match.
-                            if (pkdvj == DayOfKalendar)
+                            if (item == DayOfKalendar)
                             {
                                 // This method only ever sets these flags to 1 and never clears
                                 // them. They must start at 0 before each call, or a value from an
@@ -287,22 +287,22 @@ namespace Сменщик
                                 PrazdnichniiVichodnoiSegodnia = 1;
                             }
                         }
-                        foreach (var pkdvj in DayRabochii)
+                        foreach (var item in DayRabochii)
                         {
-                            if (pkdvj == DayOfKalendar)
+                            if (item == DayOfKalendar)
                             {
                                 PrazdnichniiRabochiiSegodnia = 1;
                             }
                         }
-                        foreach (var pkdvj in DayPrazdnichnie)
+                        foreach (var item in DayPrazdnichnie)
                         {
-                            if (pkdvj == DayOfKalendar)
+                            if (item == DayOfKalendar)
                             {
                                 PrazdnichniiSegodnia = 1;
                             }
                             // The date is compared against tomorrow, which marks today as the day
                             // before a holiday.
-                            if (pkdvj == DayOfKalendar.AddDays(1)) { PredPrazdnichniiSegodnia = 1; }
+                            if (item == DayOfKalendar.AddDays(1)) { PredPrazdnichniiSegodnia = 1; }
                         }
 
 
@@ -378,43 +378,43 @@ namespace Сменщик
                     if (Tip == "N")
                     {
                         int PrazdnichniiVichodnoiKolichestvo3 = 0;
-                        foreach (var pkdvj in DayVichodnie)
+                        foreach (var item in DayVichodnie)
                         {
                             // Listed days off before today are counted so they can be removed from
                             // the pattern position. A match on today is counted as well and also
                             // marks today.
-                            if (pkdvj < DayOfKalendar)
+                            if (item < DayOfKalendar)
                             {
                                 PrazdnichniiVichodnoiKolichestvo3 = PrazdnichniiVichodnoiKolichestvo3 + 1;
                             }
-                            else if (pkdvj == DayOfKalendar)
+                            else if (item == DayOfKalendar)
                             {
                                 PrazdnichniiVichodnoiSegodnia = 1;
                                 PrazdnichniiVichodnoiKolichestvo3 = PrazdnichniiVichodnoiKolichestvo3 + 1;
                             }
                         }
                         int PrazdnichniiRabochiiKolichestvo3 = 0;
-                        foreach (var pkdvj in DayRabochii)
+                        foreach (var item in DayRabochii)
                         {
                             // Listed extra working days up to and including today push the pattern
                             // forward by one each.
-                            if (pkdvj < DayOfKalendar)
+                            if (item < DayOfKalendar)
                             {
                                 PrazdnichniiRabochiiKolichestvo3 = PrazdnichniiRabochiiKolichestvo3 + 1;
                             }
-                            else if (pkdvj == DayOfKalendar)
+                            else if (item == DayOfKalendar)
                             {
                                 PrazdnichniiRabochiiSegodnia = 1;
                                 PrazdnichniiRabochiiKolichestvo3 = PrazdnichniiRabochiiKolichestvo3 + 1;
                             }
                         }
-                        foreach (var pkdvj in DayPrazdnichnie)
+                        foreach (var item in DayPrazdnichnie)
                         {
-                            if (pkdvj == DayOfKalendar)
+                            if (item == DayOfKalendar)
                             {
                                 PrazdnichniiSegodnia = 1;
                             }
-                            if (pkdvj == DayOfKalendar.AddDays(1)) { PredPrazdnichniiSegodnia = 1; }
+                            if (item == DayOfKalendar.AddDays(1)) { PredPrazdnichniiSegodnia = 1; }
                         }
                         // VichodnieDniNedelnie holds DayOfWeek numbers, with Sunday as 0. If the
                         // list is empty, no weekday is a weekly day off.
@@ -530,27 +530,27 @@ namespace Сменщик
                     // weekly and listed days off change the result.
                     if (Tip == "PN")
                     {
-                        foreach (var pkdvj in DayVichodnie)
+                        foreach (var item in DayVichodnie)
                         {
-                            if (pkdvj == DayOfKalendar)
+                            if (item == DayOfKalendar)
                             {
                                 PrazdnichniiVichodnoiSegodnia = 1;
                             }
                         }
-                        foreach (var pkdvj in DayRabochii)
+                        foreach (var item in DayRabochii)
                         {
-                            if (pkdvj == DayOfKalendar)
+                            if (item == DayOfKalendar)
                             {
                                 PrazdnichniiRabochiiSegodnia = 1;
                             }
                         }
-                        foreach (var pkdvj in DayPrazdnichnie)
+                        foreach (var item in DayPrazdnichnie)
                         {
-                            if (pkdvj == DayOfKalendar)
+                            if (item == DayOfKalendar)
                             {
                                 PrazdnichniiSegodnia = 1;
                             }
-                            if (pkdvj == DayOfKalendar.AddDays(1)) { PredPrazdnichniiSegodnia = 1; }
+                            if (item == DayOfKalendar.AddDays(1)) { PredPrazdnichniiSegodnia = 1; }
                         }
                         if (VichodnieDniNedelnie.Length > 0)
                         {
