@@ -67,16 +67,16 @@ namespace Сменщик
                 // Arrays cannot grow, so the list is copied into one a slot longer with the new
                 // crew last, then copied back.
                 String[] SmenschikiSravnenieTemporarie = new string[(SmenschikiSravnenie.Count<string>()) + 1];
-                for (int var = 0; var < SmenschikiSravnenie.Length; var++)
+                for (int i = 0; i < SmenschikiSravnenie.Length; i++)
                 {
-                    SmenschikiSravnenieTemporarie[var] = SmenschikiSravnenie[var];
+                    SmenschikiSravnenieTemporarie[i] = SmenschikiSravnenie[i];
                 }
                 SmenschikiSravnenieTemporarie[SmenschikiSravnenieTemporarie.Length - 1] = listPicker3.SelectedItem.ToString();
                 SmenschikiSravnenie = new String[SmenschikiSravnenieTemporarie.Length];
 
-                for (int var = 0; var < SmenschikiSravnenie.Length; var++)
+                for (int i = 0; i < SmenschikiSravnenie.Length; i++)
                 {
-                    SmenschikiSravnenie[var] = SmenschikiSravnenieTemporarie[var];
+                    SmenschikiSravnenie[i] = SmenschikiSravnenieTemporarie[i];
                 }
                 VivodSravnenie();
             }
