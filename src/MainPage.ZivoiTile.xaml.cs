@@ -89,7 +89,7 @@ namespace Сменщик
                 ShellTile oliveTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));
 
 
-                string Eshnpo = "";
+                string NadpisTile = "";
 
                 if (oliveTile == null)
                 {
@@ -97,7 +97,7 @@ namespace Сменщик
                     // shift in progress, including one started the day before that ends today.
                     DateTime PerviiDen = DateTime.Now.Date.AddDays(-1);
                     Boolean YesSlePustogo = false;
-                    // Later matches overwrite Eshnpo, so if several days qualify the text from the
+                    // Later matches overwrite NadpisTile, so if several days qualify the text from the
                     // last matching day wins.
                     for (int t = 1; t <= 3; t++)
                     {                        
@@ -111,29 +111,29 @@ namespace Сменщик
                                 // today.
                                 if (SmenaKonetsGalochka == "True" && t == 1 && SmenaKonets > DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 // t == 2 is today; each flag combination decides whether the end
                                 // falls today or tomorrow.
                                 if (SmenaNachaloGalochka == "True" && SmenaKonetsGalochka == "False" && t == 2 && SmenaKonets > DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 else if (SmenaNachaloGalochka == "False" && SmenaKonetsGalochka == "True" && t == 2 && SmenaNachalo < DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 else if (SmenaNachaloGalochka == "False" && SmenaKonetsGalochka == "False" && t == 2 && SmenaNachalo < DateTime.Now && SmenaKonets > DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 else if (SmenaNachaloGalochka == "True" && SmenaKonetsGalochka == "True" && t == 2)
                                 {
-                                    Eshnpo = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
 
@@ -142,7 +142,7 @@ namespace Сменщик
                                 // as tomorrow.
                                 if (SmenaNachaloGalochka == "True" && SmenaNachalo < DateTime.Now && t == 3)
                                 {
-                                    Eshnpo = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                             }
@@ -207,33 +207,33 @@ namespace Сменщик
                                     // the 11th, so the start is "today".
                                     if (PerviiDenObshii.AddDays(-1).Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else if (PerviiDenObshii.AddDays(-2).Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else
                                     {
                                         // Beyond tomorrow the date is shown with the "m" month-day
                                         // pattern of myDTFI, joined by a literal " в " that is not
                                         // taken from resources.
-                                        Eshnpo = AppResources.начало_смены + " " + PerviiDenObshii.AddDays(-1).Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены + " " + PerviiDenObshii.AddDays(-1).Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                 }
                                 else if (SmenaNachaloGalochka == "False")
                                 {
                                     if (PerviiDenObshii.Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else if (PerviiDenObshii.AddDays(-1).Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else
                                     {
-                                        Eshnpo = AppResources.начало_смены + " " + PerviiDenObshii.Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены + " " + PerviiDenObshii.Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                 }
                             }
@@ -241,7 +241,7 @@ namespace Сменщик
                         else
                         {
                             // No working day was found within the 35-day window.
-                            Eshnpo = AppResources.до_начала_смены_1_месяца;
+                            NadpisTile = AppResources.до_начала_смены_1_месяца;
                         }                        
                         Obnulenie();
                     }
@@ -249,14 +249,14 @@ namespace Сменщик
                     // computed above.
                     if (settings.SmenschikOsnovnoiSetting == null)
                     {
-                        Eshnpo = "";
+                        NadpisTile = "";
                     }
 
                     StandardTileData NewTileData = new StandardTileData
                     {
                         BackgroundImage = new Uri("/Background.png", UriKind.Relative),
                         Title = AppResources.СМЕНЩИК,
-                        BackContent = Eshnpo,
+                        BackContent = NadpisTile,
                         BackTitle = AppResources.СМЕНЩИК
                     };
                     // The URI carries TileID=2, which is how both tile methods find this tile
@@ -284,7 +284,7 @@ namespace Сменщик
             {
                 ShellTile oliveTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));
 
-                string Eshnpo = "";
+                string NadpisTile = "";
                 
                 if (oliveTile != null)
                 {
@@ -299,33 +299,33 @@ namespace Сменщик
                             {
                                 if (SmenaKonetsGalochka == "True" && t == 1 && SmenaKonets > DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 if (SmenaNachaloGalochka == "True" && SmenaKonetsGalochka == "False" && t == 2 && SmenaKonets > DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 else if (SmenaNachaloGalochka == "False" && SmenaKonetsGalochka == "True" && t == 2 && SmenaNachalo < DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 else if (SmenaNachaloGalochka == "False" && SmenaKonetsGalochka == "False" && t == 2 && SmenaNachalo < DateTime.Now && SmenaKonets > DateTime.Now)
                                 {
-                                    Eshnpo = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_сегодня_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                                 else if (SmenaNachaloGalochka == "True" && SmenaKonetsGalochka == "True" && t == 2)
                                 {
-                                    Eshnpo = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
 
                                 if (SmenaNachaloGalochka == "True" && SmenaNachalo < DateTime.Now && t == 3)
                                 {
-                                    Eshnpo = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
+                                    NadpisTile = AppResources.конец_смены_завтра_в + " " + SmenaKonets.ToString("t", myDTFI);
                                     YesSlePustogo = true;
                                 }
                             }
@@ -375,43 +375,43 @@ namespace Сменщик
                                 {
                                     if (PerviiDenObshii.AddDays(-1).Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else if (PerviiDenObshii.AddDays(-2).Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else
                                     {
-                                        Eshnpo = AppResources.начало_смены + " " + PerviiDenObshii.AddDays(-1).Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены + " " + PerviiDenObshii.AddDays(-1).Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                 }
                                 else if (SmenaNachaloGalochka == "False")
                                 {
                                     if (PerviiDenObshii.Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_сегодня_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else if (PerviiDenObshii.AddDays(-1).Date == DateTime.Now.Date)
                                     {
-                                        Eshnpo = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены_завтра_в + " " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                     else
                                     {
-                                        Eshnpo = AppResources.начало_смены + " " + PerviiDenObshii.Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
+                                        NadpisTile = AppResources.начало_смены + " " + PerviiDenObshii.Date.ToString("m", myDTFI) + " в " + SmenaNachalo.ToString("t", myDTFI);
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            Eshnpo = AppResources.до_начала_смены_1_месяца;
+                            NadpisTile = AppResources.до_начала_смены_1_месяца;
                         }                        
                         Obnulenie();
                     }
                     if (settings.SmenschikOsnovnoiSetting == null)
                     {
-                        Eshnpo = "";
+                        NadpisTile = "";
                     }
 
                     // BackgroundImage is not set, so Update keeps the image the tile was created
@@ -419,7 +419,7 @@ namespace Сменщик
                     StandardTileData NewTileData = new StandardTileData
                     {                        
                         Title = AppResources.СМЕНЩИК,
-                        BackContent = Eshnpo,
+                        BackContent = NadpisTile,
                         BackTitle = AppResources.СМЕНЩИК
                     };
                     oliveTile.Update(NewTileData);
