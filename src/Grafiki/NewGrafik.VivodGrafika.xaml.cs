@@ -185,12 +185,12 @@ namespace Сменщик
                         {
                             if (Tip == "P")
                             {
-                                // 864000000000 is the number of ticks in one day, so this gives
+                                // TimeSpan.TicksPerDay is the number of ticks in one day, so this gives
                                 // the day count since 0001-01-01 modulo the pattern length. For
                                 // example, with day count 738000 and KolDnei = 4, the index is 0.
                                 // The grid therefore starts at today's place in the cycle, not at
                                 // pattern day 0.
-                                shablonsmena = (int)((NowDate.Ticks / 864000000000L % KolDnei));
+                                shablonsmena = (int)((NowDate.Ticks / TimeSpan.TicksPerDay % KolDnei));
                             }
                             if (Tip == "N")
                             {
@@ -202,7 +202,7 @@ namespace Сменщик
                             {
                                 // The day count divided by 7 is a week count, so each pattern
                                 // entry covers one week.
-                                shablonsmena = (int)(NowDate.Ticks / 864000000000L / 7) % KolDnei;
+                                shablonsmena = (int)(NowDate.Ticks / TimeSpan.TicksPerDay / 7) % KolDnei;
                             }
                             for (int y = 1; y <= KolBrigad + 1; y++)
                             {
