@@ -86,7 +86,7 @@ namespace Сменщик
                 // gap.
                 canvas2.Height = ((KolBrigad + 1) * ShirinaStolbsov + PromejytokDoRazriva) * ShtuckiNachaloKonets;
                 int DataDniSmeneniya = 0;
-                DateTime DATEDATEDATEDATE = System.DateTime.Now;
+                DateTime NowDate = System.DateTime.Now;
                 int NomerDnia = 1;
                 for (int V = 1; V <= ShtuckiNachaloKonets; V++)
                 {
@@ -131,7 +131,7 @@ namespace Сменщик
                                 // For "P" the rotation row comes from the calendar day number of
                                 // the column's date, taken modulo KolDnei. The same date always
                                 // gives the same row.
-                                DataDniSmeneniya = (int)(DATEDATEDATEDATE.Ticks / (TimeSpan.TicksPerDay) % (KolDnei));
+                                DataDniSmeneniya = (int)(NowDate.Ticks / (TimeSpan.TicksPerDay) % (KolDnei));
                             }
                             if (Tip == "N")
                             {
@@ -144,7 +144,7 @@ namespace Сменщик
                                 // For "PN" each column is one week, counted from
                                 // DateTime.MinValue, which is a Monday. For any other Tip the row
                                 // from the previous column, or 0, is reused.
-                                DataDniSmeneniya = (int)(DATEDATEDATEDATE.Ticks / (TimeSpan.TicksPerDay) / 7 % (KolDnei));
+                                DataDniSmeneniya = (int)(NowDate.Ticks / (TimeSpan.TicksPerDay) / 7 % (KolDnei));
                             }
                             for (int d = 1; d <= KolBrigad + 1; d++)
                             {
@@ -197,8 +197,8 @@ namespace Сменщик
                             }
                             // Advancing the date keeps the "P" and "PN" indices in step with the
                             // columns. For "N" the date is not used.
-                            if ((Tip == "P") || (Tip == "N")) { DATEDATEDATEDATE = DATEDATEDATEDATE.AddDays(1); }
-                            else if (Tip == "PN") { DATEDATEDATEDATE = DATEDATEDATEDATE.AddDays(7); }
+                            if ((Tip == "P") || (Tip == "N")) { NowDate = NowDate.AddDays(1); }
+                            else if (Tip == "PN") { NowDate = NowDate.AddDays(7); }
                             NomerDnia ++;
                         }
                     }
