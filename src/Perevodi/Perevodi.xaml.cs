@@ -19,7 +19,7 @@ namespace Сменщик
         //Global Variables
         //------------------------------------------------
         DateTimeFormatInfo myDTFI = new CultureInfo(CultureInfo.CurrentCulture.Name).DateTimeFormat;
-        DateTimeFormatInfo My_en_US = new CultureInfo("en-US").DateTimeFormat;
+        DateTimeFormatInfo my_en_US = new CultureInfo("en-US").DateTimeFormat;
         AppSettings settings = new AppSettings();
         XDocument SmenschikiFail;
         string ViborPerevod;
@@ -103,7 +103,7 @@ namespace Сменщик
             }
             // The creation time in en-US form identifies the transfer for EditPerevod. The index
             // is taken from the array built alongside the list, so the two must stay aligned.
-            ViborPerevod = "/Perevodi/EditPerevod.xaml?smenschik=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString()) + "&perevod=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US);
+            ViborPerevod = "/Perevodi/EditPerevod.xaml?smenschik=" + Uri.EscapeDataString(listPicker1.SelectedItem.ToString()) + "&perevod=" + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(my_en_US);
             NavigationService.Navigate(new Uri(ViborPerevod, UriKind.RelativeOrAbsolute));
         }
         void Udalit(Object sender, EventArgs e)
@@ -127,7 +127,7 @@ namespace Сменщик
                         // A transfer is matched by its creation time written in en-US form. This
                         // must be the same text the file stores, or nothing is removed. Only the
                         // selected colleague's Perevod with that value is deleted.
-                        var zapros = from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodVremiaSozdania") where c.Value == PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(My_en_US) where c.Parent.Parent.Parent.Element("SmenschikNazvanie").Value == listPicker1.SelectedItem.ToString() select c.Parent;
+                        var zapros = from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodVremiaSozdania") where c.Value == PerevodVremiaSozdania[listBox1.SelectedIndex].ToString(my_en_US) where c.Parent.Parent.Parent.Element("SmenschikNazvanie").Value == listPicker1.SelectedItem.ToString() select c.Parent;
                         zapros.Remove();
                         fileStream.Dispose();
                     }
