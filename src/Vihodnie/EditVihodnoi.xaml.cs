@@ -260,12 +260,12 @@ namespace Сменщик
 
                     // FileMode.Create truncates the file, and the whole document is then written
                     // back to it; the read stream is disposed first so the file is not still open.
-                    IsolatedStorageFileStream GrafikIsolatedStorageFile = store.OpenFile("Smenschiki.Xml", System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                    SmenschikiFail.Save(GrafikIsolatedStorageFile);
+                    IsolatedStorageFileStream SmenschikIsolatedStorageFile = store.OpenFile("Smenschiki.Xml", System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                    SmenschikiFail.Save(SmenschikIsolatedStorageFile);
 
 
 
-                    GrafikIsolatedStorageFile.Dispose();
+                    SmenschikIsolatedStorageFile.Dispose();
                 }
 
                 // Set only after a successful save, so the list page refreshes only when data
