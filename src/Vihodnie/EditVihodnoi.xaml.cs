@@ -149,8 +149,8 @@ namespace Сменщик
 
 
                 var Zapros = from c in SmenschikiFail.Descendants("Perevod")
-                             where ((string)c.Parent.Parent.Element("SmenschikNazvanie").Value).Equals(smenschik.ToString())
-                             where ((string)c.Element("PerevodVremiaSozdania").Value).Equals(vihodnoi.ToString())
+                             where c.Parent.Parent.Element("SmenschikNazvanie").Value.Equals(smenschik.ToString())
+                             where c.Element("PerevodVremiaSozdania").Value.Equals(vihodnoi.ToString())
                              select new
                              {
                                  ZaprosGrafikNazvanie = c.Element("PerevodGrafikNazvanie"),
@@ -233,8 +233,8 @@ namespace Сменщик
                     // The same lookup as in ZaprosPerevoda, repeated against a fresh copy of the
                     // file, so the edits apply to the data as it is now stored.
                     var Zapros = from c in SmenschikiFail.Descendants("Perevod")
-                                 where ((string)c.Parent.Parent.Element("SmenschikNazvanie").Value).Equals(smenschik.ToString())
-                                 where ((string)c.Element("PerevodVremiaSozdania").Value).Equals(vihodnoi.ToString())
+                                 where c.Parent.Parent.Element("SmenschikNazvanie").Value.Equals(smenschik.ToString())
+                                 where c.Element("PerevodVremiaSozdania").Value.Equals(vihodnoi.ToString())
                                  select new
                                  {
                                      ZaprosGrafikNazvanie = c.Element("PerevodGrafikNazvanie"),
