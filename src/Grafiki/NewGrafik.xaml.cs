@@ -186,8 +186,7 @@ namespace Сменщик
 
                     foreach (XElement Shablon in ShabloniNazvanie)
                     {
-                        String ShablonNazv = (string)Shablon;
-                        listPicker2.Items.Add(ShablonNazv);
+                        listPicker2.Items.Add((string)Shablon);
                     }
                 }
             }

@@ -136,8 +136,7 @@ namespace Сменщик
         {
           foreach (var q in UkazannieGrafiki)
           {
-            string textt = (string)q;
-            listPicker2.Items.Add(textt);
+            listPicker2.Items.Add((string)q);
           }
 
           b = 1;
@@ -165,8 +164,7 @@ namespace Сменщик
                            select c;
         foreach (var q in GrafikDannie)
         {
-          string textt = (string)q;
-          listPicker3.Items.Add(textt);
+          listPicker3.Items.Add((string)q);
         }
 
         // Runs only during the first load, and only once listPicker2 has been filled (b is set

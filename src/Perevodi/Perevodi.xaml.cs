@@ -229,8 +229,7 @@ namespace Сменщик
                 var zapros = from c in SmenschikiFail.Element("Smenschiki").Elements("Smenschik").Elements("SmenschikNazvanie") select c;
                 foreach (XElement PerevodNazvanieSmenschika in zapros)
                 {
-                    string results = (string)PerevodNazvanieSmenschika;
-                    listPicker1.Items.Add(results);
+                    listPicker1.Items.Add((string)PerevodNazvanieSmenschika);
                 }
                 
                 fileStream.Dispose();

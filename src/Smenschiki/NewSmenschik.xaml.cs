@@ -94,8 +94,7 @@ namespace Сменщик
                 }
                 foreach (XElement oElement in query)
                 {
-                    var zapolnit = (string)oElement;
-                    listPickerGrafiki.Items.Add(zapolnit);
+                    listPickerGrafiki.Items.Add((string)oElement);
                 }
             oFileStream.Dispose(); };
         }
@@ -134,8 +133,7 @@ namespace Сменщик
                             select c;
                 foreach (XElement oElement in query)
                 {
-                    var zapolnit = (string)oElement;
-                    listPickerBrigadi.Items.Add(zapolnit);
+                    listPickerBrigadi.Items.Add((string)oElement);
                 }
             wFileStream.Dispose(); }
         }

@@ -263,9 +263,7 @@ namespace Сменщик
 
                 foreach (XElement zap in s1)
                 {
-                    string stroka = (string)zap;
-
-                    listBox1.Items.Add(stroka);
+                    listBox1.Items.Add((string)zap);
                 }
 
                 fileIn1.Dispose();

@@ -99,8 +99,7 @@ namespace Сменщик
 
                 foreach (XElement SmenschikiItemNazvanie in SmenschikiNazavanie)
                 {
-                    String IstochnikList = (String)SmenschikiItemNazvanie;
-                    listPicker1.Items.Add(IstochnikList);
+                    listPicker1.Items.Add((String)SmenschikiItemNazvanie);
                 }
 
             }
@@ -128,8 +127,7 @@ namespace Сменщик
                 {
                     foreach (XElement GrafikiListNazvnie in Grafiki_Nazvanie)
                     {
-                        String IstochnikList = (String)GrafikiListNazvnie;
-                        listPicker2.Items.Add(IstochnikList);
+                        listPicker2.Items.Add((String)GrafikiListNazvnie);
                     }
                 }
 

@@ -261,8 +261,7 @@ namespace Сменщик
                     }
                     foreach (XElement c in FileString)
                     {
-                        string pokazat = (string)c;
-                        listPicker1.Items.Add(pokazat);
+                        listPicker1.Items.Add((string)c);
                     }
                     file.Dispose();
                 }
