@@ -281,9 +281,7 @@ namespace Сменщик
       }
       else
       {
-        var v2 = datePicker2.Value;
-        DateTime NovayaData2 = v2.Value;
-        DatiConets = NovayaData2.ToString(my_en_US);
+        DatiConets = datePicker2.Value.Value.ToString(my_en_US);
       }
 
       // An unchecked end date is the year-9999 sentinel, so with no end date this comparison

@@ -231,9 +231,8 @@ namespace Сменщик
             }
             else
             {
-                DateTime? data = datePicker2.Value;
                 //Важно записать в формате американском!
-                perevodVremiaKonets = data.Value.ToString(my_en_US);
+                perevodVremiaKonets = datePicker2.Value.Value.ToString(my_en_US);
             }
 
             //---- Сравнение дат "Начальная_дата_больше_конечной_даты"
