@@ -240,8 +240,8 @@ namespace Сменщик
             // Both branches above produce en-US text, so parsing with the same culture gives the
             // end date back. With no end date the value is 31 Dec 9999 23:59:59, so any start date
             // passes this check.
-            DateTime dataOtschet = DateTime.Parse(perevodVremiaKonets, my_en_US);//Дата окончания перевода
-            if (dataStart1 > dataOtschet)
+            DateTime dataKonets = DateTime.Parse(perevodVremiaKonets, my_en_US);//Дата окончания перевода
+            if (dataStart1 > dataKonets)
             {
                 MessageBox.Show(Сменщик.AppResources.Начальная_дата_больше_конечной_даты, Сменщик.AppResources.Ошибка, MessageBoxButton.OK);
                 return;
