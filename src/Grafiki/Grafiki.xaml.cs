@@ -66,7 +66,7 @@ namespace Сменщик
 
             ApplicationBarIconButton button2 = new ApplicationBarIconButton(new Uri("/Images/Dobabit.png", UriKind.Relative));
             button2.Text = AppResources.добавить;
-            button2.Click += new EventHandler(Dobavit);
+            button2.Click += new EventHandler(Dobabit);
 
             ApplicationBarIconButton button1 = new ApplicationBarIconButton(new Uri("/Images/Udalit.png", UriKind.Relative));
             button1.Text = AppResources.удалить;
@@ -94,7 +94,7 @@ namespace Сменщик
         }
 
         //Кнопка добавить
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             this.NavigationService.Navigate(new Uri("/Grafiki/NewGrafik.xaml", UriKind.RelativeOrAbsolute));
         }

@@ -19,7 +19,7 @@ namespace Сменщик
         /// order. The first failure shows its message and returns before the schedule file is
         /// opened.
         /// </summary>
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             if (textBox1.Text == "")
             {

@@ -85,7 +85,7 @@ namespace Сменщик
 
             ApplicationBarIconButton appBarDobavit = new ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
             appBarDobavit.Text = AppResources.добавить;
-            appBarDobavit.Click += new EventHandler(Dobavit);
+            appBarDobavit.Click += new EventHandler(Dobabit);
             ApplicationBarIconButton appBarSpravka = new ApplicationBarIconButton(new Uri("/Images/SpravkaAppBar.png", UriKind.Relative));
             appBarSpravka.Text = AppResources.справка;
             appBarSpravka.Click += new EventHandler(Spravka);

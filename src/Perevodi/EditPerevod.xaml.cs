@@ -57,7 +57,7 @@ namespace Сменщик
 
       Microsoft.Phone.Shell.ApplicationBarIconButton appBarButton = new Microsoft.Phone.Shell.ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
       appBarButton.Text = AppResources.добавить;
-      appBarButton.Click += new EventHandler(Dobavit);
+      appBarButton.Click += new EventHandler(Dobabit);
 
       Microsoft.Phone.Shell.ApplicationBarIconButton appBarButton2 = new Microsoft.Phone.Shell.ApplicationBarIconButton(new Uri("/Images/SpravkaAppBar.png", UriKind.Relative));
       appBarButton2.Text = AppResources.справка;
@@ -77,7 +77,7 @@ namespace Сменщик
           ZaprosPerevoda();
           ZagruzkalistPicker2();
           datePicker1.Value = DateTime.Parse(VremiaNachalo, my_en_US);
-          // This exact en-US string is the sentinel for "no end date", matching what Dobavit
+          // This exact en-US string is the sentinel for "no end date", matching what Dobabit
           // writes when checkBox1 is unchecked. A different format or culture would be read as a
           // real end date.
           if (VremiaKonets == "12/31/9999 11:59:59 PM")
@@ -242,7 +242,7 @@ namespace Сменщик
       datePicker2.Opacity = 0;
     }
 
-    private void Dobavit(object sender, EventArgs e)
+    private void Dobabit(object sender, EventArgs e)
     {
       using (IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())
       {

@@ -68,7 +68,7 @@ namespace Сменщик
 
             ApplicationBarIconButton appBarButton1 = new ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
             appBarButton1.Text = Сменщик.AppResources.добавить;
-            appBarButton1.Click += new EventHandler(Dobavit);
+            appBarButton1.Click += new EventHandler(Dobabit);
 
             ApplicationBarIconButton appBarButton2 = new ApplicationBarIconButton(new Uri("/Images/SpravkaAppBar.png", UriKind.Relative));
             appBarButton2.Text = Сменщик.AppResources.справка;
@@ -106,7 +106,7 @@ namespace Сменщик
                 {
                     GrafikiFail = XDocument.Load(sr);
                     // Only the user's own schedules (GrafikSvoi "Y") whose GrafikTip is not "O"
-                    // are offered; the date check in Dobavit uses the same filter.
+                    // are offered; the date check in Dobabit uses the same filter.
                     IEnumerable<XElement> GrafikiAll = GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie").Where(c => (string)c.Parent.Element("GrafikTip") != "O").Where(c => (string)c.Parent.Element("GrafikSvoi") == "Y");//дает все имена нод
                     //Если список графиков пуст - выдать сообщение что нет графиков в которых сменщик участвует
                     if (GrafikiAll.Count() == 0)
@@ -114,7 +114,7 @@ namespace Сменщик
                         MessageBox.Show(Сменщик.AppResources.У_вас_нет_графиков, Сменщик.AppResources.Ошибка, MessageBoxButton.OK);
                         // GoBack is queued until the page is shown, since the constructor has no
                         // NavigationService yet. A list with no schedules otherwise leaves
-                        // listPicker2 empty, and Dobavit needs a selected schedule.
+                        // listPicker2 empty, and Dobabit needs a selected schedule.
                         Dispatcher.BeginInvoke(() => NavigationService.GoBack());
                     }
                     else
@@ -172,7 +172,7 @@ namespace Сменщик
         }
 
         /// <summary>
-        /// The picker is shown and made usable only while an end date is wanted; Dobavit reads
+        /// The picker is shown and made usable only while an end date is wanted; Dobabit reads
         /// datePicker2 only when the box is checked.
         /// </summary>
         private void checkBox1_Checked(object sender, RoutedEventArgs e)
@@ -187,7 +187,7 @@ namespace Сменщик
             datePicker2.Opacity = 0;
         }
 
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             //--- Проверяем правильность ввода дат -- начало перевода должно быть не меньше начала графика!
             using (IsolatedStorageFile myIsolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())

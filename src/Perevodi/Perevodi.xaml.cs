@@ -59,9 +59,9 @@ namespace Сменщик
             ApplicationBar.IsMenuEnabled = true;
             ApplicationBar.Opacity = settings.AppBarOpacitySetting;
 
-            ApplicationBarIconButton AppBarDobavit = new ApplicationBarIconButton(new Uri("/Images/Dobabit.png", UriKind.Relative));
-            AppBarDobavit.Text = AppResources.добавить;
-            AppBarDobavit.Click += new EventHandler(Dobavit);
+            ApplicationBarIconButton AppBarDobabit = new ApplicationBarIconButton(new Uri("/Images/Dobabit.png", UriKind.Relative));
+            AppBarDobabit.Text = AppResources.добавить;
+            AppBarDobabit.Click += new EventHandler(Dobabit);
 
             ApplicationBarIconButton AppBarIzmenit = new ApplicationBarIconButton(new Uri("/Images/Izmenit.png", UriKind.Relative));
             AppBarIzmenit.Text = AppResources.изменить;
@@ -75,7 +75,7 @@ namespace Сменщик
             AppBarSpravka.Text = AppResources.справка;
             AppBarSpravka.Click += new EventHandler(Spravka);
 
-            ApplicationBar.Buttons.Add(AppBarDobavit);
+            ApplicationBar.Buttons.Add(AppBarDobabit);
             ApplicationBar.Buttons.Add(AppBarIzmenit);
             ApplicationBar.Buttons.Add(AppBarUdalit);
             ApplicationBar.Buttons.Add(AppBarSpravka);
@@ -86,7 +86,7 @@ namespace Сменщик
 
         //ButtonClick
         //------------------------------------------------
-        void Dobavit(Object sender, EventArgs e)
+        void Dobabit(Object sender, EventArgs e)
         {
             // The chosen colleague's name is passed on so the new transfer is attached to that
             // colleague. This needs a selected picker item.

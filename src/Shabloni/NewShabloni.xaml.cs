@@ -76,7 +76,7 @@ namespace Сменщик
 
             ApplicationBarIconButton newButton6 = new ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
             newButton6.Text = AppResources.добавить;
-            newButton6.Click += new EventHandler(Dobavit);
+            newButton6.Click += new EventHandler(Dobabit);
 
             ApplicationBarIconButton newButton5 = new ApplicationBarIconButton(new Uri("/Images/SpravkaAppBar.png", UriKind.Relative));
             newButton5.Text = AppResources.справка;
@@ -108,7 +108,7 @@ namespace Сменщик
         /// Saves the grid as a new template. It stops with a message if the name is empty or
         /// already used. On success it rewrites the whole file and navigates back.
         /// </summary>
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             string
                 d, d2 = "", d3 = "";

@@ -20,7 +20,7 @@ namespace Сменщик
         //xml документ
         XDocument GrafikiFail;
         /// <summary>
-        /// Loaded in Dobavit, given the new colleague element, then written back whole with
+        /// Loaded in Dobabit, given the new colleague element, then written back whole with
         /// FileMode.Create.
         /// </summary>
         XDocument SmenschikiFail;
@@ -65,7 +65,7 @@ namespace Сменщик
             //создаём и привязывем кнопки к команде
             ApplicationBarIconButton ABIB1 = new ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
             ABIB1.Text = AppResources.добавить;
-            ABIB1.Click += new EventHandler(Dobavit);
+            ABIB1.Click += new EventHandler(Dobabit);
             ApplicationBarIconButton ABIB2 = new ApplicationBarIconButton(new Uri("/Images/SpravkaAppBar.png", UriKind.Relative));
             ABIB2.Text = AppResources.справка;
             ABIB2.Click += new EventHandler(Spravka);
@@ -73,7 +73,7 @@ namespace Сменщик
             ApplicationBar.Buttons.Add(ABIB1);
             ApplicationBar.Buttons.Add(ABIB2);
             // Only schedules with GrafikSvoi "Y" and a GrafikTip other than "O" are listed.
-            // Dobavit filters by the same rules.
+            // Dobabit filters by the same rules.
             listPickerGrafiki.Items.Clear();
             //передохранилище
             using (IsolatedStorageFile isoFile = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication())
@@ -138,7 +138,7 @@ namespace Сменщик
             wFileStream.Dispose(); }
         }
 
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             // An empty name is rejected before any file is opened. Whitespace-only names pass this
             // check.

@@ -67,7 +67,7 @@ namespace Сменщик
 
             ApplicationBarIconButton settButton = new ApplicationBarIconButton(new System.Uri("/Images/Dobabit.png", UriKind.Relative));
             settButton.Text = AppResources.добавить;
-            settButton.Click += new EventHandler(Dobavit);
+            settButton.Click += new EventHandler(Dobabit);
 
             ApplicationBarIconButton udalitButton = new ApplicationBarIconButton(new System.Uri("/Images/Udalit.png", UriKind.Relative));
             udalitButton.Text = AppResources.удалить;
@@ -92,7 +92,7 @@ namespace Сменщик
         }
 
         //Кнопка добавить
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             // A full licence always opens the new-colleague page. A trial allows at most four
             // colleagues: with four listed the user gets a store prompt, with three the page

@@ -68,7 +68,7 @@ namespace Сменщик
 
             ApplicationBarIconButton btnZapros = new ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
             btnZapros.Text = AppResources.добавить;
-            btnZapros.Click += new EventHandler(Dobavit);
+            btnZapros.Click += new EventHandler(Dobabit);
 
             ApplicationBarIconButton btnSpravka = new ApplicationBarIconButton(new Uri("/Images/SpravkaAppBar.png", UriKind.Relative));
             btnSpravka.Text = AppResources.справка;
@@ -214,7 +214,7 @@ namespace Сменщик
             datePicker2.Opacity = 0;
         }
 
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             // The end date may equal the start date, which gives a one-day period.
             if (datePicker1.Value > datePicker2.Value)

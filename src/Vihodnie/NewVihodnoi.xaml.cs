@@ -71,9 +71,9 @@ namespace Сменщик
             ApplicationBar.Opacity = settings.AppBarOpacitySetting;  // класс из AppSettings.cs
 
             // Create a new button and set the text value to the localized string from AppResources.
-            var ButtonDobavit = new ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
-            ButtonDobavit.Text = AppResources.добавить;
-            ButtonDobavit.Click += new EventHandler(Dobavit);
+            var ButtonDobabit = new ApplicationBarIconButton(new Uri("/Images/Sochranit.png", UriKind.Relative));
+            ButtonDobabit.Text = AppResources.добавить;
+            ButtonDobabit.Click += new EventHandler(Dobabit);
 
             // New справка button
             var ButtonSpravka = new ApplicationBarIconButton(new Uri("/Images/SpravkaAppBar.png", UriKind.Relative));
@@ -81,7 +81,7 @@ namespace Сменщик
             ButtonSpravka.Click += new EventHandler(Spravka);
 
             // Buttons appear in the order they are added: save first, then help.
-            ApplicationBar.Buttons.Add(ButtonDobavit);
+            ApplicationBar.Buttons.Add(ButtonDobabit);
             ApplicationBar.Buttons.Add(ButtonSpravka);
 
             //Открытие файла БД и заполнение List
@@ -143,7 +143,7 @@ namespace Сменщик
                    
 
         //Кнопка добавить выходные
-        void Dobavit(object sender, EventArgs e)
+        void Dobabit(object sender, EventArgs e)
         {
             // The end picker is reset to the start date whenever the start changes, so a start
             // moved past the end is caught by the check below only if the end was changed again

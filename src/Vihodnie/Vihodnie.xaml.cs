@@ -79,7 +79,7 @@ namespace Сменщик
 
             ApplicationBarIconButton appBarButton = new ApplicationBarIconButton(new Uri("/Images/Dobabit.png", UriKind.Relative));
             appBarButton.Text = AppResources.добавить;
-            appBarButton.Click += new EventHandler(Dobavit);
+            appBarButton.Click += new EventHandler(Dobabit);
 
             ApplicationBarIconButton appBarButton1 = new ApplicationBarIconButton(new Uri("/Images/Izmenit.png", UriKind.Relative));
             appBarButton1.Text = AppResources.изменить;
@@ -105,7 +105,7 @@ namespace Сменщик
         /// Opens the add page. When a co-worker is selected, the name is passed so the new entry
         /// can belong to that co-worker.
         /// </summary>
-        private void Dobavit(object sender, EventArgs e)
+        private void Dobabit(object sender, EventArgs e)
         {
             if (listPicker1.SelectedIndex != -1)
             {
