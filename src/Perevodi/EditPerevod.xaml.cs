@@ -136,8 +136,7 @@ namespace Сменщик
         {
           foreach (var q in UkazannieGrafiki)
           {
-            string textt = (string)q;
-            listPicker2.Items.Add(textt);
+            listPicker2.Items.Add((string)q);
           }
 
           b = 1;
@@ -165,8 +164,7 @@ namespace Сменщик
                            select c;
         foreach (var q in GrafikDannie)
         {
-          string textt = (string)q;
-          listPicker3.Items.Add(textt);
+          listPicker3.Items.Add((string)q);
         }
 
         // Runs only during the first load, and only once listPicker2 has been filled (b is set
@@ -283,9 +281,7 @@ namespace Сменщик
       }
       else
       {
-        var v2 = datePicker2.Value;
-        DateTime NovayaData2 = v2.Value;
-        DatiConets = NovayaData2.ToString(my_en_US);
+        DatiConets = datePicker2.Value.Value.ToString(my_en_US);
       }
 
       // An unchecked end date is the year-9999 sentinel, so with no end date this comparison

@@ -149,8 +149,8 @@ namespace Сменщик
 
 
                 var Zapros = from c in SmenschikiFail.Descendants("Perevod")
-                             where ((string)c.Parent.Parent.Element("SmenschikNazvanie").Value).Equals(smenschik.ToString())
-                             where ((string)c.Element("PerevodVremiaSozdania").Value).Equals(vihodnoi.ToString())
+                             where c.Parent.Parent.Element("SmenschikNazvanie").Value.Equals(smenschik.ToString())
+                             where c.Element("PerevodVremiaSozdania").Value.Equals(vihodnoi.ToString())
                              select new
                              {
                                  ZaprosGrafikNazvanie = c.Element("PerevodGrafikNazvanie"),
@@ -233,8 +233,8 @@ namespace Сменщик
                     // The same lookup as in ZaprosPerevoda, repeated against a fresh copy of the
                     // file, so the edits apply to the data as it is now stored.
                     var Zapros = from c in SmenschikiFail.Descendants("Perevod")
-                                 where ((string)c.Parent.Parent.Element("SmenschikNazvanie").Value).Equals(smenschik.ToString())
-                                 where ((string)c.Element("PerevodVremiaSozdania").Value).Equals(vihodnoi.ToString())
+                                 where c.Parent.Parent.Element("SmenschikNazvanie").Value.Equals(smenschik.ToString())
+                                 where c.Element("PerevodVremiaSozdania").Value.Equals(vihodnoi.ToString())
                                  select new
                                  {
                                      ZaprosGrafikNazvanie = c.Element("PerevodGrafikNazvanie"),
@@ -260,12 +260,12 @@ namespace Сменщик
 
                     // FileMode.Create truncates the file, and the whole document is then written
                     // back to it; the read stream is disposed first so the file is not still open.
-                    IsolatedStorageFileStream GrafikIsolatedStorageFile = store.OpenFile("Smenschiki.Xml", System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                    SmenschikiFail.Save(GrafikIsolatedStorageFile);
+                    IsolatedStorageFileStream SmenschikIsolatedStorageFile = store.OpenFile("Smenschiki.Xml", System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                    SmenschikiFail.Save(SmenschikIsolatedStorageFile);
 
 
 
-                    GrafikIsolatedStorageFile.Dispose();
+                    SmenschikIsolatedStorageFile.Dispose();
                 }
 
                 // Set only after a successful save, so the list page refreshes only when data
