@@ -169,11 +169,11 @@ namespace Сменщик
                 // neither.
                 if (storage.FileExists("Grafiki.Xml") & storage.FileExists("Smenschiki.Xml"))
                 {
-                    IsolatedStorageFileStream SmenschikiStream = storage.OpenFile("Grafiki.Xml", FileMode.OpenOrCreate, FileAccess.Read);
-                    GrafikiFail = XDocument.Load(SmenschikiStream);
+                    IsolatedStorageFileStream GrafikiStream = storage.OpenFile("Grafiki.Xml", FileMode.OpenOrCreate, FileAccess.Read);
+                    GrafikiFail = XDocument.Load(GrafikiStream);
                     IsolatedStorageFileStream SmenschikiStreamSmenschiki = storage.OpenFile("Smenschiki.Xml", FileMode.OpenOrCreate, FileAccess.Read);
                     SmenschikiFail = XDocument.Load(SmenschikiStreamSmenschiki);
-                    SmenschikiStream.Dispose();
+                    GrafikiStream.Dispose();
                     SmenschikiStreamSmenschiki.Dispose();
                 }
                 else
