@@ -697,34 +697,34 @@ namespace Сменщик
                         // Special-day entries are checked in file order, and a later match
                         // overwrites an earlier one. A code compared with the DayOfWeek number
                         // counts Sunday as 0 and Saturday as 6.
-                        for (int oosednii = 0; oosednii < OsobieDenDenM.Length; oosednii++)
+                        for (int osd = 0; osd < OsobieDenDenM.Length; osd++)
                         {
-                            if (OsobieDenDenM[oosednii] == ((int)DayOfKalendar.DayOfWeek).ToString() & OsobieDenSmenaNomerM[oosednii] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString())
+                            if (OsobieDenDenM[osd] == ((int)DayOfKalendar.DayOfWeek).ToString() & OsobieDenSmenaNomerM[osd] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString())
                             {
                                 OsobiiDen = true;
-                                SmenaNachalo = OsobieDenSmenaNachaloM[oosednii];
-                                SmenaKonets = OsobieDenSmenaKonetsM[oosednii];
-                                SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[oosednii];
-                                SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[oosednii];
+                                SmenaNachalo = OsobieDenSmenaNachaloM[osd];
+                                SmenaKonets = OsobieDenSmenaKonetsM[osd];
+                                SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[osd];
+                                SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[osd];
                             }
                             // Code "7" applies on the day before a holiday, but not when that day
                             // is itself a holiday.
-                            if (OsobieDenDenM[oosednii] == "7" & OsobieDenSmenaNomerM[oosednii] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PredPrazdnichniiSegodnia == 1 & PrazdnichniiSegodnia != 1)
+                            if (OsobieDenDenM[osd] == "7" & OsobieDenSmenaNomerM[osd] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PredPrazdnichniiSegodnia == 1 & PrazdnichniiSegodnia != 1)
                             {
                                 OsobiiDen = true;
-                                SmenaNachalo = OsobieDenSmenaNachaloM[oosednii];
-                                SmenaKonets = OsobieDenSmenaKonetsM[oosednii];
-                                SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[oosednii];
-                                SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[oosednii];
+                                SmenaNachalo = OsobieDenSmenaNachaloM[osd];
+                                SmenaKonets = OsobieDenSmenaKonetsM[osd];
+                                SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[osd];
+                                SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[osd];
                             }
                             // Code "8" applies on a date listed as an extra day off.
-                            if (OsobieDenDenM[oosednii] == "8" & OsobieDenSmenaNomerM[oosednii] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PrazdnichniiVichodnoiSegodnia == 1)
+                            if (OsobieDenDenM[osd] == "8" & OsobieDenSmenaNomerM[osd] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PrazdnichniiVichodnoiSegodnia == 1)
                             {
                                 OsobiiDen = true;
-                                SmenaNachalo = OsobieDenSmenaNachaloM[oosednii];
-                                SmenaKonets = OsobieDenSmenaKonetsM[oosednii];
-                                SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[oosednii];
-                                SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[oosednii];
+                                SmenaNachalo = OsobieDenSmenaNachaloM[osd];
+                                SmenaKonets = OsobieDenSmenaKonetsM[osd];
+                                SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[osd];
+                                SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[osd];
                             }
                         }
                         // Without a matching special-day entry, the shift's normal start, end and
@@ -852,23 +852,23 @@ namespace Сменщик
                             SmenaSvetBlue = SmenaSvetB[SmenaSvet[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1] - 1];
                             SmenaNazvanie = SmenaNazvanieM[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1];
                             SmenaKratkoe = SmenaKratkoeM[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1];
-                            for (int oosednii = 0; oosednii < OsobieDenDenM.Length; oosednii++)
+                            for (int osd = 0; osd < OsobieDenDenM.Length; osd++)
                             {
-                                if (OsobieDenDenM[oosednii] == ((int)DayOfKalendar.DayOfWeek).ToString() & OsobieDenSmenaNomerM[oosednii] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString())
+                                if (OsobieDenDenM[osd] == ((int)DayOfKalendar.DayOfWeek).ToString() & OsobieDenSmenaNomerM[osd] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString())
                                 {
                                     OsobiiDen = true;
-                                    SmenaNachalo = OsobieDenSmenaNachaloM[oosednii];
-                                    SmenaKonets = OsobieDenSmenaKonetsM[oosednii];
-                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[oosednii];
-                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[oosednii];
+                                    SmenaNachalo = OsobieDenSmenaNachaloM[osd];
+                                    SmenaKonets = OsobieDenSmenaKonetsM[osd];
+                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[osd];
+                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[osd];
                                 }
-                                if (OsobieDenDenM[oosednii] == "7" & OsobieDenSmenaNomerM[oosednii] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PredPrazdnichniiSegodnia == 1 & PrazdnichniiSegodnia != 1)
+                                if (OsobieDenDenM[osd] == "7" & OsobieDenSmenaNomerM[osd] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PredPrazdnichniiSegodnia == 1 & PrazdnichniiSegodnia != 1)
                                 {
                                     OsobiiDen = true;
-                                    SmenaNachalo = OsobieDenSmenaNachaloM[oosednii];
-                                    SmenaKonets = OsobieDenSmenaKonetsM[oosednii];
-                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[oosednii];
-                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[oosednii];
+                                    SmenaNachalo = OsobieDenSmenaNachaloM[osd];
+                                    SmenaKonets = OsobieDenSmenaKonetsM[osd];
+                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[osd];
+                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[osd];
                                 }
                             }
                             if (OsobiiDen == false)
@@ -954,23 +954,23 @@ namespace Сменщик
                             SmenaSvetBlue = SmenaSvetB[SmenaSvet[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1] - 1];
                             SmenaKratkoe = SmenaKratkoeM[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1];
                             SmenaNazvanie = SmenaNazvanieM[SmenaNomer[TriGada[NomDay, Brigada - 1] - 1] - 1];
-                            for (int oosednii = 0; oosednii < OsobieDenDenM.Length; oosednii++)
+                            for (int osd = 0; osd < OsobieDenDenM.Length; osd++)
                             {
-                                if (OsobieDenDenM[oosednii] == ((int)DayOfKalendar.DayOfWeek).ToString() & OsobieDenSmenaNomerM[oosednii] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString())
+                                if (OsobieDenDenM[osd] == ((int)DayOfKalendar.DayOfWeek).ToString() & OsobieDenSmenaNomerM[osd] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString())
                                 {
                                     OsobiiDen = true;
-                                    SmenaNachalo = OsobieDenSmenaNachaloM[oosednii];
-                                    SmenaKonets = OsobieDenSmenaKonetsM[oosednii];
-                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[oosednii];
-                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[oosednii];
+                                    SmenaNachalo = OsobieDenSmenaNachaloM[osd];
+                                    SmenaKonets = OsobieDenSmenaKonetsM[osd];
+                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[osd];
+                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[osd];
                                 }
-                                if (OsobieDenDenM[oosednii] == "7" & OsobieDenSmenaNomerM[oosednii] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PredPrazdnichniiSegodnia == 1 & PrazdnichniiSegodnia != 1)
+                                if (OsobieDenDenM[osd] == "7" & OsobieDenSmenaNomerM[osd] == SmenaNomer[TriGada[NomDay, Brigada - 1] - 1].ToString() & PredPrazdnichniiSegodnia == 1 & PrazdnichniiSegodnia != 1)
                                 {
                                     OsobiiDen = true;
-                                    SmenaNachalo = OsobieDenSmenaNachaloM[oosednii];
-                                    SmenaKonets = OsobieDenSmenaKonetsM[oosednii];
-                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[oosednii];
-                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[oosednii];
+                                    SmenaNachalo = OsobieDenSmenaNachaloM[osd];
+                                    SmenaKonets = OsobieDenSmenaKonetsM[osd];
+                                    SmenaNachaloGalochka = OsobieDenSmenaNachaloGalochkaM[osd];
+                                    SmenaKonetsGalochka = OsobieDenSmenaKonetsGalochkaM[osd];
                                 }
                             }
                             if (OsobiiDen == false)
