@@ -113,9 +113,9 @@ namespace Сменщик
                 MessageBox.Show(AppResources.У_вас_нет_графиков, AppResources.Ошибка, MessageBoxButton.OK);
                 return;
             }
-            using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                 GrafikiFail = XDocument.Load(GrafikiFailIs);
                 var Grafiki =
                 from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -145,9 +145,9 @@ namespace Сменщик
             if (result == MessageBoxResult.OK)
             {
                 bool zamenitDen = false;
-                using (IsolatedStorageFile isolatedStorageSettings1 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorageSettings1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorage1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs1);
                     IEnumerable<XElement> Grafiki11 =
                         from c in GrafikiFail.Descendants("Day")
@@ -198,9 +198,9 @@ namespace Сменщик
                 }
                 if (zamenitDen)
                 {
-                    using (IsolatedStorageFile isolatedStorageSettings2 = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile isolatedStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorageSettings2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                        IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorage2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                         GrafikiFail = XDocument.Load(GrafikiFailIs2);
                         IEnumerable<XElement> Grafiki2 =
                            from c in GrafikiFail.Descendants("Day")
@@ -214,9 +214,9 @@ namespace Сменщик
                         Grafiki2.Remove();
                         GrafikiFailIs2.Dispose();
                     }
-                    using (IsolatedStorageFile isolatedStorageSettings3 = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile isolatedStorage3 = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream GrafikiFailIs3 = isolatedStorageSettings3.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                        IsolatedStorageFileStream GrafikiFailIs3 = isolatedStorage3.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
                         GrafikiFail.Save(GrafikiFailIs3);
                         GrafikiFailIs3.Dispose();
                     }
@@ -240,9 +240,9 @@ namespace Сменщик
                         return;
                     }
                 }
-                using (IsolatedStorageFile isolatedStorageSettings4 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage4 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs4 = isolatedStorageSettings4.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs4 = isolatedStorage4.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs4);
                     IEnumerable<XElement> Grafiki4 =
                         from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -267,9 +267,9 @@ namespace Сменщик
                     // Reported to MainPage or Master on leaving, so they reload this schedule.
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
-                using (IsolatedStorageFile isolatedStorageSettings6 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage6 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream SmenschikiFailIs6 = isolatedStorageSettings6.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream SmenschikiFailIs6 = isolatedStorage6.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
                     SmenschikiFail = XDocument.Load(SmenschikiFailIs6);
                     IEnumerable<XElement> Smenschiki6 =
                          from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodGrafikNazvanie")
@@ -299,9 +299,9 @@ namespace Сменщик
                 MessageBox.Show(AppResources.У_вас_нет_графиков, AppResources.Ошибка, MessageBoxButton.OK);
                 return;
             }
-            using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                 GrafikiFail = XDocument.Load(GrafikiFailIs);
                 var Grafiki =
                 from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -327,9 +327,9 @@ namespace Сменщик
             if (result == MessageBoxResult.OK)
             {
                 bool zamenitDen = false;
-                using (IsolatedStorageFile isolatedStorageSettings1 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorageSettings1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorage1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs1);
                     IEnumerable<XElement> Grafiki11 =
                         from c in GrafikiFail.Descendants("Day")
@@ -376,9 +376,9 @@ namespace Сменщик
                 }
                 if (zamenitDen)
                 {
-                    using (IsolatedStorageFile isolatedStorageSettings2 = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile isolatedStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorageSettings2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                        IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorage2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                         GrafikiFail = XDocument.Load(GrafikiFailIs2);
                         IEnumerable<XElement> Grafiki2 =
                            from c in GrafikiFail.Descendants("Day")
@@ -390,9 +390,9 @@ namespace Сменщик
                         Grafiki2.Remove();
                         GrafikiFailIs2.Dispose();
                     }
-                    using (IsolatedStorageFile isolatedStorageSettings3 = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile isolatedStorage3 = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream GrafikiFailIs3 = isolatedStorageSettings3.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                        IsolatedStorageFileStream GrafikiFailIs3 = isolatedStorage3.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
                         GrafikiFail.Save(GrafikiFailIs3);
                         GrafikiFailIs3.Dispose();
                     }
@@ -415,9 +415,9 @@ namespace Сменщик
                         return;
                     }
                 }
-                using (IsolatedStorageFile isolatedStorageSettings4 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage4 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs4 = isolatedStorageSettings4.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs4 = isolatedStorage4.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs4);
                     IEnumerable<XElement> Grafiki4 =
                         from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -439,9 +439,9 @@ namespace Сменщик
                     RoamingStream5.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
-                using (IsolatedStorageFile isolatedStorageSettings6 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage6 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream SmenschikiFailIs6 = isolatedStorageSettings6.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream SmenschikiFailIs6 = isolatedStorage6.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
                     SmenschikiFail = XDocument.Load(SmenschikiFailIs6);
                     IEnumerable<XElement> Smenschiki6 =
                          from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodGrafikNazvanie")
@@ -472,9 +472,9 @@ namespace Сменщик
                 return;
             }
             string GrafikTip = "";
-            using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                 GrafikiFail = XDocument.Load(GrafikiFailIs);
                 var Grafiki =
                 from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -504,9 +504,9 @@ namespace Сменщик
             {
                 bool zamenitDen = false;
                 bool prinadlejitVichodnim = false;
-                using (IsolatedStorageFile isolatedStorageSettings1 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorageSettings1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorage1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs1);
                     IEnumerable<XElement> Grafiki11 =
                         from c in GrafikiFail.Descendants("Day")
@@ -553,9 +553,9 @@ namespace Сменщик
                 }
                 if (zamenitDen)
                 {
-                    using (IsolatedStorageFile isolatedStorageSettings2 = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile isolatedStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorageSettings2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                        IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorage2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                         GrafikiFail = XDocument.Load(GrafikiFailIs2);
                         IEnumerable<XElement> Grafiki2 =
                            from c in GrafikiFail.Descendants("Day")
@@ -567,9 +567,9 @@ namespace Сменщик
                         Grafiki2.Remove();
                         GrafikiFailIs2.Dispose();
                     }
-                    using (IsolatedStorageFile isolatedStorageSettings3 = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile isolatedStorage3 = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream GrafikiFailIs3 = isolatedStorageSettings3.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                        IsolatedStorageFileStream GrafikiFailIs3 = isolatedStorage3.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
                         GrafikiFail.Save(GrafikiFailIs3);
                         GrafikiFailIs3.Dispose();
                     }
@@ -588,9 +588,9 @@ namespace Сменщик
                         }
                     }
                 }
-                using (IsolatedStorageFile isolatedStorageSettings4 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage4 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs4 = isolatedStorageSettings4.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs4 = isolatedStorage4.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs4);
                     IEnumerable<XElement> Grafiki4 =
                         from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -653,9 +653,9 @@ namespace Сменщик
                     RoamingStream5.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
-                using (IsolatedStorageFile isolatedStorageSettings6 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage6 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream SmenschikiFailIs6 = isolatedStorageSettings6.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream SmenschikiFailIs6 = isolatedStorage6.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
                     SmenschikiFail = XDocument.Load(SmenschikiFailIs6);
                     IEnumerable<XElement> Smenschiki6 =
                          from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodGrafikNazvanie")
@@ -688,9 +688,9 @@ namespace Сменщик
             var result = MessageBox.Show(AppResources.Удалить_ + " - " + PerevodVremiaSozdania[listBox1.SelectedIndex].ToString("dd MMMM yyyy", myDTFI) + ".\n", AppResources.Подтвердите, MessageBoxButton.OKCancel);
             if (result == MessageBoxResult.OK)
             {
-                using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs);
                     IEnumerable<XElement> Grafiki =
                         from c in GrafikiFail.Descendants("Day")
@@ -711,9 +711,9 @@ namespace Сменщик
                     RoamingStream.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
-                using (IsolatedStorageFile isolatedStorageSettings1 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream SmenschikiFailIs = isolatedStorageSettings1.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream SmenschikiFailIs = isolatedStorage1.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
                     SmenschikiFail = XDocument.Load(SmenschikiFailIs);
                     IEnumerable<XElement> Smenschiki =
                         from c in SmenschikiFail.Descendants("Perevod").Elements("PerevodGrafikNazvanie")
@@ -783,9 +783,9 @@ namespace Сменщик
                 // expects a root "Prazdniki" with children "DaysVichodnoi", "DaysRabochii" and
                 // "DaysPrazdnichnii", each holding "Day" elements.
                 XDocument ProizvodstvenniiKalendarXML = XDocument.Parse(e.Result);
-                using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs);
                     IEnumerable<XElement> Grafiki =
                         from c in GrafikiFail.Descendants("Day")
@@ -807,9 +807,9 @@ namespace Сменщик
                 }
                 DateTime GrafikOtschet;
                 string GrafikTip;
-                using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs);
                     var Grafiki =
                         from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikOtschet")
@@ -919,9 +919,9 @@ namespace Сменщик
                             ZaprosDayData = c.Element("DayData").Value,
                             ZaprosDayTip = c.Element("DayTip").Value,
                         };
-                using (IsolatedStorageFile isolatedStorageSettings1 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs);
                     IEnumerable<XElement> Grafiki =
                         from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -968,9 +968,9 @@ namespace Сменщик
                             ZaprosDayData = c.Element("DayData").Value,
                             ZaprosDayTip = c.Element("DayTip").Value,
                         };
-                using (IsolatedStorageFile isolatedStorageSettings2 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs);
                     IEnumerable<XElement> Grafiki =
                         from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -1012,9 +1012,9 @@ namespace Сменщик
                             ZaprosDayData = c.Element("DayData").Value,
                             ZaprosDayTip = c.Element("DayTip").Value,
                         };
-                using (IsolatedStorageFile isolatedStorageSettings3 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage3 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings3.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage3.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs);
                     IEnumerable<XElement> Grafiki =
                         from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -1058,9 +1058,9 @@ namespace Сменщик
                     // OnNavigatedFrom.
                     SmenschikiObnovlenieUdalenie = "да";
                 }
-                using (IsolatedStorageFile isolatedStorageSettings4 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage4 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream SmenschikiFailIs4 = isolatedStorageSettings4.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream SmenschikiFailIs4 = isolatedStorage4.OpenFile("Smenschiki.Xml", FileMode.Open, FileAccess.Read);
                     SmenschikiFail = XDocument.Load(SmenschikiFailIs4);
                     // The main shift worker needs a refresh only if one of their Perevod entries
                     // points to this schedule. The lookup walks up three levels from
@@ -1096,9 +1096,9 @@ namespace Сменщик
         private void ZagruzkalistPicker1()
         {
             listPicker1.Items.Clear();
-            using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                 GrafikiFail = XDocument.Load(GrafikiFailIs);
                 IEnumerable<XElement> Grafiki =
                 from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("GrafikNazvanie")
@@ -1123,9 +1123,9 @@ namespace Сменщик
             {
                 listBox1.Items.Clear();
                 //----------------- Выходной --------------------------------
-                using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs);
                     var WeekenDa =
                         from c in GrafikiFail.Descendants("NedelnieVichodnoi")
@@ -1158,9 +1158,9 @@ namespace Сменщик
                 }
                 //----------------- Массив выходных дней --------------------
                 DateTime[] Prazdnik = new DateTime[0];
-                using (IsolatedStorageFile isolatedStorageSettings1 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorageSettings1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorage1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs1);
                     // This array holds the dates of "V" entries. Despite its name, it is used
                     // further down to tell whether a "PV" date is also a day off.
@@ -1191,9 +1191,9 @@ namespace Сменщик
                 }
                 //----------------- Массив праздничных дней --------------------
                 DateTime[] Vihodnoi = new DateTime[0];
-                using (IsolatedStorageFile isolatedStorageSettings2 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorageSettings2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                    IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorage2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs2);
                     // This array holds the dates of "PV" entries. It is used further down to hide
                     // a "V" entry on the same date, so a holiday that is also a day off shows as
@@ -1225,9 +1225,9 @@ namespace Сменщик
                 }
 
                 
-                    using (IsolatedStorageFile isolatedStorageSettings = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream GrafikiFailIs = isolatedStorageSettings.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
+                        IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                         GrafikiFail = XDocument.Load(GrafikiFailIs);
                         var
                         Grafiki =
