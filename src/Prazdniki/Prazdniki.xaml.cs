@@ -259,11 +259,11 @@ namespace Сменщик
                     Grafiki4.Single().Element("DaysRabochii").Add(newDay);
                     GrafikiFailIs4.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage5 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage5 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream5 = roamingStorage5.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream5);
-                    RoamingStream5.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs5 = isolatedStorage5.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs5);
+                    GrafikiFailIs5.Dispose();
                     // Reported to MainPage or Master on leaving, so they reload this schedule.
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
@@ -432,11 +432,11 @@ namespace Сменщик
                     Grafiki4.Single().Element("DaysVichodnoi").Add(newDay);
                     GrafikiFailIs4.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage5 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage5 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream5 = roamingStorage5.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream5);
-                    RoamingStream5.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs5 = isolatedStorage5.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs5);
+                    GrafikiFailIs5.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
                 using (IsolatedStorageFile isolatedStorage6 = IsolatedStorageFile.GetUserStoreForApplication())
@@ -646,11 +646,11 @@ namespace Сменщик
                     }
                     GrafikiFailIs4.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage5 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage5 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream5 = roamingStorage5.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream5);
-                    RoamingStream5.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs5 = isolatedStorage5.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs5);
+                    GrafikiFailIs5.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
                 using (IsolatedStorageFile isolatedStorage6 = IsolatedStorageFile.GetUserStoreForApplication())
@@ -704,11 +704,11 @@ namespace Сменщик
                     Grafiki.Remove();
                     GrafikiFailIs.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream = roamingStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream);
-                    RoamingStream.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs);
+                    GrafikiFailIs.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                 }
                 using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
@@ -799,11 +799,11 @@ namespace Сменщик
                     Grafiki.Remove();
                     GrafikiFailIs.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream = roamingStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream);
-                    RoamingStream.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs);
+                    GrafikiFailIs.Dispose();
                 }
                 DateTime GrafikOtschet;
                 string GrafikTip;
@@ -946,11 +946,11 @@ namespace Сменщик
                     }
                     GrafikiFailIs.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream = roamingStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream);
-                    RoamingStream.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs);
+                    GrafikiFailIs.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                     // ViborPrazdnik comes from the "name" query parameter. When the page was
                     // opened with one, that shift worker is reported back for refresh.
@@ -992,11 +992,11 @@ namespace Сменщик
                     }
                     GrafikiFailIs.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream = roamingStorage2.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream);
-                    RoamingStream.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage2.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs);
+                    GrafikiFailIs.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                     if (ViborPrazdnik != "")
                     {
@@ -1044,11 +1044,11 @@ namespace Сменщик
                     }
                     GrafikiFailIs.Dispose();
                 }
-                using (IsolatedStorageFile roamingStorage = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    IsolatedStorageFileStream RoamingStream = roamingStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
-                    GrafikiFail.Save(RoamingStream);
-                    RoamingStream.Dispose();
+                    IsolatedStorageFileStream GrafikiFailIs = isolatedStorage.OpenFile("Grafiki.Xml", FileMode.Create, FileAccess.Write);
+                    GrafikiFail.Save(GrafikiFailIs);
+                    GrafikiFailIs.Dispose();
                     GrafikiObnovlenie = listPicker1.SelectedItem.ToString();
                     if (ViborPrazdnik != "")
                     {
