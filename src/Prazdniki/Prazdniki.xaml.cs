@@ -1157,12 +1157,12 @@ namespace Сменщик
                     GrafikiFailIs.Dispose();
                 }
                 //----------------- Массив выходных дней --------------------
-                DateTime[] Prazdnik = new DateTime[0];
+                DateTime[] Vihodnoi = new DateTime[0];
                 using (IsolatedStorageFile isolatedStorage1 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     IsolatedStorageFileStream GrafikiFailIs1 = isolatedStorage1.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
                     GrafikiFail = XDocument.Load(GrafikiFailIs1);
-                    // This array holds the dates of "V" entries. Despite its name, it is used
+                    // This array holds the dates of "V" entries. It is used
                     // further down to tell whether a "PV" date is also a day off.
                     var Dni =
                         from c in GrafikiFail.Descendants("Day")
@@ -1179,18 +1179,18 @@ namespace Сменщик
                         };
                     if (Dni.Count() != 0)
                     {
-                        Prazdnik = new DateTime[Dni.Count()];
+                        Vihodnoi = new DateTime[Dni.Count()];
                         int z = 0;
                         foreach (var ObischiiZapros1 in Dni)
                         {
-                            Prazdnik[z] = (DateTime)ObischiiZapros1.ZaprosDayData;
+                            Vihodnoi[z] = (DateTime)ObischiiZapros1.ZaprosDayData;
                             z++;
                         }
                     }
                     GrafikiFailIs1.Dispose();
                 }
                 //----------------- Массив праздничных дней --------------------
-                DateTime[] Vihodnoi = new DateTime[0];
+                DateTime[] Prazdnik = new DateTime[0];
                 using (IsolatedStorageFile isolatedStorage2 = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     IsolatedStorageFileStream GrafikiFailIs2 = isolatedStorage2.OpenFile("Grafiki.Xml", FileMode.Open, FileAccess.Read);
@@ -1213,11 +1213,11 @@ namespace Сменщик
                         };
                     if (Dni.Count() != 0)
                     {
-                        Vihodnoi = new DateTime[Dni.Count()];
+                        Prazdnik = new DateTime[Dni.Count()];
                         int z = 0;
                         foreach (var ObischiiZapros1 in Dni)
                         {
-                            Vihodnoi[z] = (DateTime)ObischiiZapros1.ZaprosDayData;
+                            Prazdnik[z] = (DateTime)ObischiiZapros1.ZaprosDayData;
                             z++;
                         }
                     }
@@ -1276,9 +1276,9 @@ namespace Сменщик
                         }
                         else if (ObischiiZapros1.ZaprosDayTip.Value == "V")
                         {
-                        for (int j = 1; j <= Vihodnoi.Length; j++)
+                        for (int j = 1; j <= Prazdnik.Length; j++)
                         {
-                        if (Vihodnoi[j - 1] == (DateTime)ObischiiZapros1.ZaprosDayData)
+                        if (Prazdnik[j - 1] == (DateTime)ObischiiZapros1.ZaprosDayData)
                         {
                         prinadlejatGraziku = true;
                         }
@@ -1288,9 +1288,9 @@ namespace Сменщик
                         else if (ObischiiZapros1.ZaprosDayTip.Value == "PV")
                         {
                         bool prinadlejit = false;
-                        for (int j = 1; j <= Prazdnik.Length; j++)
+                        for (int j = 1; j <= Vihodnoi.Length; j++)
                         {
-                        if (Prazdnik[j - 1] == (DateTime)ObischiiZapros1.ZaprosDayData)
+                        if (Vihodnoi[j - 1] == (DateTime)ObischiiZapros1.ZaprosDayData)
                         {
                         prinadlejit = true;
                         }
