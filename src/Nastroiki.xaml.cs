@@ -1415,7 +1415,7 @@ namespace Сменщик
                           // dividing. For example, with a day count of 738000, DenPoShablonu = 1
                           // and KolDnei = 1, the row is (738000 / 7) % 1 = 0. A one-row pattern
                           // therefore repeats every week.
-                          NomDay = ((int)(DayOfKalendar.Ticks / (864000000000L) + (DenPoShablonu - 1)*7) / (7)) % KolDnei;
+                          NomDay = ((int)(DayOfKalendar.Ticks / (TimeSpan.TicksPerDay) + (DenPoShablonu - 1)*7) / (7)) % KolDnei;
                         if (TriGada[NomDay, (Brigada-1)] !=0)
                         { VichodnoiDenPoShablonu = 0; }
                         else { VichodnoiDenPoShablonu = 1;  }

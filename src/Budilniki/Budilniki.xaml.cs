@@ -647,7 +647,7 @@ namespace Сменщик
                     // 0001-01-01, so the row advances by one every calendar day. DenPoShablonu
                     // shifts the start, and the modulo keeps the row in 0..KolDnei-1. Example: day
                     // number 734001, DenPoShablonu 2, KolDnei 4 gives (734001 + 1) % 4 = 2.
-                    NomDay = (int)(((DayOfKalendar.Ticks / 864000000000) + DenPoShablonu - 1) % KolDnei);
+                    NomDay = (int)(((DayOfKalendar.Ticks / TimeSpan.TicksPerDay) + DenPoShablonu - 1) % KolDnei);
                     // Brigada is a 1-based number from the file, hence the -1 for the column.
                     if (TriGada[NomDay, Brigada - 1] != 0)
                     {
@@ -937,7 +937,7 @@ namespace Сменщик
                         // week. DenPoShablonu is scaled by 7 to move the start by whole weeks.
                         // Example: day number 734001, DenPoShablonu 1, KolDnei 4 gives (734001 /
                         // 7) % 4 = 104857 % 4 = 1.
-                        NomDay = ((int)((DayOfKalendar.Ticks / 864000000000) + ((DenPoShablonu - 1) * 7)) / 7) % KolDnei; 
+                        NomDay = ((int)((DayOfKalendar.Ticks / TimeSpan.TicksPerDay) + ((DenPoShablonu - 1) * 7)) / 7) % KolDnei; 
                         if (TriGada[NomDay, Brigada - 1] != 0)
                         {
                             VichodnoiDenPoShablonu = 0;
