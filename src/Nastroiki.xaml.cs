@@ -119,7 +119,7 @@ namespace Сменщик
                     listPicker1.Items.Add(MassivNazvanie[i]);
                     // MassivPut and MassivNazvanie are parallel arrays: the picker index chosen at
                     // 280 maps directly to a path.
-                    if ((string)MassivPut[i] == settings.FonSetting)
+                    if (MassivPut[i] == settings.FonSetting)
                     {
                         element = i;
                     }

@@ -353,7 +353,7 @@ namespace Сменщик.Otpravka
                 // with both bounds included. The dates are parsed with en-US rules whatever the
                 // phone culture.
                 var d = from r in SmenschikiFail.Descendants("Perevod")
-                        where (string)r.Parent.Parent.Element("SmenschikNazvanie").Value == listPicker1.SelectedItem.ToString()
+                        where r.Parent.Parent.Element("SmenschikNazvanie").Value == listPicker1.SelectedItem.ToString()
                         where DateTime.Parse((string)r.Element("PerevodVremiaNachalo"), my_en_US) <= DayOfKalendar &
                               DateTime.Parse((string)r.Element("PerevodVremiaKonets"), my_en_US) >= DayOfKalendar
                         select r;
@@ -587,8 +587,8 @@ namespace Сменщик.Otpravka
                     // Looks up the brigade number (1-based column in the template) by the schedule
                     // name and the brigade name stored on the transfer record.
                     var k = from c in GrafikiFail.Element("Grafiki").Elements("Grafik").Elements("Brigadi").Elements("Brigada").Descendants("BrigadaNomer")
-                            where (string)c.Parent.Parent.Parent.Element("GrafikNazvanie").Value == Nazvanie
-                            where (string)c.Parent.Element("BrigadaNazvanie").Value == BrigadaNazvanieZapros
+                            where c.Parent.Parent.Parent.Element("GrafikNazvanie").Value == Nazvanie
+                            where c.Parent.Element("BrigadaNazvanie").Value == BrigadaNazvanieZapros
                             select c;
                     // Single() requires exactly one brigade with this name in the chosen schedule.
                     // No match or a duplicate throws.
