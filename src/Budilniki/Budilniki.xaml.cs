@@ -452,8 +452,7 @@ namespace Сменщик
                 int h = 0;
                 foreach (XElement repons1get in repons1)
                 {
-                    String SmenaKratkoeZapros = (string)repons1get;
-                    SmenaKratkoeM[h] = SmenaKratkoeZapros;
+                    SmenaKratkoeM[h] = (string)repons1get;
                     h++;
                 }
                 var repons2 = response.ZaprosSmenaNazvanie;
@@ -461,8 +460,7 @@ namespace Сменщик
                 int j = 0;
                 foreach (XElement repons2get in repons2)
                 {
-                    String SmenaNazvanieZapros = (string)repons2get;
-                    SmenaNazvanieM[j] = SmenaNazvanieZapros;
+                    SmenaNazvanieM[j] = (string)repons2get;
                     j++;
                 }
                 var repons3 = response.ZaprosSmenaNomer;
@@ -470,8 +468,7 @@ namespace Сменщик
                 int k = 0;
                 foreach (XElement repons3get in repons3)
                 {
-                    Int32 SmenaNomerZapros = (int)repons3get;
-                    SmenaNomer[k] = SmenaNomerZapros;
+                    SmenaNomer[k] = (int)repons3get;
                     k++;
                 }
                 var repons4 = response.ZaprosSmenaSvet;
@@ -479,8 +476,7 @@ namespace Сменщик
                 int l = 0;
                 foreach (XElement repons4get in repons4)
                 {
-                    Int32 SmenaSvetZapros = (int)repons4get;
-                    SmenaSvet[l] = SmenaSvetZapros;
+                    SmenaSvet[l] = (int)repons4get;
                     l++;
                 }
                 var repons7 = response.ZaprosVichodnie;
@@ -488,8 +484,7 @@ namespace Сменщик
                 int o = 0;
                 foreach (XElement repons7get in repons7)
                 {
-                    DateTime DayVichodnieZapros = (DateTime)repons7get;
-                    DayVichodnie[o] = DayVichodnieZapros;
+                    DayVichodnie[o] = (DateTime)repons7get;
                     o++;
                 }
                 var repons8 = response.ZaprosPrazdnichnii;
@@ -497,8 +492,7 @@ namespace Сменщик
                 int p = 0;
                 foreach (XElement repons8get in repons8)
                 {
-                    DateTime DayPrazdnichnieZapros = (DateTime)repons8get;
-                    DayPrazdnichnie[p] = DayPrazdnichnieZapros;
+                    DayPrazdnichnie[p] = (DateTime)repons8get;
                     p++;
                 }
                 var repons9 = response.ZaprosRabochii;
@@ -506,8 +500,7 @@ namespace Сменщик
                 int q = 0;
                 foreach (XElement repons9get in repons9)
                 {
-                    DateTime DayRabochiiZapros = (DateTime)repons9get;
-                    DayRabochii[q] = DayRabochiiZapros;
+                    DayRabochii[q] = (DateTime)repons9get;
                     q++;
                 }
                 var repons10 = response.ZaprosNedelnieVichodnie;
@@ -515,8 +508,7 @@ namespace Сменщик
                 int n = 0;
                 foreach (XElement repons10get in repons10)
                 {
-                    Int32 NedelnieVichodnieZapros = (int)repons10get;
-                    VichodnieDniNedelnie[n] = NedelnieVichodnieZapros;
+                    VichodnieDniNedelnie[n] = (int)repons10get;
                     n++;
                 }
                 // Schedules of type "O" carry no shift times, so those arrays are filled only for
@@ -528,8 +520,7 @@ namespace Сменщик
                     int x = 0;
                     foreach (XElement repons11get in repons11)
                     {
-                        DateTime SmenaNachaloZapros = (DateTime)repons11get;
-                        SmenaNachaloM[x] = SmenaNachaloZapros;
+                        SmenaNachaloM[x] = (DateTime)repons11get;
                         x++;
                     }
                     var repons12 = response.ZaprosSmenaKonets;
@@ -537,8 +528,7 @@ namespace Сменщик
                     int y = 0;
                     foreach (XElement repons12get in repons12)
                     {
-                        DateTime SmenaKonetsZapros = (DateTime)repons12get;
-                        SmenaKonetsM[y] = SmenaKonetsZapros;
+                        SmenaKonetsM[y] = (DateTime)repons12get;
                         y++;
                     }
                     var repons13 = response.ZaprosSmenaNachaloGalochka;
@@ -546,8 +536,7 @@ namespace Сменщик
                     int z = 0;
                     foreach (XElement repons13get in repons13)
                     {
-                        string SmenaNachaloGalochkaZapros = (string)repons13get;
-                        SmenaNachaloGalochkaM[z] = SmenaNachaloGalochkaZapros;
+                        SmenaNachaloGalochkaM[z] = (string)repons13get;
                         z++;
                     }
                     var repons14 = response.ZaprosSmenaKonetsGalochka;
@@ -555,8 +544,7 @@ namespace Сменщик
                     int aa = 0;
                     foreach (XElement repons14get in repons14)
                     {
-                        string SmenaKonetsGalochkaZapros = (string)repons14get;
-                        SmenaKonetsGalochkaM[aa] = SmenaKonetsGalochkaZapros;
+                        SmenaKonetsGalochkaM[aa] = (string)repons14get;
                         aa++;
                     }
                     var repons15 = response.ZaprosOsobieDenDen;
@@ -564,8 +552,7 @@ namespace Сменщик
                     int ab = 0;
                     foreach (XElement repons15get in repons15)
                     {
-                        string OsobieDenZapros = (string)repons15get;
-                        OsobieDenDenM[ab] = OsobieDenZapros;
+                        OsobieDenDenM[ab] = (string)repons15get;
                         ab++;
                     }
                     var repons16 = response.ZaprosOsobieDenSmenaNomer;
@@ -573,8 +560,7 @@ namespace Сменщик
                     int ac = 0;
                     foreach (XElement repons16get in repons16)
                     {
-                        string OsobieDenSmenaZapros = (string)repons16get;
-                        OsobieDenSmenaNomerM[ac] = OsobieDenSmenaZapros;
+                        OsobieDenSmenaNomerM[ac] = (string)repons16get;
                         ac++;
                     }
                     var repons17 = response.ZaprosOsobieDenSmenaNachalo;
@@ -582,8 +568,7 @@ namespace Сменщик
                     int ad = 0;
                     foreach (XElement repons17get in repons17)
                     {
-                        DateTime OsobieDenSmenaNachaloZapros = (DateTime)repons17get;
-                        OsobieDenSmenaNachaloM[ad] = OsobieDenSmenaNachaloZapros;
+                        OsobieDenSmenaNachaloM[ad] = (DateTime)repons17get;
                         ad++;
                     }
                     var repons18 = response.ZaprosOsobieDenSmenaKonets;
@@ -591,8 +576,7 @@ namespace Сменщик
                     int ae = 0;
                     foreach (XElement repons18get in repons18)
                     {
-                        DateTime OsobieDenSmenaKonetsZapros = (DateTime)repons18get;
-                        OsobieDenSmenaKonetsM[ae] = OsobieDenSmenaKonetsZapros;
+                        OsobieDenSmenaKonetsM[ae] = (DateTime)repons18get;
                         ae++;
                     }
                     var repons19 = response.ZaprosOsobieDenSmenaNachaloGalochka;
@@ -600,8 +584,7 @@ namespace Сменщик
                     int af = 0;
                     foreach (XElement repons19get in repons19)
                     {
-                        string OsobieDenSmenaNachaloZapros = (string)repons19get;
-                        OsobieDenSmenaNachaloGalochkaM[af] = OsobieDenSmenaNachaloZapros;
+                        OsobieDenSmenaNachaloGalochkaM[af] = (string)repons19get;
                         af++;
                     }
                     var repons20 = response.ZaprosOsobieDenSmenaKonetsGalochka;
@@ -609,8 +592,7 @@ namespace Сменщик
                     int ag = 0;
                     foreach (XElement repons20get in repons20)
                     {
-                        string OsobieDenSmenaKonetsZapros = (string)repons20get;
-                        OsobieDenSmenaKonetsGalochkaM[ag] = OsobieDenSmenaKonetsZapros;
+                        OsobieDenSmenaKonetsGalochkaM[ag] = (string)repons20get;
                         ag++;
                     }
                 }
