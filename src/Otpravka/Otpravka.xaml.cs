@@ -334,8 +334,7 @@ namespace Сменщик.Otpravka
                     select c;
             foreach (XElement b in z)
             {
-                string massiv = (string)b;
-                listPicker1.Items.Add(massiv);
+                listPicker1.Items.Add((string)b);
             }
         }
         /// <summary>
@@ -418,8 +417,7 @@ namespace Сменщик.Otpravka
                     int ZaprosSmenaKratkoex = 0;
                     foreach (XElement ZaprosSmenaKratkoe in ZaprosSmenaKratkoeM)
                     {
-                        string Mi = (string)ZaprosSmenaKratkoe;
-                        SmenaKratkoeM[ZaprosSmenaKratkoex] = Mi;
+                        SmenaKratkoeM[ZaprosSmenaKratkoex] = (string)ZaprosSmenaKratkoe;
                         ZaprosSmenaKratkoex++;
                     }
                     var ZaprosSmenaNazvanieM = h.ZaprosSmenaNazvanie;
@@ -427,8 +425,7 @@ namespace Сменщик.Otpravka
                     int ZaprosSmenaNazvaniex = 0;
                     foreach (XElement ZaprosSmenaNazvanie in ZaprosSmenaNazvanieM)
                     {
-                        string Ma = (string)ZaprosSmenaNazvanie;
-                        SmenaNazvanieM[ZaprosSmenaNazvaniex] = Ma;
+                        SmenaNazvanieM[ZaprosSmenaNazvaniex] = (string)ZaprosSmenaNazvanie;
                         ZaprosSmenaNazvaniex++;
                     }
 
@@ -437,8 +434,7 @@ namespace Сменщик.Otpravka
                     int ZaprosSmenaNomerx = 0;
                     foreach (XElement ZaprosSmenaNomer in ZaprosSmenaNomerM)
                     {
-                        int Mi = (int)ZaprosSmenaNomer;
-                        SmenaNomer[ZaprosSmenaNomerx] = Mi;
+                        SmenaNomer[ZaprosSmenaNomerx] = (int)ZaprosSmenaNomer;
                         ZaprosSmenaNomerx++;
                     }
                     var ZaprosSmenaSvetM = h.ZaprosSmenaSvet;
@@ -446,8 +442,7 @@ namespace Сменщик.Otpravka
                     int ZaprosSmenaSvetx = 0;
                     foreach (XElement ZaprosSmenaSvet in ZaprosSmenaSvetM)
                     {
-                        int M = (int)ZaprosSmenaSvet;
-                        SmenaSvet[ZaprosSmenaSvetx] = M;
+                        SmenaSvet[ZaprosSmenaSvetx] = (int)ZaprosSmenaSvet;
                         ZaprosSmenaSvetx++;
                     }
 
@@ -456,8 +451,7 @@ namespace Сменщик.Otpravka
                     int d1 = 0;
                     foreach (XElement Vichodnie in VichodnieM)
                     {
-                        DateTime temp = (DateTime)Vichodnie;
-                        DayVichodnie[d1] = temp;
+                        DayVichodnie[d1] = (DateTime)Vichodnie;
                         d1++;
                     }
                     var PrazdnichniiM = h.ZaprosPrazdnichnii;
@@ -465,8 +459,7 @@ namespace Сменщик.Otpravka
                     int d2 = 0;
                     foreach (XElement Prazdnichnii in PrazdnichniiM)
                     {
-                        DateTime temp = (DateTime)Prazdnichnii;
-                        DayPrazdnichnie[d2] = temp;
+                        DayPrazdnichnie[d2] = (DateTime)Prazdnichnii;
                         d2++;
                     }
                     var RabochiiM = h.ZaprosRabochii;
@@ -474,8 +467,7 @@ namespace Сменщик.Otpravka
                     int d3 = 0;
                     foreach (XElement Rabochii in RabochiiM)
                     {
-                        DateTime temp = (DateTime)Rabochii;
-                        DayRabochii[d3] = temp;
+                        DayRabochii[d3] = (DateTime)Rabochii;
                         d3++;
                     }
                     var NedelnieVichodnieM = h.ZaprosNedelnieVichodnie;
@@ -483,8 +475,7 @@ namespace Сменщик.Otpravka
                     int d4 = 0;
                     foreach (XElement NedelnieVichodnie in NedelnieVichodnieM)
                     {
-                        int temp = (int)NedelnieVichodnie;
-                        VichodnieDniNedelnie[d4] = temp;
+                        VichodnieDniNedelnie[d4] = (int)NedelnieVichodnie;
                         d4++;
                     }
                     // Shift times and special-day data are loaded only when the type is not "O".
@@ -496,8 +487,7 @@ namespace Сменщик.Otpravka
                         int d5 = 0;
                         foreach (XElement ZaprosSmenaNachalo in ZaprosSmenaNachaloM)
                         {
-                            DateTime temp = (DateTime)ZaprosSmenaNachalo;
-                            SmenaNachaloM[d5] = temp;
+                            SmenaNachaloM[d5] = (DateTime)ZaprosSmenaNachalo;
                             d5++;
                         }
                         var ZaprosSmenaKonetsM = h.ZaprosSmenaKonets;
@@ -505,8 +495,7 @@ namespace Сменщик.Otpravka
                         int d6 = 0;
                         foreach (XElement ZaprosSmenaKonets in ZaprosSmenaKonetsM)
                         {
-                            DateTime temp = (DateTime)ZaprosSmenaKonets;
-                            SmenaKonetsM[d6] = temp;
+                            SmenaKonetsM[d6] = (DateTime)ZaprosSmenaKonets;
                             d6++;
                         }
                         var ZaprosSmenaNachaloGalochkaM = h.ZaprosSmenaNachaloGalochka;
@@ -514,8 +503,7 @@ namespace Сменщик.Otpravka
                         int d7 = 0;
                         foreach (XElement ZaprosSmenaNachaloGalochka in ZaprosSmenaNachaloGalochkaM)
                         {
-                            string temp = (string)ZaprosSmenaNachaloGalochka;
-                            SmenaNachaloGalochkaM[d7] = temp;
+                            SmenaNachaloGalochkaM[d7] = (string)ZaprosSmenaNachaloGalochka;
                             d7++;
                         }
                         var ZaprosSmenaKonetsGalochkaM = h.ZaprosSmenaKonetsGalochka;
@@ -523,8 +511,7 @@ namespace Сменщик.Otpravka
                         int d8 = 0;
                         foreach (XElement ZaprosSmenaKonetsGalochka in ZaprosSmenaKonetsGalochkaM)
                         {
-                            string temp = (string)ZaprosSmenaKonetsGalochka;
-                            SmenaKonetsGalochkaM[d8] = temp;
+                            SmenaKonetsGalochkaM[d8] = (string)ZaprosSmenaKonetsGalochka;
                             d8++;
                         }
                         var ZaprosOsobieDenDenM = h.ZaprosOsobieDenDen;
@@ -532,8 +519,7 @@ namespace Сменщик.Otpravka
                         int d9 = 0;
                         foreach (XElement ZaprosOsobieDenDen in ZaprosOsobieDenDenM)
                         {
-                            string temp = (string)ZaprosOsobieDenDen;
-                            OsobieDenDenM[d9] = temp;
+                            OsobieDenDenM[d9] = (string)ZaprosOsobieDenDen;
                             d9++;
                         }
                         var ZaprosOsobieDenSmenaNomerM = h.ZaprosOsobieDenSmenaNomer;
@@ -541,8 +527,7 @@ namespace Сменщик.Otpravka
                         int d10 = 0;
                         foreach (XElement OsobieDenSmenaNomer in ZaprosOsobieDenSmenaNomerM)
                         {
-                            string temp = (string)OsobieDenSmenaNomer;
-                            OsobieDenSmenaNomerM[d10] = temp;
+                            OsobieDenSmenaNomerM[d10] = (string)OsobieDenSmenaNomer;
                             d10++;
                         }
                         var ZaprosOsobieDenSmenaNachaloM = h.ZaprosOsobieDenSmenaNachalo;
@@ -550,8 +535,7 @@ namespace Сменщик.Otpravka
                         int d11 = 0;
                         foreach (XElement ZaprosOsobieDenSmenaNachalo in ZaprosOsobieDenSmenaNachaloM)
                         {
-                            DateTime temp = (DateTime)ZaprosOsobieDenSmenaNachalo;
-                            OsobieDenSmenaNachaloM[d11] = temp;
+                            OsobieDenSmenaNachaloM[d11] = (DateTime)ZaprosOsobieDenSmenaNachalo;
                             d11++;
                         }
                         var ZaprosOsobieDenSmenaKonetsM = h.ZaprosOsobieDenSmenaKonets;
@@ -559,8 +543,7 @@ namespace Сменщик.Otpravka
                         int d12 = 0;
                         foreach (XElement ZaprosOsobieDenSmenaKonets in ZaprosOsobieDenSmenaKonetsM)
                         {
-                            DateTime temp = (DateTime)ZaprosOsobieDenSmenaKonets;
-                            OsobieDenSmenaKonetsM[d12] = temp;
+                            OsobieDenSmenaKonetsM[d12] = (DateTime)ZaprosOsobieDenSmenaKonets;
                             d12++;
                         }
                         var ZaprosOsobieDenSmenaNachaloGalochkaM = h.ZaprosOsobieDenSmenaNachaloGalochka;
@@ -568,8 +551,7 @@ namespace Сменщик.Otpravka
                         int d13 = 0;
                         foreach (XElement ZaprosOsobieDenSmenaNachaloGalochka in ZaprosOsobieDenSmenaNachaloGalochkaM)
                         {
-                            string temp = (string)ZaprosOsobieDenSmenaNachaloGalochka;
-                            OsobieDenSmenaNachaloGalochkaM[d13] = temp;
+                            OsobieDenSmenaNachaloGalochkaM[d13] = (string)ZaprosOsobieDenSmenaNachaloGalochka;
                             d13++;
                         }
                         var ZaprosOsobieDenSmenaKonetsGalochkaM = h.ZaprosOsobieDenSmenaKonetsGalochka;
@@ -577,8 +559,7 @@ namespace Сменщик.Otpravka
                         int d14 = 0;
                         foreach (XElement ZaprosOsobieDenSmenaKonetsGalochka in ZaprosOsobieDenSmenaKonetsGalochkaM)
                         {
-                            string temp = (string)ZaprosOsobieDenSmenaKonetsGalochka;
-                            OsobieDenSmenaKonetsGalochkaM[d14] = temp;
+                            OsobieDenSmenaKonetsGalochkaM[d14] = (string)ZaprosOsobieDenSmenaKonetsGalochka;
                             d14++;
                         }
                     }
