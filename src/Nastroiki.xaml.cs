@@ -146,8 +146,7 @@ namespace Сменщик
                     listPicker3.Items.Add("");
                     foreach (var tw in wT)
                     {
-                        string wTT = (string)tw;
-                        listPicker3.Items.Add(wTT);
+                        listPicker3.Items.Add((string)tw);
                     }
                     isfs.Dispose();
             }
@@ -533,8 +532,7 @@ namespace Сменщик
                             
                             foreach (var tw in wT)
                             {  
-                                string wTT = (string)tw;
-                                   listPicker3.Items.Add(wTT);
+                                listPicker3.Items.Add((string)tw);
                             }
 
                         }
@@ -849,8 +847,7 @@ namespace Сменщик
                             
                             foreach (var tw in wT)
                             {  
-                                string wTT = (string)tw;
-                                   listPicker3.Items.Add(wTT);
+                                listPicker3.Items.Add((string)tw);
                             }
 
                         }
@@ -962,8 +959,7 @@ namespace Сменщик
                     int i0 = 0;
                     foreach (var tt in ZaprosSmenaKratkoe1)
                     {
-                        string ttt = (string)tt;
-                        SmenaKratkoeM[i0] = ttt;
+                        SmenaKratkoeM[i0] = (string)tt;
                         i0 = i0 + 1;
                     }
                     var ZaprosSmenaNazvanie1 = ZaprosPoslednii.ZaprosSmenaNazvanie;
@@ -972,8 +968,7 @@ namespace Сменщик
                     int i1 = 0;
                     foreach (var tt in ZaprosSmenaNazvanie1)
                     {
-                        string ttt = (string)tt;
-                        SmenaNazvanieM[i1] = ttt;
+                        SmenaNazvanieM[i1] = (string)tt;
                         i1 = i1 + 1;
                     }
                     var ZaprosSmenaNomer1 =     ZaprosPoslednii.ZaprosSmenaNomer;
@@ -982,8 +977,7 @@ namespace Сменщик
                     int i2 = 0;
                     foreach (var tt in ZaprosSmenaNomer1)
                     {
-                        int ttt = (int)tt;
-                        SmenaNomer[i2] = ttt;
+                        SmenaNomer[i2] = (int)tt;
                         i2 = i2 + 1;
                     }
 
@@ -993,8 +987,7 @@ namespace Сменщик
                     int i3 = 0;
                     foreach (var tt in ZaprosSmenaSvet1)
                     {
-                        int ttt = (int)tt;
-                        SmenaSvet[i3] = ttt;
+                        SmenaSvet[i3] = (int)tt;
                         i3 = i3 + 1;
                     }
 
@@ -1004,8 +997,7 @@ namespace Сменщик
                     int i4 = 0;
                     foreach (var tt in ZaprosVichodnie1)
                     {
-                        DateTime ttt = (DateTime)tt;
-                        DayVichodnie[i4] = ttt;
+                        DayVichodnie[i4] = (DateTime)tt;
                         i4 = i4 + 1;
                     }
 
@@ -1015,8 +1007,7 @@ namespace Сменщик
                     int i5 = 0;
                     foreach (var tt in ZaprosPrazdnichnii1)
                     {
-                        DateTime ttt = (DateTime)tt;
-                        DayPrazdnichnie[i5] = ttt;
+                        DayPrazdnichnie[i5] = (DateTime)tt;
                         i5 = i5 + 1;
                     }
 
@@ -1026,8 +1017,7 @@ namespace Сменщик
                     int i55 = 0;
                     foreach (var tt in ZaprosRabochii1)
                     {
-                        DateTime ttt = (DateTime)tt;
-                        DayRabochii[i55] = ttt;
+                        DayRabochii[i55] = (DateTime)tt;
                         i55 = i55 + 1;
                     }
 
@@ -1037,8 +1027,7 @@ namespace Сменщик
                     int i66 = 0;
                     foreach (var tt in ZaprosNedelnieVichodnie1)
                     {
-                        int ttt = (int)tt;
-                        VichodnieDniNedelnie[i66] = ttt;
+                        VichodnieDniNedelnie[i66] = (int)tt;
                         i66 = i66 + 1;
                     }
 
@@ -1053,8 +1042,7 @@ namespace Сменщик
                         int i7 = 0;
                         foreach (var tt in ZaprosSmenaNachalo1)
                         {
-                            DateTime ttt = (DateTime)tt;
-                            SmenaNachaloM[i7] = ttt;
+                            SmenaNachaloM[i7] = (DateTime)tt;
                             i7 = i7 + 1;
                         }
                         var ZaprosSmenaKonets1 =    ZaprosPoslednii.ZaprosSmenaKonets;
@@ -1063,8 +1051,7 @@ namespace Сменщик
                         int i8 = 0;
                         foreach (var tt in ZaprosSmenaKonets1)
                         {
-                            DateTime ttt = (DateTime)tt;
-                            SmenaKonetsM[i8] = ttt;
+                            SmenaKonetsM[i8] = (DateTime)tt;
                             i8 = i8 + 1;
                         }
                         var ZaprosSmenaNachaloGalochka1 = ZaprosPoslednii.ZaprosSmenaNachaloGalochka;
@@ -1073,8 +1060,7 @@ namespace Сменщик
                         int i9 = 0;
                         foreach (var tt in ZaprosSmenaNachaloGalochka1)
                         {
-                            string ttt = (string)tt;
-                            SmenaNachaloGalochkaM[i9] = ttt;
+                            SmenaNachaloGalochkaM[i9] = (string)tt;
                             i9 = i9 + 1;
                         }
                         var ZaprosSmenaKonetsGalochka1 = ZaprosPoslednii.ZaprosSmenaKonetsGalochka;
@@ -1083,8 +1069,7 @@ namespace Сменщик
                         int i10 = 0;
                         foreach (var tt in ZaprosSmenaKonetsGalochka1)
                         {
-                            string ttt = (string)tt;
-                            SmenaKonetsGalochkaM[i10] = ttt;
+                            SmenaKonetsGalochkaM[i10] = (string)tt;
                             i10 = i10 + 1;
                         }
 
@@ -1094,8 +1079,7 @@ namespace Сменщик
                         int i11 = 0;
                         foreach (var tt in ZaprosOsobieDenDen1)
                         {
-                            string ttt = (string)tt;
-                            OsobieDenDenM[i11] = ttt;
+                            OsobieDenDenM[i11] = (string)tt;
                             i11 = i11 + 1;
                         }
 
@@ -1105,8 +1089,7 @@ namespace Сменщик
                         int i12 = 0;
                         foreach (var tt in ZaprosOsobieDenSmenaNomer1)
                         {
-                            string ttt = (string)tt;
-                            OsobieDenSmenaNomerM[i12] = ttt;
+                            OsobieDenSmenaNomerM[i12] = (string)tt;
                             i12 = i12 + 1;
                         }
 
@@ -1116,8 +1099,7 @@ namespace Сменщик
                         int i13 = 0;
                         foreach (var tt in ZaprosOsobieDenSmenaNachalo1)
                         {
-                            DateTime ttt = (DateTime)tt;
-                            OsobieDenSmenaNachaloM[i13] = ttt;
+                            OsobieDenSmenaNachaloM[i13] = (DateTime)tt;
                             i13 = i13 + 1;
                         }
 
@@ -1127,8 +1109,7 @@ namespace Сменщик
                         int i14 = 0;
                         foreach (var tt in ZaprosOsobieDenSmenaKonets1)
                         {
-                            DateTime ttt = (DateTime)tt;
-                            OsobieDenSmenaKonetsM[i14] = ttt;
+                            OsobieDenSmenaKonetsM[i14] = (DateTime)tt;
                             i14 = i14 + 1;
                         }
 
@@ -1138,8 +1119,7 @@ namespace Сменщик
                         int i15 = 0;
                         foreach (var tt in ZaprosOsobieDenSmenaNachaloGalochka1)
                         {
-                            string ttt = (string)tt;
-                            OsobieDenSmenaNachaloGalochkaM[i15] = ttt;
+                            OsobieDenSmenaNachaloGalochkaM[i15] = (string)tt;
                             i15 = i15 + 1;
                         }
 
@@ -1149,8 +1129,7 @@ namespace Сменщик
                         int i16 = 0;
                         foreach (var tt in ZaprosOsobieDenSmenaKonetsGalochka1)
                         {
-                            string ttt = (string)tt;
-                            OsobieDenSmenaKonetsGalochkaM[i16] = ttt;
+                            OsobieDenSmenaKonetsGalochkaM[i16] = (string)tt;
                             i16 = i16 + 1;
                         }
                     }
