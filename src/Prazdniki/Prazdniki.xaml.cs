@@ -1107,8 +1107,7 @@ namespace Сменщик
                 select c;
                 foreach (var ObischiiZapros in Grafiki)
                 {
-                    string A = (string)ObischiiZapros;
-                    listPicker1.Items.Add(A);
+                    listPicker1.Items.Add((string)ObischiiZapros);
                 }
                 GrafikiFailIs.Dispose();
             }
